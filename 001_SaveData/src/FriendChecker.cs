@@ -1,0 +1,28 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+public class FriendChecker
+{
+    public static void Check(Action<bool, bool, object> callBack = null)
+    {
+        GameServerFriend friends = MonoSingleton<GameServer>.Instance.friends;
+        SNSFriendData friendData = MonoSingleton<SNS>.Instance.friendData;
+        // Nothing happens until the server friend list has arrived and at least one installed SNS
+        // friend exists.
+        if (friends != null && friends.receivedInfo && friendData != null && friendData.installedCount > 0)
+        {
+            var needAddFriendID = new List<string>();
+            foreach (var friendInfo in friendData.installedFriends)
+            {
+                if (!friends.HasFriend(friendInfo.Key))
+                    needAddFriendID.Add(friendInfo.Key);
+            }
+
+            // The server is called only for missing IDs; when none are missing, callBack is never
+            // invoked.
+            if (needAddFriendID.Count > 0)
+                MonoSingleton<GameServer>.Instance.AddFriendList(needAddFriendID, callBack);
+        }
+    }
+}
