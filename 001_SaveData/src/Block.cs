@@ -242,7 +242,7 @@ public class Block : MonoBehaviour {
 	/// </summary>
 	public void BlockDestroy(GameObject eff,GameObject eff_obj, bool All_DESTROY) {
 		// A plain hit does nothing to a block whose destroy type is None.
-		if(eff.tag=="Normal" && _Type._Type==BlockManager.BlockDestroyType.None)
+		if(eff.tag=="Normal" && _Type._Type==BlockManager.BlockDestroyType.Not)
 			return;
 		if(!(eff.tag=="Normal" && _Type._Type==BlockManager.BlockDestroyType.BrakeGrade)) {
 			//What!??(소멸시의 블록이미지 보이기)

@@ -3853,7 +3853,7 @@ public class BlockManager : MonoBehaviour {
 	
 	private void ClearItem_WinSet()
 	{
-		if(isSuccess && _Clear_Item != ItemType.NOT)
+		if(isSuccess && _Clear_Item != ItemType.None)
 		{
 			switch(_Clear_Item)
 			{

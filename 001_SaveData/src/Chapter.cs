@@ -124,7 +124,7 @@ public class Chapter : MonoBehaviour
 				GameModeData.ModeType gameMode = gameModes[gameModes.Length - 1];
 				if (level.levelNumber == clearGameModeLevelNumber)
 				{
-					if (gameMode == GameModeData.ModeType.SCORE)
+					if (gameMode == GameModeData.ModeType.Normal)
 					{
 						level.SetLevelClearedGameModeToNone();
 					}

@@ -40,7 +40,7 @@ public class GameModeSelectUi : MonoBehaviour {
 	/// Shows every mode up to and including gameMode, e.g. Nightmare shows Normal and Nightmare and
 	/// hides Hardcore.
 	/// </summary>
-	public void SetGameMode(GameModeData.ModeType gameMode, bool showSelectImage) {
+	public void SetGameMode(GameModeData.ModeType gameMode, bool showSelectImage = true) {
 		for(int n = 0; n < gameModeUis.Length; n++) {
 			bool active = n <= (int)gameMode;
 			gameModeUis[n].SetActive(active);

@@ -5,7 +5,6 @@ using System.Text;
 using UnityEngine;
 using Unibill.Impl;
 
-using GamePlay;
 
 public class GameServer : MonoSingleton<GameServer>
 {
@@ -388,7 +387,7 @@ public class GameServer : MonoSingleton<GameServer>
 			int num = 0;
 			int subNum = 0;
 			int gameModeCode = 0;
-			UserData.LevelPlayedData.ParseLevelCode (levelCode, ref num, ref subNum, ref gameModeCode);
+			UserData.LevelPlayedData.ParseLevelCode (levelCode, out num, out subNum, out gameModeCode);
 
 			if (num == 0) {
 				Debug.Log (string.Format ("fail to parse level code.. {0}", levelCode));

@@ -11,7 +11,7 @@ public class LevelScoreInfos
 	readonly int INFO_VERSION = 2;
 
 	bool infoChanged = false;
-	GS.LevelScoreData scoreData = new GS.LevelScoreData();
+	SaveData.GS.LevelScoreData scoreData = new SaveData.GS.LevelScoreData();
 
 	public int scoreCount { get { return scoreData.levelScores.Count; } }
 
@@ -28,7 +28,7 @@ public class LevelScoreInfos
 		}
 
 		int version = 0;
-		scoreData = Serializer.Deserialize<GS.LevelScoreData>( filePath, out version );
+		scoreData = Serializer.Deserialize<SaveData.GS.LevelScoreData>( filePath, out version );
 
 		// A file with a different version is cleared and rewritten rather than converted.
 		if (version != INFO_VERSION)
@@ -78,7 +78,7 @@ public class LevelScoreInfos
 	}
 
 
-	public void SetLevelScore(int levelCode, List<GS.ScoreInfo> scores)
+	public void SetLevelScore(int levelCode, List<SaveData.GS.ScoreInfo> scores)
 	{
 		if (true == scoreData.levelScores.ContainsKey(levelCode))
 		{
@@ -86,7 +86,7 @@ public class LevelScoreInfos
 		}
 		else
 		{
-			var newLevel = new GS.LevelScore();
+			var newLevel = new SaveData.GS.LevelScore();
 			newLevel.SetScore(scores);
 
 			scoreData.levelScores.Add(levelCode, newLevel);
@@ -107,7 +107,7 @@ public class LevelScoreInfos
 		return true;
 	}
 
-	public List<GS.ScoreInfo> GetScore(int levelCode)
+	public List<SaveData.GS.ScoreInfo> GetScore(int levelCode)
 	{
 		if (true == scoreData.levelScores.ContainsKey(levelCode))
 		{

@@ -256,7 +256,7 @@ public class MonsterInfo : MonoBehaviour
 		}
         for (int i = 0; i < 3; i++)
         {
-            if (_Monster[i]._Code != MonsterCode.NULL)
+            if (_Monster[i]._Code != MonsterCode.None)
             {
                 if (!BlockManager._8DIRECTION)
                 {
@@ -299,11 +299,11 @@ public class MonsterInfo : MonoBehaviour
 
     public void TargetSet(int index)
 	{
-        if (_Monster[index]._Code == MonsterCode.NULL)
+        if (_Monster[index]._Code == MonsterCode.None)
             return;
         for (int i = 0; i < 3; i++)
         {
-            if (_Monster[i]._Code != MonsterCode.NULL)
+            if (_Monster[i]._Code != MonsterCode.None)
 		{
 				if (index == i)
 			{
@@ -357,7 +357,7 @@ public class MonsterInfo : MonoBehaviour
                 // The pre-check turn counts are passed on, so MonsterManager sees which slots
                 // reached 0 this turn.
                 tmp[i] = _Monster[i]._TurnCount_Current;
-                if (_Monster[i]._Code != MonsterCode.NULL)
+                if (_Monster[i]._Code != MonsterCode.None)
                 {
                     if (_Monster[i]._TurnCount_Current == 0)
                     {
@@ -404,7 +404,7 @@ public class MonsterInfo : MonoBehaviour
 		int tmp = 0;
         for (int i = 0; i < 3; i++)
         {
-            if (_Monster[i]._Code == MonsterCode.NULL)
+            if (_Monster[i]._Code == MonsterCode.None)
                 tmp++;
         }
 		// All three slots are empty, so both the manual and the automatic target are cleared.
@@ -420,7 +420,7 @@ public class MonsterInfo : MonoBehaviour
 		{
 				// This exits only because the check above guarantees at least one of the three
 				// slots is not NULL. It keeps drawing random slots until it hits a living monster.
-				while(_Monster[_TargetAuto = Random.Range(0, 3)]._Code == MonsterCode.NULL)
+				while(_Monster[_TargetAuto = Random.Range(0, 3)]._Code == MonsterCode.None)
 					continue;
 		}
 	}
@@ -697,7 +697,7 @@ public class MonsterInfo : MonoBehaviour
         // position but carries monsterIndex i, so the damage lands on monster i.
         for (int i = 0; i < 3; i++)
         {
-            if (_Monster[i]._Code != MonsterCode.NULL && i != index)
+            if (_Monster[i]._Code != MonsterCode.None && i != index)
             {
                 while (_Gold_List[_Gold_Index].gameObject.activeInHierarchy)
                 {
@@ -1125,7 +1125,7 @@ public class MonsterInfo : MonoBehaviour
 //		 3 : weaken
 		if(damage !=  0)
 		{
-			if (_Monster[index]._Code != MonsterCode.NULL)
+			if (_Monster[index]._Code != MonsterCode.None)
 			{
 				if (SkillEff != null)
 				{
@@ -1201,7 +1201,7 @@ public class MonsterInfo : MonoBehaviour
 				// While the damage label is still visible, later hits add to the shown total
 				// instead of restarting it. For example, hits of 30 and 20 within one rise show
 				// -50.
-				if (!_Damage[index].gameObject.activeInHierarchy && _Monster[index]._Code != MonsterCode.NULL)
+				if (!_Damage[index].gameObject.activeInHierarchy && _Monster[index]._Code != MonsterCode.None)
 				{
 					_Damage[index].gameObject.SetActive(true);
 					_Damage[index].text = "-" + (_DamageTotal[index] = damage);
@@ -1220,7 +1220,7 @@ public class MonsterInfo : MonoBehaviour
 					TweenPosition.Begin(_Damage[index].gameObject, _DamageMoveDuration, _DamagePos[index] + _UpPos).from = _DamagePos[index];
 					StartCoroutine(DamageDestroy(index));
 				}
-				else if (_Monster[index]._Code != MonsterCode.NULL)
+				else if (_Monster[index]._Code != MonsterCode.None)
 				{
 					_Damage[index].text = "-" + (_DamageTotal[index] += damage);
 					
@@ -1234,7 +1234,7 @@ public class MonsterInfo : MonoBehaviour
 				// never drift apart. The value can go negative, and the death check treats <= 0 as
 				// dead.
 				_Monster[index]._Hp_Current = (_MonsterHP[index].valueCurrent -= damage);
-				if (_Monster[index]._Hp_Current <= 0 && _Monster[index]._Code != MonsterCode.NULL)
+				if (_Monster[index]._Hp_Current <= 0 && _Monster[index]._Code != MonsterCode.None)
 				{
 					// Death is handed to MonsterManager, which checks all monsters. Otherwise only
 					// the hit reaction for this monster is played.
@@ -1307,7 +1307,7 @@ public class MonsterInfo : MonoBehaviour
 			AUTO = false;
             for (int i = 0; i < 3; i++)
             {
-                if (_Monster[i]._Code == MonsterCode.NULL)
+                if (_Monster[i]._Code == MonsterCode.None)
                 {
                     if (_TargetManual[i] != null)
                         Destroy(_TargetManual[i]);
@@ -1368,7 +1368,7 @@ public class MonsterInfo : MonoBehaviour
 	private IEnumerator SetPosion(int index, int count, int damage)
 	{
 		yield return new WaitForSeconds(_ShootFlytime);
-		if (_Monster[index]._Code != MonsterCode.NULL )
+		if (_Monster[index]._Code != MonsterCode.None )
 		{
 			// A negative counter is clamped to 0 before stacking, so the first application always
 			// yields 1.
@@ -1428,7 +1428,7 @@ public class MonsterInfo : MonoBehaviour
 	private IEnumerator SetWeaken(int index, int count, int damage)
 	{
 		yield return new WaitForSeconds(_ShootFlytime);
-		if (_Monster[index]._Code != MonsterCode.NULL)
+		if (_Monster[index]._Code != MonsterCode.None)
 		{
 			_Monster[index]._Weaken_Current = _Monster[index]._Weaken_Current < 1 ? 0 : _Monster[index]._Weaken_Current;
 			if (!_Obj_Weaken[index].activeInHierarchy && count != 0)
@@ -1486,7 +1486,7 @@ public class MonsterInfo : MonoBehaviour
 	{
 		// The turn is added only after the fly time, and only if the monster is still alive.
 		yield return new WaitForSeconds(_ShootFlytime);
-		if (_Monster[index]._Code != MonsterCode.NULL)
+		if (_Monster[index]._Code != MonsterCode.None)
 		{
 			// A landed shield adds one turn to the countdown. If the monster was already ready to
 			// attack, it returns to showing the number.

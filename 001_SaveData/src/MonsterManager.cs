@@ -348,7 +348,7 @@ public class MonsterManager : MonoBehaviour
                     {
                         if (_MonsterSetup[_ItemIndex[cnt]]._Code != MonsterCode.None)
                         {
-                            if (_MonsterSetup[_ItemIndex[cnt]]._Drop._DropType == ItemType.none)
+                            if (_MonsterSetup[_ItemIndex[cnt]]._Drop._DropType == ItemType.None)
                             {
                                 _MonsterSetup[_ItemIndex[cnt]]._Drop = _ItemSetup[i];
                                 break;
@@ -842,7 +842,7 @@ public class MonsterManager : MonoBehaviour
             Destroy(_MonsterList[index], 3f);
 
             yield return new WaitForSeconds(0.1f);
-            if (_MonsterSetup[index]._Drop._DropType != ItemType.none)
+            if (_MonsterSetup[index]._Drop._DropType != ItemType.None)
             {
                 tmp = Resources.Load("Chest/" + _MonsterSetup[index]._Drop._Chest) as GameObject;
                 tmp = Instantiate(tmp) as GameObject;

@@ -120,7 +120,7 @@ public class Tutorial : MonoBehaviour
     {
         for(int i = 0; i < 3; i++)
         {
-            if(MonsterInfo.obj._Monster[i]._Code != Struct_Monster.CODE.None)
+            if(MonsterInfo.obj._Monster[i]._Code != MonsterCode.None)
             {
                 MonsterInfo.obj._TurnCount[i].text = "[ffffff]" + (MonsterInfo.obj._Monster[i]._TurnCount_Current = 5);
                 MonsterInfo.obj._MonsterHP[i].valueCurrent = MonsterInfo.obj._Monster[i]._Hp_Current = MonsterInfo.obj._MonsterHP[i].valueMax = 300;
@@ -137,7 +137,7 @@ public class Tutorial : MonoBehaviour
     {
         for(int i = 0; i < 3; i++)
         {
-            if(MonsterInfo.obj._Monster[i]._Code != Struct_Monster.CODE.None)
+            if(MonsterInfo.obj._Monster[i]._Code != MonsterCode.None)
             {
                 MonsterInfo.obj._TurnCount[i].text = "[ffffff]" + (MonsterInfo.obj._Monster[i]._TurnCount_Current = MonsterInfo.obj._Monster[i]._TurnCount);                
                 MonsterInfo.obj._MonsterHP[i].valueCurrent = MonsterInfo.obj._Monster[i]._Hp_Current = MonsterInfo.obj._MonsterHP[i].valueMax = MonsterInfo.obj._Monster[i]._Hp;

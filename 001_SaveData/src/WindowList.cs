@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using LOL.DS;
 
 /// <summary>
 /// Stacks popup windows in layers. windowLayers holds the shown stack (the last item is on top);
@@ -133,7 +132,7 @@ public class WindowList : MonoSingleton<WindowList> {
 	/// Returns null when no name resolves or a layer is already queued; the request is then
 	/// dropped, not queued.
 	/// </summary>
-	public WindowUi[] Show(string[] windowNames, bool hidePrevWindows) {
+	public WindowUi[] Show(string[] windowNames, bool hidePrevWindows = false) {
 		List<WindowUi> windowUis = new List<WindowUi>();
 		
 		foreach(string windowName in windowNames) {
@@ -189,7 +188,7 @@ public class WindowList : MonoSingleton<WindowList> {
 		return windows;
 	}
 	
-	public WindowUi Show(string windowName, bool hidePrevWindows) {
+	public WindowUi Show(string windowName, bool hidePrevWindows = false) {
 		WindowUi[] windows = Show(new string[] { windowName }, hidePrevWindows);
 		if(windows != null) {
 			return windows[0];

@@ -223,7 +223,7 @@ public class WindowUi_MyPlayerInfo : WindowUi
         // 아!! 아이템 구매 튜토리얼 끝나기 전까진 코인으로 업그레이드 시킬 수 없음..
         if (MyPlayerInfo.Instance.clearedLevel + 1 < GameData.Instance.gameSetting.worldMap_ShowTutorialLevl)
         {
-            if (upgradeInfo.priceType == GoodsInfo.GoodsType.Coin)
+            if (upgradeInfo.priceType == ConstTable.PriceType.Gold)
             {
                return false;
             }

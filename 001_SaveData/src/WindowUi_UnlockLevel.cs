@@ -30,13 +30,13 @@ public class WindowUi_UnlockLevel : WindowUi
             bool isUnlock = false;
             switch (state)
             {
-                case UserData.UnlockState.PlayQuest:
+                case UserData.UnlockState.UnlockByPlayingQuest:
                     imageName = image_unlock_quest;
                     isUnlock = true;
                     break;
 
-                case UserData.UnlockState.CompletedAd:
-                case UserData.UnlockState.ByInAppPurchase:
+                case UserData.UnlockState.UnlockBySNS:
+                case UserData.UnlockState.UnlockByInAppPurchase:
                     imageName = image_unlock_others;
                     isUnlock = true;
                     break;
@@ -166,9 +166,9 @@ public class WindowUi_UnlockLevel : WindowUi
                 {
                     // A locked record on an unlocked level is rewritten to ByInAppPurchase, which
                     // changes the saved play data.
-                    if (isUnlocked && playInfo.unlockState == UserData.UnlockState.Locked)
+                    if (isUnlocked && playInfo.unlockState == UserData.UnlockState.Lock)
                     {
-                        playInfo.unlockState = UserData.UnlockState.ByInAppPurchase;
+                        playInfo.unlockState = UserData.UnlockState.UnlockByInAppPurchase;
                     }
                     levelStates[i].SetState(playInfo.unlockState);
                 }
@@ -199,7 +199,7 @@ public class WindowUi_UnlockLevel : WindowUi
                     else
                     {
                         Debug.LogWarning(string.Format("No level play data.. {0}-{1}", levelInfo.levelNumber, i + 1));
-                        levelStates[i].SetState(UserData.UnlockState.PlayQuest);
+                        levelStates[i].SetState(UserData.UnlockState.UnlockByPlayingQuest);
                     }
 
                     var cleard = MonoSingleton<MyPlayerInfo>.Instance.gamePlayInfo.GetClearedGameModes(levelInfo.levelNumber, i + 1);
@@ -207,7 +207,7 @@ public class WindowUi_UnlockLevel : WindowUi
                 }
                 else
                 {
-                    levelStates[i].SetState(UserData.UnlockState.Locked);
+                    levelStates[i].SetState(UserData.UnlockState.Lock);
                     levelStates[i].SetClearedGameModeCount(0);
                 }
                 // Cleared slots are clickable, the next slot is enabled and selected, and later

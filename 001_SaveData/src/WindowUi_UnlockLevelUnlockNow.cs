@@ -34,7 +34,7 @@ public class WindowUi_UnlockLevelUnlockNow : WindowUi
     void OnUnlockClicked()
     {
         int subLevelCount = MonoSingleton<LevelFileList>.Instance.GetSubLevelCount(levelInfo.levelNumber);
-        MonoSingleton<MyPlayerInfo>.Instance.UnblockAllLevel(levelInfo.levelNumber, subLevelCount, GameModeData.ModeType.Normal, UserData.UnlockState.ByInAppPurchase, diamondCount);
+        MonoSingleton<MyPlayerInfo>.Instance.UnblockAllLevel(levelInfo.levelNumber, subLevelCount, GameModeData.ModeType.Normal, UserData.UnlockState.UnlockByInAppPurchase, diamondCount);
 
         MonoSingleton<WindowList>.Instance.HideShowingWindows(true);
 

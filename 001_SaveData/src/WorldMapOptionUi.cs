@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using LOL.DS;
 
 /// <summary>
 /// Settings panel on the world map; the backdrop tween runs first and the function buttons only

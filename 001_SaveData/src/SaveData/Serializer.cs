@@ -1,7 +1,7 @@
 using System;
 using System.IO;
-using Newtonsoft2.Json.Bson;
-using Newtonsoft2.Json;
+using Newtonsoft.Json.Bson;
+using Newtonsoft.Json;
 
 namespace SaveData
 {

@@ -1,0 +1,6 @@
+// Stand-in for NGUI's UIAtlas: a sprite sheet (no art here).
+using UnityEngine;
+
+public class UIAtlas : MonoBehaviour
+{
+}

@@ -1,0 +1,19 @@
+// Stand-in for NGUI's UIEventListener: delegates called on clicks and presses of its object.
+using UnityEngine;
+
+public class UIEventListener : MonoBehaviour
+{
+	public delegate void VoidDelegate(GameObject go);
+	public delegate void BoolDelegate(GameObject go, bool state);
+
+	public VoidDelegate onClick;
+	public BoolDelegate onPress;
+
+	public static UIEventListener Get(GameObject go)
+	{
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		if(listener == null)
+			listener = go.AddComponent<UIEventListener>();
+		return listener;
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for Unibill's error codes.
+public enum UnibillError
+{
+	UNIBILLER_NOT_INITIALISED,
+	BILLER_NOT_READY,
+	STOREKIT_BILLING_UNAVAILABLE,
+	GOOGLEPLAY_BILLING_UNAVAILABLE,
+}

@@ -1,0 +1,732 @@
+// The engine stand-in's own loop: the scene's objects, the frame loop with Unity's messages, coroutines,
+// invokes, Instantiate, deferred Destroy and scene changes. Not a Unity type: the host and the tests drive it
+// (Reset, Step, Run, ApplicationPause, ApplicationQuit).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public static class Engine
+	{
+		const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		class State
+		{
+			public bool awoken;
+			public bool started;
+			public bool enabledCalled;
+		}
+
+		static readonly List<GameObject> sceneObjects = new List<GameObject>();
+		static readonly HashSet<GameObject> kept = new HashSet<GameObject>();
+		static readonly Dictionary<Component, State> states = new Dictionary<Component, State>();
+		static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+		static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+		static int assetDepth;
+		static string pendingLevel;
+
+		class InvokeEntry
+		{
+			public MonoBehaviour target;
+			public string method;
+			public float time;
+			public float repeat;
+		}
+
+		static Engine()
+		{
+			// Unity's players parse the game's tables with an English culture.
+			System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+			System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+		}
+
+		/// <summary>Fixed length of one frame in simulated seconds.</summary>
+		public static float frameTime = 1f / 30f;
+
+		// ---- control for the host and tests ----
+
+		/// <summary>Removes every object and resets time, input, prefs cache, resources cache and logs.</summary>
+		public static void Reset()
+		{
+			foreach(GameObject go in new List<GameObject>(sceneObjects))
+				MarkDestroyed(go, false);
+			sceneObjects.Clear();
+			kept.Clear();
+			states.Clear();
+			coroutines.Clear();
+			destroyQueue.Clear();
+			invokes.Clear();
+			pendingLevel = null;
+			Time.timeValue = 0f;
+			Time.frame = 0;
+			Input.Reset();
+			PlayerPrefs.Reload();
+			Resources.ClearCache();
+			Application.loadedLevels.Clear();
+			Application.openedUrls.Clear();
+			Application.quitRequested = false;
+			Application.sceneLoader = null;
+			Physics.pointed = null;
+			lock(Debug.log) {
+				Debug.log.Clear();
+			}
+		}
+
+		/// <summary>Runs one frame: input, Start, Update, coroutines, invokes, LateUpdate, OnGUI, then end-of-frame destroys and scene change.</summary>
+		public static void Step()
+		{
+			Time.deltaTimeValue = frameTime;
+			Time.timeValue += frameTime;
+			Time.frame++;
+			Input.BeginFrame();
+
+			List<MonoBehaviour> behaviours = ActiveBehaviours();
+			foreach(MonoBehaviour b in behaviours)
+				CallStart(b);
+			foreach(MonoBehaviour b in ActiveBehaviours())
+				Call(b, "Update");
+			StepCoroutines();
+			StepInvokes();
+			foreach(MonoBehaviour b in ActiveBehaviours())
+				Call(b, "LateUpdate");
+			foreach(MonoBehaviour b in ActiveBehaviours())
+				Call(b, "OnGUI");
+			EndOfFrame();
+		}
+
+		/// <summary>Runs frames for the given simulated seconds.</summary>
+		public static void Run(float seconds)
+		{
+			int frames = Math.Max(1, (int)Math.Ceiling(seconds / frameTime - 1e-4));
+			for(int i = 0; i < frames; i++)
+				Step();
+		}
+
+		/// <summary>Runs frames until the condition holds or the simulated time runs out; says whether it held.</summary>
+		public static bool RunUntil(Func<bool> condition, float maxSeconds)
+		{
+			float end = Time.timeValue + maxSeconds;
+			while(!condition()) {
+				if(Time.timeValue >= end)
+					return false;
+				Step();
+			}
+			return true;
+		}
+
+		public static void ApplicationPause(bool paused)
+		{
+			foreach(MonoBehaviour b in ActiveBehaviours())
+				Call(b, "OnApplicationPause", paused);
+		}
+
+		public static void ApplicationQuit()
+		{
+			foreach(MonoBehaviour b in ActiveBehaviours())
+				Call(b, "OnApplicationQuit");
+		}
+
+		/// <summary>Objects made inside this scope are assets (prefabs): not in the scene, never updated.</summary>
+		public static IDisposable AssetScope()
+		{
+			assetDepth++;
+			return new ScopeEnd();
+		}
+
+		class ScopeEnd : IDisposable
+		{
+			public void Dispose()
+			{
+				assetDepth--;
+			}
+		}
+
+		// ---- objects ----
+
+		internal static void Register(GameObject go)
+		{
+			if(assetDepth > 0)
+				return;
+			sceneObjects.Add(go);
+		}
+
+		static bool InScene(GameObject go)
+		{
+			return sceneObjects.Contains(go);
+		}
+
+		static State StateOf(Component c)
+		{
+			State s;
+			if(!states.TryGetValue(c, out s)) {
+				s = new State();
+				states[c] = s;
+			}
+			return s;
+		}
+
+		internal static void OnComponentAdded(Component c)
+		{
+			if(!InScene(c.gameObject) || !c.gameObject.activeInHierarchy)
+				return;
+			Activate(c);
+		}
+
+		static void Activate(Component c)
+		{
+			MonoBehaviour b = c as MonoBehaviour;
+			if(b == null || b.destroyed)
+				return;
+			State s = StateOf(b);
+			if(!s.awoken) {
+				s.awoken = true;
+				Call(b, "Awake");
+			}
+			if(b.enabled && !s.enabledCalled && !b.destroyed && b.gameObject.activeInHierarchy) {
+				s.enabledCalled = true;
+				Call(b, "OnEnable");
+			}
+		}
+
+		static void Deactivate(Component c)
+		{
+			MonoBehaviour b = c as MonoBehaviour;
+			if(b == null)
+				return;
+			State s = StateOf(b);
+			if(s.enabledCalled) {
+				s.enabledCalled = false;
+				Call(b, "OnDisable");
+			}
+		}
+
+		internal static void OnEnabledChanged(Behaviour behaviour)
+		{
+			if(!InScene(behaviour.gameObject) || !behaviour.gameObject.activeInHierarchy)
+				return;
+			if(behaviour.enabled)
+				Activate(behaviour);
+			else
+				Deactivate(behaviour);
+		}
+
+		internal static void OnActiveChanged(GameObject go, bool wasActive)
+		{
+			if(!InScene(go) || wasActive == go.activeInHierarchy)
+				return;
+			if(!go.activeInHierarchy)
+				StopCoroutinesUnder(go);
+			ApplyActivation(go.transform, go.activeInHierarchy);
+		}
+
+		internal static void OnParentChanged(GameObject go, bool wasActive)
+		{
+			OnActiveChanged(go, wasActive);
+		}
+
+		static void ApplyActivation(Transform t, bool active)
+		{
+			if(!t.gameObject.activeSelf)
+				return;
+			foreach(Component c in new List<Component>(t.gameObject.components)) {
+				if(active)
+					Activate(c);
+				else
+					Deactivate(c);
+			}
+			foreach(Transform child in new List<Transform>(t.children))
+				ApplyActivation(child, active);
+		}
+
+		static void StopCoroutinesUnder(GameObject go)
+		{
+			foreach(Coroutine c in coroutines) {
+				if(c.owner.transform.IsChildOf(go.transform))
+					c.done = true;
+			}
+		}
+
+		static List<MonoBehaviour> ActiveBehaviours()
+		{
+			List<MonoBehaviour> list = new List<MonoBehaviour>();
+			foreach(GameObject go in new List<GameObject>(sceneObjects)) {
+				if(go.destroyed || !go.activeInHierarchy)
+					continue;
+				foreach(Component c in go.components) {
+					MonoBehaviour b = c as MonoBehaviour;
+					if(b != null && !b.destroyed && b.enabled)
+						list.Add(b);
+				}
+			}
+			return list;
+		}
+
+		static void CallStart(MonoBehaviour b)
+		{
+			State s = StateOf(b);
+			if(s.started || !s.awoken)
+				return;
+			s.started = true;
+			object result = Call(b, "Start");
+			IEnumerator routine = result as IEnumerator;
+			if(routine != null)
+				StartCoroutine(b, routine, "Start");
+		}
+
+		/// <summary>Starts every component that has not started yet (as Unity does before their first Update).</summary>
+		public static void StartPending()
+		{
+			foreach(MonoBehaviour b in ActiveBehaviours())
+				CallStart(b);
+		}
+
+		// ---- messages ----
+
+		static MethodInfo FindMethod(Type type, string name, int maxParameters)
+		{
+			for(Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
+				foreach(MethodInfo m in t.GetMethods(AnyInstance | BindingFlags.DeclaredOnly)) {
+					if(m.Name == name && m.GetParameters().Length <= maxParameters)
+						return m;
+				}
+			}
+			return null;
+		}
+
+		static object Call(object target, string name, params object[] args)
+		{
+			MethodInfo m = FindMethod(target.GetType(), name, args.Length);
+			if(m == null)
+				return null;
+			return Invoke(target, m, args);
+		}
+
+		static object Invoke(object target, MethodInfo m, object[] args)
+		{
+			try {
+				object[] pass = m.GetParameters().Length == 0 ? null : args;
+				return m.Invoke(target, pass);
+			}
+			catch(TargetInvocationException ex) {
+				Debug.LogError("Exception in " + target.GetType().Name + "." + m.Name + ": " + ex.InnerException);
+				return null;
+			}
+			catch(ArgumentException ex) {
+				Debug.LogError("Bad arguments for " + target.GetType().Name + "." + m.Name + ": " + ex.Message);
+				return null;
+			}
+		}
+
+		internal static object InvokeMethod(MonoBehaviour target, string name, object value, bool withValue)
+		{
+			MethodInfo m = FindMethod(target.GetType(), name, 1);
+			if(m == null) {
+				Debug.LogError("Coroutine '" + name + "' couldn't be started: no such method on " + target.GetType().Name);
+				return null;
+			}
+			return Invoke(target, m, new object[] { value });
+		}
+
+		internal static void SendMessage(GameObject go, string methodName, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			foreach(Component c in new List<Component>(go.components)) {
+				MonoBehaviour b = c as MonoBehaviour;
+				if(b == null || b.destroyed)
+					continue;
+				MethodInfo m = FindMethod(b.GetType(), methodName, 1);
+				if(m == null)
+					continue;
+				received = true;
+				Invoke(b, m, new object[] { value });
+			}
+			if(!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		// ---- coroutines ----
+
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		{
+			Coroutine c = new Coroutine();
+			c.owner = owner;
+			c.routine = routine;
+			c.methodName = methodName;
+			coroutines.Add(c);
+			Advance(c);
+			return c;
+		}
+
+		static void Advance(Coroutine c)
+		{
+			bool more;
+			try {
+				more = c.routine.MoveNext();
+			}
+			catch(Exception ex) {
+				Debug.LogError("Exception in coroutine " + c.owner.GetType().Name + "." + (c.methodName ?? "?") + ": " + ex);
+				more = false;
+			}
+			if(!more || c.done) {
+				c.done = true;
+				return;
+			}
+			object current = c.routine.Current;
+			c.waitingFor = null;
+			if(current is WaitForSeconds)
+				c.resumeTime = Time.timeValue + ((WaitForSeconds)current).seconds;
+			else if(current is IEnumerator)
+				c.waitingFor = StartCoroutine(c.owner, (IEnumerator)current, null);
+			else
+				c.waitingFor = current;
+			if(!(current is WaitForSeconds))
+				c.resumeTime = Time.timeValue + 1e-4f;
+		}
+
+		static bool Ready(Coroutine c)
+		{
+			if(Time.timeValue < c.resumeTime)
+				return false;
+			Coroutine inner = c.waitingFor as Coroutine;
+			if(inner != null)
+				return inner.done;
+			WWW www = c.waitingFor as WWW;
+			if(www != null)
+				return www.isDone;
+			AsyncOperation op = c.waitingFor as AsyncOperation;
+			if(op != null)
+				return op.isDone;
+			return true;
+		}
+
+		static void StepCoroutines()
+		{
+			foreach(Coroutine c in new List<Coroutine>(coroutines)) {
+				if(c.done)
+					continue;
+				if(c.owner.destroyed || c.owner.gameObject.destroyed) {
+					c.done = true;
+					continue;
+				}
+				if(Ready(c))
+					Advance(c);
+			}
+			coroutines.RemoveAll(c => c.done);
+		}
+
+		internal static void StopCoroutines(MonoBehaviour owner, string methodName, IEnumerator routine)
+		{
+			foreach(Coroutine c in coroutines) {
+				if(c.owner != owner)
+					continue;
+				if(methodName != null && c.methodName != methodName)
+					continue;
+				if(routine != null && c.routine != routine)
+					continue;
+				c.done = true;
+			}
+		}
+
+		// ---- invokes ----
+
+		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
+		{
+			invokes.Add(new InvokeEntry { target = target, method = method, time = Time.timeValue + time, repeat = repeat });
+		}
+
+		internal static void CancelInvoke(MonoBehaviour target, string method)
+		{
+			invokes.RemoveAll(e => e.target == target && (method == null || e.method == method));
+		}
+
+		internal static bool IsInvoking(MonoBehaviour target, string method)
+		{
+			return invokes.Exists(e => e.target == target && e.method == method);
+		}
+
+		static void StepInvokes()
+		{
+			foreach(InvokeEntry e in new List<InvokeEntry>(invokes)) {
+				if(e.target.destroyed) {
+					invokes.Remove(e);
+					continue;
+				}
+				if(Time.timeValue < e.time || !e.target.isActiveAndEnabled)
+					continue;
+				if(e.repeat > 0f)
+					e.time += e.repeat;
+				else
+					invokes.Remove(e);
+				Call(e.target, e.method);
+			}
+		}
+
+		// ---- Instantiate ----
+
+		internal static Object Instantiate(Object original)
+		{
+			if(original == null)
+				throw new ArgumentException("The Object you want to instantiate is null.");
+			GameObject go = original as GameObject;
+			Component component = original as Component;
+			if(component != null)
+				go = component.gameObject;
+			if(go == null)
+				return (Object)CopyFields(original, Activator.CreateInstance(original.GetType(), true), null);
+
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceComparer.Instance);
+			GameObject copy;
+			assetDepth++;
+			try {
+				copy = CloneTree(go, null, map);
+			}
+			finally {
+				assetDepth--;
+			}
+			copy.name = go.name + "(Clone)";
+			foreach(KeyValuePair<Object, Object> pair in map) {
+				if(pair.Key is Component && !(pair.Key is Transform))
+					CopyFields(pair.Key, pair.Value, map);
+			}
+			foreach(KeyValuePair<Object, Object> pair in map) {
+				if(pair.Value is GameObject)
+					sceneObjects.Add((GameObject)pair.Value);
+			}
+			if(copy.activeInHierarchy)
+				ApplyActivation(copy.transform, true);
+			return component != null ? map[component] : copy;
+		}
+
+		static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
+		{
+			GameObject copy = new GameObject(source.name);
+			copy.tag = source.tag;
+			copy.layer = source.layer;
+			if(!source.activeSelf)
+				copy.SetActive(false);
+			map[source] = copy;
+			Transform st = source.transform, ct = copy.transform;
+			map[st] = ct;
+			ct.localPosition = st.localPosition;
+			ct.localRotation = st.localRotation;
+			ct.localScale = st.localScale;
+			if(parent != null)
+				ct.SetParent(parent);
+			foreach(Component c in source.components) {
+				if(c is Transform || c.destroyed)
+					continue;
+				Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
+				cc.gameObjectValue = copy;
+				copy.components.Add(cc);
+				map[c] = cc;
+			}
+			foreach(Transform child in st.children)
+				CloneTree(child.gameObject, ct, map);
+			return copy;
+		}
+
+		static object CopyFields(object source, object target, Dictionary<Object, Object> map)
+		{
+			for(Type t = source.GetType(); t != null && t != typeof(Object); t = t.BaseType) {
+				foreach(FieldInfo f in t.GetFields(AnyInstance | BindingFlags.DeclaredOnly)) {
+					if(f.DeclaringType == typeof(Component) || f.IsInitOnly)
+						continue;
+					f.SetValue(target, Remap(f.GetValue(source), map));
+				}
+			}
+			return target;
+		}
+
+		static object Remap(object value, Dictionary<Object, Object> map)
+		{
+			if(value == null || map == null)
+				return value;
+			Object o = value as Object;
+			if(o != null) {
+				Object mapped;
+				return map.TryGetValue(o, out mapped) ? mapped : value;
+			}
+			Array array = value as Array;
+			if(array != null && typeof(Object).IsAssignableFrom(array.GetType().GetElementType())) {
+				Array copy = (Array)array.Clone();
+				for(int i = 0; i < copy.Length; i++)
+					copy.SetValue(Remap(copy.GetValue(i), map), i);
+				return copy;
+			}
+			IList list = value as IList;
+			if(list != null && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0])) {
+				IList copy = (IList)Activator.CreateInstance(value.GetType());
+				foreach(object item in list)
+					copy.Add(Remap(item, map));
+				return copy;
+			}
+			return value;
+		}
+
+		class ReferenceComparer : IEqualityComparer<Object>
+		{
+			public static readonly ReferenceComparer Instance = new ReferenceComparer();
+
+			public bool Equals(Object a, Object b)
+			{
+				return ReferenceEquals(a, b);
+			}
+
+			public int GetHashCode(Object o)
+			{
+				return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o);
+			}
+		}
+
+		// ---- Destroy ----
+
+		internal static void Destroy(Object obj, float t)
+		{
+			if((object)obj == null)
+				return;
+			destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.timeValue + t));
+		}
+
+		static void EndOfFrame()
+		{
+			foreach(KeyValuePair<Object, float> entry in new List<KeyValuePair<Object, float>>(destroyQueue)) {
+				if(entry.Value > Time.timeValue + 1e-4f)
+					continue;
+				destroyQueue.Remove(entry);
+				DestroyNow(entry.Key);
+			}
+			if(pendingLevel != null) {
+				string level = pendingLevel;
+				pendingLevel = null;
+				foreach(GameObject go in new List<GameObject>(sceneObjects)) {
+					if(!go.destroyed && (object)go.transform.parent == null && !kept.Contains(go))
+						DestroyNow(go);
+				}
+				if(Application.sceneLoader != null)
+					Application.sceneLoader(level);
+			}
+		}
+
+		static void DestroyNow(Object obj)
+		{
+			if(obj.destroyed)
+				return;
+			GameObject go = obj as GameObject;
+			if(go != null) {
+				if((object)go.transform.parent != null)
+					go.transform.parent.children.Remove(go.transform);
+				MarkDestroyed(go, true);
+				return;
+			}
+			Component c = obj as Component;
+			if(c != null) {
+				if(c.gameObject.activeInHierarchy)
+					Deactivate(c);
+				CallDestroy(c);
+				c.gameObject.components.Remove(c);
+				return;
+			}
+			obj.destroyed = true;
+		}
+
+		static void MarkDestroyed(GameObject go, bool callbacks)
+		{
+			foreach(Transform child in new List<Transform>(go.transform.children))
+				MarkDestroyed(child.gameObject, callbacks);
+			foreach(Component c in new List<Component>(go.components)) {
+				if(callbacks) {
+					if(go.activeInHierarchy)
+						Deactivate(c);
+					CallDestroy(c);
+				}
+				c.destroyed = true;
+				states.Remove(c);
+			}
+			go.destroyed = true;
+			sceneObjects.Remove(go);
+			kept.Remove(go);
+		}
+
+		static void CallDestroy(Component c)
+		{
+			State s;
+			if(c is MonoBehaviour && states.TryGetValue(c, out s) && s.awoken)
+				Call(c, "OnDestroy");
+			c.destroyed = true;
+		}
+
+		internal static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target as GameObject;
+			if(go == null && target is Component)
+				go = ((Component)target).gameObject;
+			if(go != null)
+				kept.Add(go.transform.root.gameObject);
+		}
+
+		internal static void LoadLevel(string name)
+		{
+			pendingLevel = name;
+		}
+
+		// ---- finding ----
+
+		internal static Object FindObjectOfType(Type type)
+		{
+			foreach(GameObject go in sceneObjects) {
+				if(go.destroyed || !go.activeInHierarchy)
+					continue;
+				Component c = go.GetComponent(type);
+				if(c != null)
+					return c;
+			}
+			return null;
+		}
+
+		public static T[] FindObjectsOfType<T>() where T : Component
+		{
+			List<T> list = new List<T>();
+			foreach(GameObject go in sceneObjects) {
+				if(!go.destroyed && go.activeInHierarchy)
+					list.AddRange(go.GetComponents<T>());
+			}
+			return list.ToArray();
+		}
+
+		internal static GameObject Find(string name)
+		{
+			foreach(GameObject go in sceneObjects) {
+				if(!go.destroyed && go.activeInHierarchy && go.name == name)
+					return go;
+			}
+			return null;
+		}
+
+		internal static GameObject FindWithTag(string tag)
+		{
+			foreach(GameObject go in sceneObjects) {
+				if(!go.destroyed && go.activeInHierarchy && go.tag == tag)
+					return go;
+			}
+			return null;
+		}
+
+		internal static Type FindType(string name)
+		{
+			Type type;
+			if(types.TryGetValue(name, out type))
+				return type;
+			foreach(Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) {
+				type = assembly.GetType(name, false);
+				if(type != null)
+					break;
+			}
+			types[name] = type;
+			return type;
+		}
+	}
+}
