@@ -720,8 +720,14 @@ namespace UnityEngine
 			Type type;
 			if(types.TryGetValue(name, out type))
 				return type;
+			try {
+				// The game's assembly, as Unity names it, may not be loaded before its first type is asked for.
+				Assembly.Load("Assembly-CSharp");
+			}
+			catch(System.IO.IOException) {
+			}
 			foreach(Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) {
-				type = assembly.GetType(name, false);
+				type = assembly.GetType(name, false) ?? assembly.GetType("UnityEngine." + name, false);
 				if(type != null)
 					break;
 			}
