@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The game-server stand-in (stubs/GameServer) run as a child process on a free port. It prints one line
+	// "<action> <id> -> ok|fail: <reason>" for each action it receives, before answering it.
+	public sealed class ServerStandIn : IDisposable
+	{
+		static readonly HttpClient http = new HttpClient();
+		readonly Process process;
+		readonly List<string> lines = new List<string>();
+		public readonly string url;
+
+		public ServerStandIn()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			string dll = typeof(ServerStandIn).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameServerStandIn").Value;
+			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port);
+			info.RedirectStandardOutput = true;
+			info.UseShellExecute = false;
+			process = Process.Start(info);
+			process.OutputDataReceived += (sender, e) => {
+				if(e.Data != null)
+					lock(lines)
+						lines.Add(e.Data);
+			};
+			process.BeginOutputReadLine();
+			url = "http://127.0.0.1:" + port + "/puzzlebreaker.php";
+			Assert.True(Wait(() => lines.Count > 0), "the server stand-in did not start");
+		}
+
+		// The actions received from an id, in order, once there are at least count of them.
+		public string[] Received(string id, int count)
+		{
+			Func<string[]> actions = () => lines.Select(l => l.Split(' ')).Where(w => w.Length > 1 && w[1] == id).Select(w => w[0]).ToArray();
+			Wait(() => actions().Length >= count);
+			lock(lines)
+				return actions();
+		}
+
+		bool Wait(Func<bool> condition)
+		{
+			for(int i = 0; i < 500; i++) {
+				lock(lines)
+					if(condition())
+						return true;
+				Thread.Sleep(10);
+			}
+			return false;
+		}
+
+		// Posts an action as another device would; fields are name, value pairs. Gives the reply's data.
+		public List<object> Post(params string[] fields)
+		{
+			Dictionary<string, string> form = new Dictionary<string, string>();
+			for(int i = 0; i < fields.Length; i += 2)
+				form[fields[i]] = fields[i + 1];
+			string text = http.PostAsync(url, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+			Dictionary<string, object> reply = (Dictionary<string, object>)Unibill.Impl.MiniJSON.jsonDecode(text);
+			Assert.True((bool)reply["ret"], text);
+			return reply["data"] as List<object>;
+		}
+
+		// Another player signs in from their device; gives the key for their later actions.
+		public string SignIn(string id, string name)
+		{
+			return (string)Post("action", "server_number", "id", id, "version", "1", "local_num", "0", "name", name)[2];
+		}
+
+		public void Dispose()
+		{
+			process.Kill();
+			process.Dispose();
+		}
+	}
+
+	// What the scene gives the game's server code: the settings and profile, the GameServer singleton (which adds
+	// its checkers), and the busy overlay; the player signed in.
+	static class SceneHelpers_E
+	{
+		public static void NewRun(ServerStandIn server)
+		{
+			Engine.Reset();
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Application.persistentDataPath);
+			// A new run of the program: static events hold no listener of an earlier run.
+			foreach(Type type in new[] { typeof(GlobalPlayEvent), typeof(Unibiller) })
+				foreach(FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+					f.SetValue(null, null);
+			StartFirst(typeof(GameData), typeof(TestData), typeof(MySystemInfo), typeof(StringTable), typeof(MyPlayerInfo));
+			MonoSingleton<GameData>.Instance.gameServerSetting.gameServerUrl = server.url;
+			MonoSingleton<GameData>.Instance.gameServerSetting.realReceiptCheckUrl = server.url;
+
+			GameObject working = new GameObject("WorkingUi");
+			GameObject waiting = new GameObject("WaitingUi");
+			waiting.transform.parent = working.transform;
+			working.AddComponent<WorkingUi>().waitingUi = waiting.AddComponent<WaitingUi>();
+		}
+
+		public static void StartFirst(params Type[] types)
+		{
+			foreach(Type type in types)
+				new GameObject(type.Name).AddComponent(type);
+			Engine.StartPending();
+		}
+
+		public static void SignedIn(string id, string name)
+		{
+			MonoSingleton<MyPlayerInfo>.Instance.SetLoginInfo(id, name);
+			StartFirst(typeof(GameServer));
+			Engine.StartPending();
+		}
+
+		public static bool Sync()
+		{
+			GameServerChecker checker = MonoSingleton<GameServer>.Instance.GetComponent<GameServerChecker>();
+			checker.SyncData(true);
+			return Engine.RunUntil(() => !checker.isSyncing, 30f);
+		}
+	}
+}
