@@ -70,6 +70,10 @@ namespace UnityEngine
 			Application.openedUrls.Clear();
 			Application.quitRequested = false;
 			Application.sceneLoader = null;
+			Application.logCallback = null;
+			Application.loadedLevelName = "";
+			Application.systemLanguage = SystemLanguage.English;
+			Time.timeScale = 1f;
 			Physics.pointed = null;
 			lock(Debug.log) {
 				Debug.log.Clear();
@@ -84,16 +88,14 @@ namespace UnityEngine
 			Time.frame++;
 			Input.BeginFrame();
 
-			List<MonoBehaviour> behaviours = ActiveBehaviours();
-			foreach(MonoBehaviour b in behaviours)
-				CallStart(b);
-			foreach(MonoBehaviour b in ActiveBehaviours())
+			StartPending();
+			foreach(MonoBehaviour b in StartedBehaviours())
 				Call(b, "Update");
 			StepCoroutines();
 			StepInvokes();
-			foreach(MonoBehaviour b in ActiveBehaviours())
+			foreach(MonoBehaviour b in StartedBehaviours())
 				Call(b, "LateUpdate");
-			foreach(MonoBehaviour b in ActiveBehaviours())
+			foreach(MonoBehaviour b in StartedBehaviours())
 				Call(b, "OnGUI");
 			EndOfFrame();
 		}
@@ -265,10 +267,18 @@ namespace UnityEngine
 			return list;
 		}
 
+		// Behaviours added during this frame's Start calls start next frame; none is updated before its Start.
+		static List<MonoBehaviour> StartedBehaviours()
+		{
+			List<MonoBehaviour> list = ActiveBehaviours();
+			list.RemoveAll(b => !StateOf(b).started);
+			return list;
+		}
+
 		static void CallStart(MonoBehaviour b)
 		{
 			State s = StateOf(b);
-			if(s.started || !s.awoken)
+			if(s.started || !s.awoken || b.destroyed || !b.isActiveAndEnabled)
 				return;
 			s.started = true;
 			object result = Call(b, "Start");
@@ -352,6 +362,10 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
+			if(!owner.gameObject.activeInHierarchy) {
+				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+				return null;
+			}
 			Coroutine c = new Coroutine();
 			c.owner = owner;
 			c.routine = routine;
@@ -529,41 +543,104 @@ namespace UnityEngine
 			return copy;
 		}
 
-		static object CopyFields(object source, object target, Dictionary<Object, Object> map)
+		// ---- serialized fields ----
+		// Unity keeps (and Instantiate copies) a script's public or [SerializeField] fields of the types it can
+		// serialize; the stand-ins' own fields are all engine state. Such fields are never null: strings are empty,
+		// arrays and lists empty, [Serializable] classes created.
+
+		static bool Serialized(FieldInfo f)
+		{
+			if(f.IsInitOnly || f.IsStatic || (f.Attributes & FieldAttributes.NotSerialized) != 0 || f.DeclaringType == typeof(Component))
+				return false;
+			if(f.DeclaringType.Assembly == typeof(Object).Assembly)
+				return true;
+			return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && SerializableType(f.FieldType);
+		}
+
+		static bool SerializableType(Type t)
+		{
+			if(t.IsArray)
+				return t.GetArrayRank() == 1 && SerializableType(t.GetElementType());
+			if(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				return SerializableType(t.GetGenericArguments()[0]);
+			if(typeof(Delegate).IsAssignableFrom(t) || t.IsAbstract && !typeof(Object).IsAssignableFrom(t))
+				return false;
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.Assembly == typeof(Object).Assembly
+				|| t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !t.IsGenericType;
+		}
+
+		// A serialized value that is copied, not shared, by Instantiate.
+		static bool IsSerializedClass(Type t)
+		{
+			return t.IsClass && t != typeof(string) && !t.IsArray && !typeof(Object).IsAssignableFrom(t) && !typeof(IList).IsAssignableFrom(t) && SerializableType(t);
+		}
+
+		static object NewInstance(Type t)
+		{
+			return t.GetConstructor(AnyInstance, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true)
+				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+		}
+
+		internal static void InitSerialized(object target, int depth = 0)
+		{
+			for(Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType) {
+				foreach(FieldInfo f in t.GetFields(AnyInstance | BindingFlags.DeclaredOnly)) {
+					if(!Serialized(f) || f.GetValue(target) != null)
+						continue;
+					Type ft = f.FieldType;
+					if(ft == typeof(string))
+						f.SetValue(target, "");
+					else if(ft.IsArray)
+						f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+					else if(ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+						f.SetValue(target, Activator.CreateInstance(ft));
+					else if(IsSerializedClass(ft) && depth < 7) {
+						object value = NewInstance(ft);
+						InitSerialized(value, depth + 1);
+						f.SetValue(target, value);
+					}
+				}
+			}
+		}
+
+		static object CopyFields(object source, object target, Dictionary<Object, Object> map, int depth = 0)
 		{
 			for(Type t = source.GetType(); t != null && t != typeof(Object); t = t.BaseType) {
 				foreach(FieldInfo f in t.GetFields(AnyInstance | BindingFlags.DeclaredOnly)) {
-					if(f.DeclaringType == typeof(Component) || f.IsInitOnly)
-						continue;
-					f.SetValue(target, Remap(f.GetValue(source), map));
+					if(Serialized(f))
+						f.SetValue(target, Remap(f.GetValue(source), map, depth));
 				}
 			}
 			return target;
 		}
 
-		static object Remap(object value, Dictionary<Object, Object> map)
+		static object Remap(object value, Dictionary<Object, Object> map, int depth)
 		{
-			if(value == null || map == null)
+			if(value == null)
 				return value;
 			Object o = value as Object;
 			if(o != null) {
 				Object mapped;
-				return map.TryGetValue(o, out mapped) ? mapped : value;
+				return map != null && map.TryGetValue(o, out mapped) ? mapped : value;
 			}
+			Type type = value.GetType();
 			Array array = value as Array;
-			if(array != null && typeof(Object).IsAssignableFrom(array.GetType().GetElementType())) {
+			if(array != null) {
 				Array copy = (Array)array.Clone();
 				for(int i = 0; i < copy.Length; i++)
-					copy.SetValue(Remap(copy.GetValue(i), map), i);
+					copy.SetValue(Remap(copy.GetValue(i), map, depth), i);
 				return copy;
 			}
 			IList list = value as IList;
-			if(list != null && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0])) {
-				IList copy = (IList)Activator.CreateInstance(value.GetType());
+			if(list != null && type.IsGenericType) {
+				IList copy = (IList)Activator.CreateInstance(type);
 				foreach(object item in list)
-					copy.Add(Remap(item, map));
+					copy.Add(Remap(item, map, depth));
 				return copy;
 			}
+			if(IsSerializedClass(type) && depth < 7)
+				return CopyFields(value, NewInstance(type), map, depth + 1);
 			return value;
 		}
 
@@ -624,31 +701,47 @@ namespace UnityEngine
 			}
 			Component c = obj as Component;
 			if(c != null) {
-				if(c.gameObject.activeInHierarchy)
-					Deactivate(c);
+				Deactivate(c);
 				CallDestroy(c);
+				c.destroyed = true;
+				states.Remove(c);
 				c.gameObject.components.Remove(c);
 				return;
 			}
 			obj.destroyed = true;
 		}
 
+		// As Unity: the whole tree is disabled first, then each component gets OnDestroy, then all are gone.
 		static void MarkDestroyed(GameObject go, bool callbacks)
 		{
-			foreach(Transform child in new List<Transform>(go.transform.children))
-				MarkDestroyed(child.gameObject, callbacks);
-			foreach(Component c in new List<Component>(go.components)) {
-				if(callbacks) {
-					if(go.activeInHierarchy)
+			List<GameObject> tree = new List<GameObject>();
+			CollectTree(go.transform, tree);
+			if(callbacks) {
+				foreach(GameObject g in tree) {
+					foreach(Component c in new List<Component>(g.components))
 						Deactivate(c);
-					CallDestroy(c);
 				}
-				c.destroyed = true;
-				states.Remove(c);
+				foreach(GameObject g in tree) {
+					foreach(Component c in new List<Component>(g.components))
+						CallDestroy(c);
+				}
 			}
-			go.destroyed = true;
-			sceneObjects.Remove(go);
-			kept.Remove(go);
+			foreach(GameObject g in tree) {
+				foreach(Component c in g.components) {
+					c.destroyed = true;
+					states.Remove(c);
+				}
+				g.destroyed = true;
+				sceneObjects.Remove(g);
+				kept.Remove(g);
+			}
+		}
+
+		static void CollectTree(Transform t, List<GameObject> tree)
+		{
+			tree.Add(t.gameObject);
+			foreach(Transform child in t.children)
+				CollectTree(child, tree);
 		}
 
 		static void CallDestroy(Component c)
@@ -656,7 +749,6 @@ namespace UnityEngine
 			State s;
 			if(c is MonoBehaviour && states.TryGetValue(c, out s) && s.awoken)
 				Call(c, "OnDestroy");
-			c.destroyed = true;
 		}
 
 		internal static void DontDestroyOnLoad(Object target)

@@ -67,7 +67,12 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			foreach(RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true)) {
+				if(GetComponent(required.m_Type0) == null)
+					AddComponent(required.m_Type0);
+			}
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Engine.InitSerialized(c);
 			c.gameObjectValue = this;
 			components.Add(c);
 			Engine.OnComponentAdded(c);

@@ -7,6 +7,7 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, string> values;
+		static string loadedFrom;
 
 		static string FilePath
 		{
@@ -17,8 +18,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				if(values == null) {
+				if(values == null || loadedFrom != FilePath) {
 					values = new Dictionary<string, string>();
+					loadedFrom = FilePath;
 					if(File.Exists(FilePath)) {
 						foreach(string line in File.ReadAllLines(FilePath)) {
 							int tab = line.IndexOf('\t');

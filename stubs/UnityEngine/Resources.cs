@@ -25,10 +25,11 @@ namespace UnityEngine
 		public static Object Load(string path)
 		{
 			Object asset;
-			if(cache.TryGetValue(path, out asset))
+			string key = Path.Combine(root, path);
+			if(cache.TryGetValue(key, out asset))
 				return asset;
 			asset = LoadFile(path);
-			cache[path] = asset;
+			cache[key] = asset;
 			return asset;
 		}
 

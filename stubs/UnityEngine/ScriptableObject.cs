@@ -20,7 +20,9 @@ namespace UnityEngine
 
 		public static ScriptableObject CreateInstance(Type type)
 		{
-			return (ScriptableObject)Activator.CreateInstance(type, true);
+			ScriptableObject asset = (ScriptableObject)Activator.CreateInstance(type, true);
+			Engine.InitSerialized(asset);
+			return asset;
 		}
 
 		internal static ScriptableObject FromJson(string typeName, string json, string name)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW: a real HTTP request (GET, or POST of a form) that finishes in the background.
+// Stand-in for Unity's WWW: a real HTTP request (GET, or POST of a form), run in the background and waited for at isDone.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient client = new HttpClient();
+		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
 		readonly Task task;
 		string textValue = "";
@@ -51,9 +51,14 @@ namespace UnityEngine
 			return new WWW(url);
 		}
 
+		// The request has its answer (or its error) by the time anyone asks, so runs on simulated time are repeatable.
 		public bool isDone
 		{
-			get { return done; }
+			get
+			{
+				task.Wait();
+				return done;
+			}
 		}
 
 		public string text
