@@ -49,7 +49,7 @@ namespace UnityEngine
 
 		// ---- control for the host and tests ----
 
-		/// <summary>Removes every object and resets time, input, prefs cache, resources cache and logs.</summary>
+		/// <summary>Removes every object and resets time, input, prefs cache, resources root and cache, and logs.</summary>
 		public static void Reset()
 		{
 			foreach(GameObject go in new List<GameObject>(sceneObjects))
@@ -65,6 +65,7 @@ namespace UnityEngine
 			Time.frame = 0;
 			Input.Reset();
 			PlayerPrefs.Reload();
+			Resources.root = Resources.defaultRoot;
 			Resources.ClearCache();
 			Application.loadedLevels.Clear();
 			Application.openedUrls.Clear();

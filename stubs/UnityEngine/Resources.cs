@@ -12,7 +12,8 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static readonly string defaultRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static string root = defaultRoot;
 
 		/// <summary>Settings files whose class is not named after the file.</summary>
 		public static readonly Dictionary<string, string> scriptableTypes = new Dictionary<string, string> {

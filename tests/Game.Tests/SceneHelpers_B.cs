@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	// What the Preload scene and Unity's script execution order give the game (as host/ does).
+	static class SceneHelpers_B
+	{
+		public static string NewDataFolder()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		// A new run of the program on the given data folder.
+		public static void NewRun(string dataFolder)
+		{
+			Engine.Reset();
+			Application.persistentDataPath = dataFolder;
+		}
+
+		// Objects of the scene whose Start runs first, in this order (Unity's script execution order).
+		public static void StartFirst(params Type[] types)
+		{
+			foreach(Type type in types)
+				new GameObject(type.Name).AddComponent(type);
+			Engine.StartPending();
+		}
+
+		public static MyPlayerInfo StartPlayer()
+		{
+			StartFirst(typeof(GameData), typeof(MyPlayerInfo));
+			return MonoSingleton<MyPlayerInfo>.Instance;
+		}
+
+		public static void BuildPreloadScene()
+		{
+			GameObject template;
+			using(Engine.AssetScope()) {
+				template = new GameObject("Sound");
+				template.AddComponent<AudioSource>();
+				template.AddComponent<Sound>();
+			}
+			GameObject sound = new GameObject("SoundManager");
+			sound.SetActive(false);
+			sound.AddComponent<SoundManager>()._Sound_obj = template.GetComponent<Sound>();
+			sound.SetActive(true);
+			new GameObject("Preload").AddComponent<Preload>();
+		}
+
+		public static bool Logged(string line)
+		{
+			return Debug.log.Contains(line);
+		}
+	}
+}
