@@ -388,6 +388,10 @@ namespace UnityEngine
 			}
 			if(!more || c.done) {
 				c.done = true;
+				// The coroutine that waits on this one goes on in the same frame, as in Unity.
+				Coroutine waiter = c.waiter;
+				if(waiter != null && !waiter.done && waiter.waitingFor == c && !waiter.owner.destroyed && Time.timeValue >= waiter.resumeTime)
+					Advance(waiter);
 				return;
 			}
 			object current = c.routine.Current;
@@ -398,6 +402,8 @@ namespace UnityEngine
 				c.waitingFor = StartCoroutine(c.owner, (IEnumerator)current, null);
 			else
 				c.waitingFor = current;
+			if(c.waitingFor is Coroutine)
+				((Coroutine)c.waitingFor).waiter = c;
 			if(!(current is WaitForSeconds))
 				c.resumeTime = Time.timeValue + 1e-4f;
 		}
@@ -566,7 +572,7 @@ namespace UnityEngine
 				return SerializableType(t.GetGenericArguments()[0]);
 			if(typeof(Delegate).IsAssignableFrom(t) || t.IsAbstract && !typeof(Object).IsAssignableFrom(t))
 				return false;
-			return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.Assembly == typeof(Object).Assembly
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Assembly == typeof(Object).Assembly
 				|| t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !t.IsGenericType;
 		}
 

@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal bool done;
 		internal object waitingFor;
+		internal Coroutine waiter;
 		internal float resumeTime;
 	}
 
