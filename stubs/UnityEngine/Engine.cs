@@ -49,7 +49,7 @@ namespace UnityEngine
 
 		// ---- control for the host and tests ----
 
-		/// <summary>Removes every object and resets time, input, prefs cache, resources root and cache, and logs.</summary>
+		/// <summary>Removes every object and resets time, random seed, input, prefs cache, resources root and cache, and logs.</summary>
 		public static void Reset()
 		{
 			foreach(GameObject go in new List<GameObject>(sceneObjects))
@@ -75,6 +75,7 @@ namespace UnityEngine
 			Application.loadedLevelName = "";
 			Application.systemLanguage = SystemLanguage.English;
 			Time.timeScale = 1f;
+			Random.InitState(0);
 			Physics.pointed = null;
 			lock(Debug.log) {
 				Debug.log.Clear();
