@@ -8,8 +8,22 @@ using static Game.Tests.SceneHelpers_B;
 namespace Game.Tests
 {
 	// J02 boot, J03 data tables, J07 profile through MyPlayerInfo, J18 heart refill.
-	public class BootTests
+	public class BootTests : IDisposable
 	{
+		readonly System.Collections.Generic.List<string> folders = new System.Collections.Generic.List<string>();
+
+		string Folder()
+		{
+			folders.Add(NewDataFolder());
+			return folders[folders.Count - 1];
+		}
+
+		public void Dispose()
+		{
+			foreach(string folder in folders)
+				Directory.Delete(folder, true);
+		}
+
 		static string[] Rows(string table)
 		{
 			string[] lines = File.ReadAllLines(Path.Combine(Resources.defaultRoot, "CSV", table + ".txt"));
@@ -36,7 +50,7 @@ namespace Game.Tests
 		[Fact]
 		public void BootOnFreshDataFolderMakesTheDefaultUserAndGoesToLoginThroughLoading()
 		{
-			string dir = NewDataFolder();
+			string dir = Folder();
 			NewRun(dir);
 			Application.systemLanguage = SystemLanguage.Japanese;
 			Application.sceneLoader = name => {
@@ -62,7 +76,7 @@ namespace Game.Tests
 		[Fact]
 		public void DataTablesLoadEveryRowShipped()
 		{
-			NewRun(NewDataFolder());
+			NewRun(Folder());
 
 			StartFirst(typeof(GameData), typeof(MySystemInfo), typeof(StringTable), typeof(LevelFileList), typeof(ChapterFileList), typeof(TestData));
 
@@ -82,8 +96,8 @@ namespace Game.Tests
 		[Fact]
 		public void MissingTableIsLoggedAndTheOthersLoad()
 		{
-			NewRun(NewDataFolder());
-			string copy = NewDataFolder();
+			NewRun(Folder());
+			string copy = Folder();
 			foreach(string file in Directory.GetFiles(Resources.root, "*", SearchOption.AllDirectories)) {
 				string target = Path.Combine(copy, Path.GetRelativePath(Resources.root, file));
 				Directory.CreateDirectory(Path.GetDirectoryName(target));
@@ -102,7 +116,7 @@ namespace Game.Tests
 		[Fact]
 		public void ProfileAndProgressSurvivePauseAndRestart()
 		{
-			string dir = NewDataFolder();
+			string dir = Folder();
 			NewRun(dir);
 			MyPlayerInfo player = StartPlayer();
 			player.AddGold(250);
@@ -121,7 +135,7 @@ namespace Game.Tests
 		[Fact]
 		public void OldProfileIsConvertedAndDeleted()
 		{
-			string dir = NewDataFolder();
+			string dir = Folder();
 			NewRun(dir);
 			File.WriteAllLines(Path.Combine(dir, "PI.bin"), new[] { "p1", "user1", "Kim", "hello", "5", "3",
 				DateTime.Now.Ticks.ToString(), "250", "7", "true", "false", "0", "0", "42" });
@@ -139,7 +153,7 @@ namespace Game.Tests
 		[Fact]
 		public void HeartsRefillForTimeAwayAndCountDownToTheNext()
 		{
-			string dir = NewDataFolder();
+			string dir = Folder();
 			NewRun(dir);
 			SaveProfile(dir, 2, DateTime.Now.AddMinutes(-40));
 
@@ -164,7 +178,7 @@ namespace Game.Tests
 		[Fact]
 		public void HeartsForLongAbsenceStopAtTheMaximum()
 		{
-			string dir = NewDataFolder();
+			string dir = Folder();
 			NewRun(dir);
 			SaveProfile(dir, 1, DateTime.Now.AddHours(-3));
 

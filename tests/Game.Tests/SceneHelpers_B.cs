@@ -49,10 +49,5 @@ namespace Game.Tests
 			sound.SetActive(true);
 			new GameObject("Preload").AddComponent<Preload>();
 		}
-
-		public static bool Logged(string line)
-		{
-			return Debug.log.Contains(line);
-		}
 	}
 }
