@@ -1,0 +1,85 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Unibill.Impl;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.SceneHelpers_E;
+
+namespace Game.Tests
+{
+	// J19, J23, J25, J26, J27, J28 and the server's error paths, against the server stand-in.
+	public class ServerTests : IClassFixture<ServerStandIn>
+	{
+		readonly ServerStandIn server;
+
+		public ServerTests(ServerStandIn server)
+		{
+			this.server = server;
+		}
+
+		[Fact]
+		public void SyncAfterSignInEnablesTheServerAndALevelWinUploadsIt()
+		{
+			NewRun(server);
+			SignedIn("j28", "Ann");
+
+			Assert.True(Sync());
+
+			Assert.True(MonoSingleton<GameServer>.Instance.isEnable);
+			Assert.Equal(new[] { "server_number", "save_g", "request_list", "friend_list" }, server.Received("j28", 4));
+			MyPlayerInfo me = MonoSingleton<MyPlayerInfo>.Instance;
+			me.SetLevelStart(new Level.Info(1, 0, false), GameModeData.ModeType.Normal, null);
+			UserData.LevelPlayedData play = new UserData.LevelPlayedData(1, 0, 0);
+			play.SetPlayInfo(700, 3, 0, 40, 5);
+			me.SetLevelEnd(true, play);
+			GlobalPlayEvent.LevelCleared(me.lastPlayedLevel, me.lastPlayedLevelGameMode, me.lastPlayedNewGameMode, true, 40, 3);
+			Engine.Run(1f);
+			Assert.Equal("save_lp", server.Received("j28", 5)[4]);
+			string key = server.SignIn("j28-reader", "Bob");
+			string board = MiniJSON.jsonEncode(server.Post("action", "level_scores_world", "id", "j28-reader", "key", key, "code", "100", "friend", "0"));
+			Assert.Contains("[\"j28\",\"Ann\",\"700\"]", board);
+		}
+
+		[Fact]
+		public void AServerOfAnotherProtocolVersionIsNotAskedAgain()
+		{
+			NewRun(server);
+			MonoSingleton<GameData>.Instance.gameServerSetting.protocolVersion = 2;
+			SignedIn("version", "Ann");
+
+			Assert.True(Sync());
+			Assert.True(Sync());
+
+			Assert.True(MonoSingleton<GameServer>.Instance.versionNotMatch);
+			Assert.False(MonoSingleton<GameServer>.Instance.isEnable);
+			Assert.Contains("Warning: Server> version not match...", Debug.log);
+			Assert.Equal(new[] { "server_number" }, server.Received("version", 1));
+		}
+
+		[Fact]
+		public void AServerThatDoesNotAnswerInTimeEndsTheSyncFailed()
+		{
+			NewRun(server);
+			TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+			silent.Start();
+			// It takes the request and drops it unanswered a second later.
+			Task.Run(() => {
+				using(TcpClient client = silent.AcceptTcpClient())
+					Thread.Sleep(1000);
+			});
+			GameServerSetting setting = MonoSingleton<GameData>.Instance.gameServerSetting;
+			setting.gameServerUrl = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/puzzlebreaker.php";
+			setting.maxResponseTime_Sec = 0.5f;
+			SignedIn("silent", "Ann");
+
+			Assert.True(Sync());
+
+			Assert.False(MonoSingleton<GameServer>.Instance.isEnable);
+			Assert.False(MonoSingleton<WorkingUi>.Instance.gameObject.activeSelf);
+			Assert.Contains("Warning: Server> fail to receive server number...", Debug.log);
+			silent.Stop();
+		}
+	}
+}
