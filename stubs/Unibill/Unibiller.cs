@@ -1,4 +1,4 @@
-// Stand-in for Unibill's store front (Google Play in-app purchases). There is no store here: the products are the
+// Stand-in for Unibill's store front (in-app purchases), as in the editor. There is no store here: the products are the
 // rows of Resources/CSV/shop sold for cash, priced as the table says, and every purchase answers unpaid
 // (onPurchaseFailed). Only a test's own call, PayNextPurchase (visible to the tests alone), makes the next
 // purchase complete, with a receipt naming the product.
@@ -26,14 +26,11 @@ public static class Unibiller
 	public static bool Initialised { get; private set; }
 	public static PurchasableItem[] AllPurchasableItems { get; private set; }
 	public static UnibillError[] Errors { get; private set; }
-
-	public static BillingPlatform BillingPlatform
-	{
-		get { return BillingPlatform.GooglePlay; }
-	}
+	public static BillingPlatform BillingPlatform { get; private set; }
 
 	static Unibiller()
 	{
+		BillingPlatform = BillingPlatform.UnityEditor;
 		AllPurchasableItems = new PurchasableItem[0];
 		Errors = new UnibillError[0];
 	}

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -10,13 +12,18 @@ using static Game.Tests.SceneHelpers_E;
 namespace Game.Tests
 {
 	// J19, J23, J25, J26, J27, J28 and the server's error paths, against the server stand-in.
-	public class ServerTests : IClassFixture<ServerStandIn>
+	public class ServerTests : IClassFixture<ServerStandIn>, IDisposable
 	{
 		readonly ServerStandIn server;
 
 		public ServerTests(ServerStandIn server)
 		{
 			this.server = server;
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(Application.persistentDataPath, true);
 		}
 
 		[Fact]
