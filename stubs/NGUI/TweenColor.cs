@@ -31,8 +31,10 @@ public class TweenColor : UITweener
 		TweenColor comp = Begin<TweenColor>(go, duration);
 		comp.from = comp.value;
 		comp.to = color;
-		if(duration <= 0f)
-			comp.value = color;
+		if(duration <= 0f) {
+			comp.Sample(1f, true);
+			comp.enabled = false;
+		}
 		return comp;
 	}
 }

@@ -1,12 +1,10 @@
-// Stand-in for NGUI's TweenRotation: tweens the local rotation.
+// Stand-in for NGUI's TweenRotation: tweens the local rotation between two sets of Euler angles.
 using UnityEngine;
 
 public class TweenRotation : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
-	Quaternion fromRotation = Quaternion.identity;
-	Quaternion toRotation = Quaternion.identity;
 
 	public Quaternion value
 	{
@@ -16,18 +14,18 @@ public class TweenRotation : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = Quaternion.Slerp(fromRotation, toRotation, factor);
+		value = Quaternion.Euler(new Vector3(Mathf.Lerp(from.x, to.x, factor), Mathf.Lerp(from.y, to.y, factor), Mathf.Lerp(from.z, to.z, factor)));
 	}
 
 	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
 	{
 		TweenRotation comp = Begin<TweenRotation>(go, duration);
-		comp.fromRotation = comp.value;
-		comp.toRotation = rot;
-		comp.from = comp.fromRotation.eulerAngles;
+		comp.from = comp.value.eulerAngles;
 		comp.to = rot.eulerAngles;
-		if(duration <= 0f)
-			comp.value = rot;
+		if(duration <= 0f) {
+			comp.Sample(1f, true);
+			comp.enabled = false;
+		}
 		return comp;
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIButtonColor: a button's state (normal, hover, pressed, disabled).
+// Stand-in for NGUI's UIButtonColor: a button's state (normal, hover, pressed, disabled); enabled while the component is.
 using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
@@ -13,10 +13,10 @@ public class UIButtonColor : MonoBehaviour
 
 	public State state = State.Normal;
 
-	public bool isEnabled
+	public virtual bool isEnabled
 	{
-		get { return enabled && state != State.Disabled; }
-		set { SetState(value ? State.Normal : State.Disabled, true); }
+		get { return enabled; }
+		set { enabled = value; }
 	}
 
 	public void SetState(State state, bool immediate)

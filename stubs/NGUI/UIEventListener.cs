@@ -9,6 +9,18 @@ public class UIEventListener : MonoBehaviour
 	public VoidDelegate onClick;
 	public BoolDelegate onPress;
 
+	void OnClick()
+	{
+		if(onClick != null)
+			onClick(gameObject);
+	}
+
+	void OnPress(bool isPressed)
+	{
+		if(onPress != null)
+			onPress(gameObject, isPressed);
+	}
+
 	public static UIEventListener Get(GameObject go)
 	{
 		UIEventListener listener = go.GetComponent<UIEventListener>();

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIPopupList: a drop-down list with items and a selected value.
+// Stand-in for NGUI's UIPopupList: a drop-down list; choosing a new value runs onChange with UIPopupList.current set.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,6 +13,17 @@ public class UIPopupList : MonoBehaviour
 	public string value
 	{
 		get { return selection; }
-		set { selection = value; }
+		set
+		{
+			if(selection == value)
+				return;
+			selection = value;
+			if(value == null)
+				return;
+			UIPopupList before = current;
+			current = this;
+			EventDelegate.Execute(onChange);
+			current = before;
+		}
 	}
 }

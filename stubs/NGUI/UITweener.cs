@@ -1,5 +1,7 @@
-// Stand-in for NGUI's UITweener: the base of the tweens. Runs on the engine stand-in's simulated time with its
-// method (easing) and style; when a Once tween ends it calls callWhenFinished on eventReceiver and the onFinished delegates.
+// Stand-in for NGUI's UITweener: the base of the tweens. Runs on the engine stand-in's simulated time after its delay,
+// eased by its method and animation curve, in its style (Once, Loop, PingPong); Play runs it forward or back from where
+// it is. A Once tween that reaches its end samples it, disables itself, then runs the onFinished delegates (with
+// UITweener.current set) and sends callWhenFinished to eventReceiver.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -36,17 +38,7 @@ public abstract class UITweener : MonoBehaviour
 	bool started;
 	float startTime;
 	float factor;
-	float amountPerDelta = 1f;
-
-	public float tweenFactor
-	{
-		get { return factor; }
-	}
-
-	protected virtual void Start()
-	{
-		Update();
-	}
+	float direction = 1f;
 
 	void Update()
 	{
@@ -56,41 +48,36 @@ public abstract class UITweener : MonoBehaviour
 		}
 		if(Time.time < startTime)
 			return;
-		float delta = duration > 0f ? Time.deltaTime / duration : 1000f;
-		factor += amountPerDelta * delta;
+		factor += direction * (duration > 0f ? Time.deltaTime / duration : 1000f);
 		if(style == Style.Loop) {
 			if(factor > 1f)
 				factor -= Mathf.Floor(factor);
 		}
 		else if(style == Style.PingPong) {
 			if(factor > 1f) {
-				factor = 1f - (factor - 1f);
-				amountPerDelta = -amountPerDelta;
+				factor = 1f - (factor - Mathf.Floor(factor));
+				direction = -direction;
 			}
 			else if(factor < 0f) {
 				factor = -factor;
-				amountPerDelta = -amountPerDelta;
+				factor -= Mathf.Floor(factor);
+				direction = -direction;
 			}
 		}
-		if(style == Style.Once && (duration == 0f || factor > 1f || factor < 0f)) {
+		if(style == Style.Once && (duration == 0f || factor >= 1f && direction > 0f || factor <= 0f && direction < 0f)) {
 			factor = Mathf.Clamp01(factor);
 			Sample(factor, true);
 			enabled = false;
-			Finish();
+			UITweener before = current;
+			current = this;
+			EventDelegate.Execute(onFinished);
+			if(eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+				eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
+			current = before;
 		}
 		else {
 			Sample(factor, false);
 		}
-	}
-
-	void Finish()
-	{
-		UITweener before = current;
-		current = this;
-		EventDelegate.Execute(onFinished);
-		if(eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-			eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
-		current = before;
 	}
 
 	public void Sample(float factor, bool isFinished)
@@ -113,16 +100,13 @@ public abstract class UITweener : MonoBehaviour
 			val = 1f - Bounce(1f - val);
 			break;
 		}
-		if(animationCurve != null && method == Method.Linear && animationCurve.keys != null && animationCurve.keys.Length > 0)
-			val = animationCurve.Evaluate(val);
-		OnUpdate(val, isFinished);
+		OnUpdate(animationCurve != null ? animationCurve.Evaluate(val) : val, isFinished);
 	}
 
 	static float Bounce(float val)
 	{
-		if(val < 0.363636f) {
+		if(val < 0.363636f)
 			return 7.5685f * val * val;
-		}
 		if(val < 0.727272f) {
 			val -= 0.545454f;
 			return 7.5625f * val * val + 0.75f;
@@ -139,12 +123,7 @@ public abstract class UITweener : MonoBehaviour
 
 	public void Play(bool forward)
 	{
-		amountPerDelta = Mathf.Abs(amountPerDelta) * (forward ? 1f : -1f);
-		if(!forward && factor <= 0f)
-			factor = 1f;
-		if(forward && factor >= 1f)
-			factor = 0f;
-		started = false;
+		direction = forward ? 1f : -1f;
 		enabled = true;
 	}
 
@@ -153,18 +132,14 @@ public abstract class UITweener : MonoBehaviour
 		Play(true);
 	}
 
-	public void PlayReverse()
-	{
-		Play(false);
-	}
-
 	public void ResetToBeginning()
 	{
 		started = false;
-		factor = amountPerDelta < 0f ? 1f : 0f;
+		factor = direction < 0f ? 1f : 0f;
 		Sample(factor, false);
 	}
 
+	/// <summary>The tween of that type on the object (added if missing), set to run once from the start over duration.</summary>
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
 		T comp = go.GetComponent<T>();
@@ -173,19 +148,12 @@ public abstract class UITweener : MonoBehaviour
 		comp.started = false;
 		comp.duration = duration;
 		comp.factor = 0f;
-		comp.amountPerDelta = 1f;
+		comp.direction = 1f;
 		comp.style = Style.Once;
-		comp.method = Method.Linear;
-		comp.delay = 0f;
 		comp.animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
 		comp.eventReceiver = null;
 		comp.callWhenFinished = null;
-		comp.onFinished.Clear();
 		comp.enabled = true;
-		if(duration <= 0f) {
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
 		return comp;
 	}
 }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's AudioSource: plays nothing aloud, knows its clip and whether it plays.
+// Stand-in for Unity's AudioSource: plays nothing aloud, knows its clip and whether it plays; with playOnAwake (as in
+// Unity, the default) it plays its clip when its object becomes active, and it stops when the object goes inactive.
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
@@ -7,6 +8,7 @@ namespace UnityEngine
 		public float volume = 1f;
 		public bool loop;
 		public bool mute;
+		public bool playOnAwake = true;
 		public AudioRolloffMode rolloffMode;
 		float startTime = -1f;
 

@@ -178,6 +178,9 @@ namespace UnityEngine
 
 		static void Activate(Component c)
 		{
+			AudioSource audio = c as AudioSource;
+			if(audio != null && audio.enabled && audio.playOnAwake && audio.clip != null)
+				audio.Play();
 			MonoBehaviour b = c as MonoBehaviour;
 			if(b == null || b.destroyed)
 				return;
@@ -194,6 +197,8 @@ namespace UnityEngine
 
 		static void Deactivate(Component c)
 		{
+			if(c is AudioSource)
+				((AudioSource)c).Stop();
 			MonoBehaviour b = c as MonoBehaviour;
 			if(b == null)
 				return;

@@ -9,7 +9,8 @@
 // Values: "text"; a number, true or false; an enum member's name; null; (x, y, z) for a Vector3 or Vector2,
 // (r, g, b, a) for a Color; @Root/Path for an object of this prefab (the GameObject, its Transform, or its component
 // of the field's type); res:Path for Resources.Load(Path) (the asset, or its component of the field's type);
-// [v1, v2, ...] for an array or a List.
+// [v1, v2, ...] for an array or a List; {field = value, ...} for a new object of a plain (serializable) class;
+// "name" for a field of an asset type (AudioClip, Font, ...) gives a blank asset of that type with that name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -125,19 +126,24 @@ namespace UnityEngine
 			Component component = componentType == null ? null : go.GetComponent(componentType);
 			if(component == null)
 				throw new FormatException(path + ".prefab: no component " + componentName + " on " + go.name);
-			for(Type t = component.GetType(); t != null; t = t.BaseType) {
+			SetMember(root, component, member, value, path);
+		}
+
+		static void SetMember(GameObject root, object target, string member, string value, string path)
+		{
+			for(Type t = target.GetType(); t != null; t = t.BaseType) {
 				FieldInfo field = t.GetField(member, AnyInstance | BindingFlags.DeclaredOnly);
 				if(field != null) {
-					field.SetValue(component, Parse(root, value, field.FieldType, path));
+					field.SetValue(target, Parse(root, value, field.FieldType, path));
 					return;
 				}
 				PropertyInfo property = t.GetProperty(member, AnyInstance | BindingFlags.DeclaredOnly);
 				if(property != null && property.CanWrite) {
-					property.SetValue(component, Parse(root, value, property.PropertyType, path));
+					property.SetValue(target, Parse(root, value, property.PropertyType, path));
 					return;
 				}
 			}
-			throw new FormatException(path + ".prefab: no member " + member + " on " + componentName);
+			throw new FormatException(path + ".prefab: no member " + member + " on " + target.GetType().Name);
 		}
 
 		static object Parse(GameObject root, string value, Type type, string path)
@@ -165,8 +171,22 @@ namespace UnityEngine
 					throw new FormatException(path + ".prefab: no resource " + value);
 				return asset is GameObject ? Pick((GameObject)asset, type) : asset;
 			}
-			if(value.StartsWith("\""))
-				return value.Substring(1, value.Length - 2);
+			if(value.StartsWith("{")) {
+				object obj = Activator.CreateInstance(type, true);
+				foreach(string item in SplitList(value.Substring(1, value.Length - 2))) {
+					int eq = item.IndexOf('=');
+					SetMember(root, obj, item.Substring(0, eq).Trim(), item.Substring(eq + 1).Trim(), path);
+				}
+				return obj;
+			}
+			if(value.StartsWith("\"")) {
+				string text = value.Substring(1, value.Length - 2);
+				if(!typeof(Object).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
+					return text;
+				Object asset = (Object)Activator.CreateInstance(type, true);
+				asset.name = text;
+				return asset;
+			}
 			if(value.StartsWith("(")) {
 				float[] f = Array.ConvertAll(value.Trim('(', ')').Split(','), s => float.Parse(s.Trim(), CultureInfo.InvariantCulture));
 				if(type == typeof(Color))
@@ -186,7 +206,10 @@ namespace UnityEngine
 				return go;
 			if(type == typeof(Transform))
 				return go.transform;
-			return go.GetComponent(type);
+			Component component = go.GetComponent(type);
+			if(component == null)
+				throw new FormatException("no " + type.Name + " on " + go.name);
+			return component;
 		}
 
 		static List<string> SplitList(string text)
@@ -199,9 +222,9 @@ namespace UnityEngine
 				char c = text[i];
 				if(c == '"')
 					quoted = !quoted;
-				else if(!quoted && (c == '(' || c == '['))
+				else if(!quoted && (c == '(' || c == '[' || c == '{'))
 					depth++;
-				else if(!quoted && (c == ')' || c == ']'))
+				else if(!quoted && (c == ')' || c == ']' || c == '}'))
 					depth--;
 				else if(!quoted && depth == 0 && c == ',') {
 					items.Add(text.Substring(start, i - start).Trim());

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// J04 loading overlay, J05 popup windows, J06 music and mute; tweens and placeholder prefabs under them.
+	public class UiTests
+	{
+		[Fact]
+		public void J04_LoadGoesThroughTheLoadingOverlay()
+		{
+			SceneHelpers_C.NewRun();
+			SceneHelpers_C.AddSoundManager();
+			UISprite image = null;
+			float alphaShown = 0f;
+			int ends = 0;
+			Application.sceneLoader = name => {
+				if(name == "Loading") {
+					GameObject overlay = new GameObject("Loading");
+					image = new GameObject("Image").AddComponent<UISprite>();
+					image.transform.parent = overlay.transform;
+					overlay.AddComponent<Loading>().uiImage = image.gameObject;
+				}
+				else {
+					alphaShown = image.alpha;
+					Loading.FindObject().onDisappearEnd += () => ends++;
+				}
+			};
+
+			Loading.Load("WorldMap");
+
+			Assert.True(Engine.RunUntil(() => Loading.FindObject() == null && ends > 0, 10f));
+			Engine.Run(1f);
+			Assert.Equal(new[] { "Loading", "WorldMap" }, Application.loadedLevels);
+			Assert.Equal(1f, alphaShown);
+			Assert.Equal(0f, image.alpha);
+			Assert.Equal(Vector3.one, image.transform.localScale);
+			Assert.Equal(1, ends);
+		}
+
+		[Fact]
+		public void J05_WindowOpensUnderThePanelWithTheCoverAndItsCloseButtonHidesBoth()
+		{
+			SceneHelpers_C.NewRun();
+			SceneHelpers_C.AddSoundManager();
+			WindowList list = SceneHelpers_C.AddWindowList();
+			Engine.StartPending();
+
+			WindowUi window = list.Show("Quit");
+
+			Assert.IsType<WindowUi_Quit>(window);
+			Assert.True(Engine.RunUntil(() => !list.isAnimating, 5f));
+			Assert.True(window.gameObject.activeInHierarchy);
+			Assert.Same(list.parentPanel.transform, window.transform.parent);
+			Assert.True(list.backGroundCover.activeSelf);
+
+			UICamera.Click(window.transform.Find("Close").gameObject);
+			Assert.True(Engine.RunUntil(() => !list.isAnimating, 5f));
+			Assert.False(window.gameObject.activeSelf);
+			Assert.False(list.backGroundCover.activeSelf);
+			Assert.False(list.isShowing);
+
+			Assert.Null(list.Show("NoSuchWindow"));
+			Assert.Contains("Error: fail to find window prefab: NoSuchWindow", Debug.log);
+		}
+
+		[Fact]
+		public void TweenFinishCallbackFiresOnceAtItsDuration()
+		{
+			SceneHelpers_C.NewRun();
+			GameObject go = new GameObject("Widget");
+			UIWidget widget = go.AddComponent<UIWidget>();
+			TweenAlpha tween = TweenAlpha.Begin(go, 1f, 0f);
+			int finished = 0;
+			EventDelegate.Add(tween.onFinished, () => {
+				Assert.Same(tween, UITweener.current);
+				finished++;
+			});
+
+			Engine.Run(1f - Engine.frameTime);
+			Assert.Equal(0, finished);
+			Assert.True(widget.alpha > 0f);
+			Engine.Run(Engine.frameTime);
+			Assert.Equal(1, finished);
+			Assert.Equal(0f, widget.alpha);
+			Engine.Run(2f);
+			Assert.Equal(1, finished);
+			Assert.False(tween.enabled);
+		}
+
+		[Fact]
+		public void InstantiatedPrefabHasItsOwnWidgets()
+		{
+			SceneHelpers_C.NewRun();
+			GameObject prefab = (GameObject)Resources.Load("WorldMap/PopupWindow/Items/DailyRewardItem");
+
+			WindowUi_DailyRewardItem a = ((GameObject)Object.Instantiate(prefab)).GetComponent<WindowUi_DailyRewardItem>();
+			WindowUi_DailyRewardItem b = ((GameObject)Object.Instantiate(prefab)).GetComponent<WindowUi_DailyRewardItem>();
+			a.SetInfo(1, "icon_gold", 100);
+			b.SetInfo(2, "icon_heart", 1);
+
+			Assert.Equal("1", a.dayUi.text);
+			Assert.Equal("2", b.dayUi.text);
+			Assert.Same(a.transform, a.dayUi.transform.parent);
+			Assert.Equal("", prefab.GetComponent<WindowUi_DailyRewardItem>().dayUi.text);
+		}
+	}
+}
