@@ -225,7 +225,7 @@ namespace UnityEngine
 				return;
 			if(!go.activeInHierarchy)
 				StopCoroutinesUnder(go);
-			ApplyActivation(go.transform, go.activeInHierarchy);
+			ApplyActivation(go.transform, go.activeInHierarchy, true);
 		}
 
 		internal static void OnParentChanged(GameObject go, bool wasActive)
@@ -233,9 +233,10 @@ namespace UnityEngine
 			OnActiveChanged(go, wasActive);
 		}
 
-		static void ApplyActivation(Transform t, bool active)
+		// The object switched itself is always applied; below it, children that are off themselves do not change.
+		static void ApplyActivation(Transform t, bool active, bool switched = false)
 		{
-			if(!t.gameObject.activeSelf)
+			if(!switched && !t.gameObject.activeSelf)
 				return;
 			foreach(Component c in new List<Component>(t.gameObject.components)) {
 				if(active)

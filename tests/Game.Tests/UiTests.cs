@@ -66,6 +66,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J06_MusicPlaysFromItsPrefabAndMuteLastsIntoTheNextRun()
+		{
+			string data = SceneHelpers_C.NewRun();
+			SoundManager sound = SceneHelpers_C.AddSoundManager();
+
+			sound.BgmPlay("bgm_level_flight");
+			Engine.Run(1.5f);
+			AudioSource music = sound._BGM.GetComponent<AudioSource>();
+			Assert.Equal("bgm_level_flight", music.clip.name);
+			Assert.Same(sound.transform, music.transform.parent);
+			Assert.True(music.isPlaying);
+			Assert.Equal(1f, music.volume);
+
+			sound.MuteSet_BGM();
+			Assert.False(music.isPlaying);
+
+			Engine.Reset();
+			Application.persistentDataPath = data;
+			sound = SceneHelpers_C.AddSoundManager();
+			Assert.True(sound.MUTE_BGM);
+			sound.BgmPlay("bgm_level_flight");
+			Engine.Run(1.5f);
+			Assert.False(sound._BGM.GetComponent<AudioSource>().isPlaying);
+		}
+
+		[Fact]
 		public void TweenFinishCallbackFiresOnceAtItsDuration()
 		{
 			SceneHelpers_C.NewRun();
