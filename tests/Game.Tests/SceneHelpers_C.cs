@@ -21,7 +21,7 @@ namespace Game.Tests
 		// The game's data singletons, started in the order of Unity's script execution order (GameData first).
 		public static void StartData()
 		{
-			foreach(Type type in new[] { typeof(GameData), typeof(TestData), typeof(MySystemInfo), typeof(StringTable), typeof(MyPlayerInfo), typeof(LevelFileList) })
+			foreach(Type type in new[] { typeof(GameData), typeof(TestData), typeof(MySystemInfo), typeof(StringTable), typeof(MyPlayerInfo), typeof(LevelFileList), typeof(GameServer) })
 				new GameObject(type.Name).AddComponent(type);
 			Engine.StartPending();
 		}

@@ -91,6 +91,47 @@ namespace Game.Tests
 			Assert.False(sound._BGM.GetComponent<AudioSource>().isPlaying);
 		}
 
+		// The names that the code opens (the last three have no opener in the code), each set up as its opener does.
+		[Theory]
+		[InlineData("BuyFullVersionWindow"), InlineData("RequestFacebookLogin"), InlineData("Quit"), InlineData("DailyRewardWindow")]
+		[InlineData("LevelInfoWindow"), InlineData("HighScoreWindow"), InlineData("NoMoreLevels"), InlineData("NoMoreLivesWindow")]
+		[InlineData("UnlockLevelWindow"), InlineData("UnlockLevelUnlockNowWindow"), InlineData("UnlockLevelDelayTimeWindow")]
+		[InlineData("LevelSuccessWindow"), InlineData("LevelFailedWindow"), InlineData("RecordWindow"), InlineData("ShopWindow")]
+		[InlineData("OptionWindow"), InlineData("OptionWindow_Language"), InlineData("OptionWindow_ResetProgress")]
+		[InlineData("OptionWindow_Notifications"), InlineData("OptionWindow_SNSLogout"), InlineData("OptionWindow_Credit")]
+		[InlineData("OptionWindow_Extra"), InlineData("MyPlayerInfoWindow"), InlineData("FriendMessageWindow"), InlineData("FriendListWindow")]
+		public void EveryWindowOpensFromItsPlaceholder(string name)
+		{
+			SceneHelpers_C.NewRun();
+			SceneHelpers_C.StartData();
+			SceneHelpers_C.AddSoundManager();
+			WindowList list = SceneHelpers_C.AddWindowList();
+			Engine.StartPending();
+
+			WindowUi window = list.Show(name);
+			Level.Info level = new Level.Info(4, 1, true);
+			if(window is WindowUi_LevelInfo)
+				((WindowUi_LevelInfo)window).SetLevel(new Level.Info(1), null, false);
+			else if(window is WindowUi_HighScore)
+				((WindowUi_HighScore)window).SetLevel(new Level.Info(1));
+			else if(window is WindowUi_LevelSuccess)
+				((WindowUi_LevelSuccess)window).SetLevel(new Level.Info(1));
+			else if(window is WindowUi_LevelFailed)
+				((WindowUi_LevelFailed)window).SetLevel(new Level.Info(1));
+			else if(window is WindowUi_UnlockLevel)
+				((WindowUi_UnlockLevel)window).SetLevel(level);
+			else if(window is WindowUi_UnlockLevelUnlockNow)
+				((WindowUi_UnlockLevelUnlockNow)window).SetInfo(level, 5);
+			else if(window is WindowUi_UnlockLevelDelayTime)
+				((WindowUi_UnlockLevelDelayTime)window).SetLastBreakTime(System.DateTime.Now.Ticks);
+			else if(window is WindowUi_Shop)
+				((WindowUi_Shop)window).Init(ShopItemData.ItemType.Heart);
+
+			Assert.True(Engine.RunUntil(() => !list.isAnimating, 5f));
+			Assert.True(window.gameObject.activeInHierarchy);
+			Assert.DoesNotContain(Debug.log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+		}
+
 		[Fact]
 		public void TweenFinishCallbackFiresOnceAtItsDuration()
 		{
