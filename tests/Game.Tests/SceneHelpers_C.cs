@@ -1,32 +1,18 @@
-using System;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 
 namespace Game.Tests
 {
-	// Objects of the scenes (Preload, Login, WorldMap) that the code reaches, built blank as those scenes would hold them.
+	// Objects of the Preload, Login and WorldMap scenes that the code reaches, built blank as those scenes would hold them.
 	public static class SceneHelpers_C
 	{
-		// A new run of the program on a fresh data folder.
-		public static string NewRun()
-		{
-			Engine.Reset();
-			string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			Application.persistentDataPath = dir;
-			return dir;
-		}
-
-		// The game's data singletons, started in the order of Unity's script execution order (GameData first).
+		// The boot's data singletons, started in Unity's script execution order (GameData first).
 		public static void StartData()
 		{
-			foreach(Type type in new[] { typeof(GameData), typeof(TestData), typeof(MySystemInfo), typeof(StringTable), typeof(MyPlayerInfo), typeof(LevelFileList), typeof(GameServer) })
-				new GameObject(type.Name).AddComponent(type);
-			Engine.StartPending();
+			SceneHelpers_B.StartFirst(typeof(GameData), typeof(TestData), typeof(MySystemInfo), typeof(StringTable),
+				typeof(MyPlayerInfo), typeof(LevelFileList), typeof(GameServer));
 		}
 
-		// The SoundManager of the Preload scene, with its blank pooled sound and its (clipless) effect setups.
+		// The SoundManager of the Preload scene, with its blank pooled sound.
 		public static SoundManager AddSoundManager()
 		{
 			GameObject template;
@@ -39,10 +25,6 @@ namespace Game.Tests
 			go.SetActive(false);
 			SoundManager manager = go.AddComponent<SoundManager>();
 			manager._Sound_obj = template.GetComponent<Sound>();
-			foreach(FieldInfo f in typeof(SoundManager).GetFields()) {
-				if(f.FieldType == typeof(SoundManager.ClipSetup) && f.GetValue(manager) == null)
-					f.SetValue(manager, new SoundManager.ClipSetup());
-			}
 			go.SetActive(true);
 			return manager;
 		}

@@ -1,16 +1,24 @@
-using System.Collections.Generic;
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
 	// J04 loading overlay, J05 popup windows, J06 music and mute; tweens and placeholder prefabs under them.
-	public class UiTests
+	public class UiTests : IDisposable
 	{
+		readonly string data = SceneHelpers_B.NewDataFolder();
+
+		public void Dispose()
+		{
+			Directory.Delete(data, true);
+		}
+
 		[Fact]
 		public void J04_LoadGoesThroughTheLoadingOverlay()
 		{
-			SceneHelpers_C.NewRun();
+			SceneHelpers_B.NewRun(data);
 			SceneHelpers_C.AddSoundManager();
 			UISprite image = null;
 			float alphaShown = 0f;
@@ -42,7 +50,7 @@ namespace Game.Tests
 		[Fact]
 		public void J05_WindowOpensUnderThePanelWithTheCoverAndItsCloseButtonHidesBoth()
 		{
-			SceneHelpers_C.NewRun();
+			SceneHelpers_B.NewRun(data);
 			SceneHelpers_C.AddSoundManager();
 			WindowList list = SceneHelpers_C.AddWindowList();
 			Engine.StartPending();
@@ -68,7 +76,7 @@ namespace Game.Tests
 		[Fact]
 		public void J06_MusicPlaysFromItsPrefabAndMuteLastsIntoTheNextRun()
 		{
-			string data = SceneHelpers_C.NewRun();
+			SceneHelpers_B.NewRun(data);
 			SoundManager sound = SceneHelpers_C.AddSoundManager();
 
 			sound.BgmPlay("bgm_level_flight");
@@ -82,8 +90,7 @@ namespace Game.Tests
 			sound.MuteSet_BGM();
 			Assert.False(music.isPlaying);
 
-			Engine.Reset();
-			Application.persistentDataPath = data;
+			SceneHelpers_B.NewRun(data);
 			sound = SceneHelpers_C.AddSoundManager();
 			Assert.True(sound.MUTE_BGM);
 			sound.BgmPlay("bgm_level_flight");
@@ -102,7 +109,7 @@ namespace Game.Tests
 		[InlineData("OptionWindow_Extra"), InlineData("MyPlayerInfoWindow"), InlineData("FriendMessageWindow"), InlineData("FriendListWindow")]
 		public void EveryWindowOpensFromItsPlaceholder(string name)
 		{
-			SceneHelpers_C.NewRun();
+			SceneHelpers_B.NewRun(data);
 			SceneHelpers_C.StartData();
 			SceneHelpers_C.AddSoundManager();
 			WindowList list = SceneHelpers_C.AddWindowList();
@@ -123,7 +130,7 @@ namespace Game.Tests
 			else if(window is WindowUi_UnlockLevelUnlockNow)
 				((WindowUi_UnlockLevelUnlockNow)window).SetInfo(level, 5);
 			else if(window is WindowUi_UnlockLevelDelayTime)
-				((WindowUi_UnlockLevelDelayTime)window).SetLastBreakTime(System.DateTime.Now.Ticks);
+				((WindowUi_UnlockLevelDelayTime)window).SetLastBreakTime(DateTime.Now.Ticks);
 			else if(window is WindowUi_Shop)
 				((WindowUi_Shop)window).Init(ShopItemData.ItemType.Heart);
 
@@ -135,7 +142,7 @@ namespace Game.Tests
 		[Fact]
 		public void TweenFinishCallbackFiresOnceAtItsDuration()
 		{
-			SceneHelpers_C.NewRun();
+			SceneHelpers_B.NewRun(data);
 			GameObject go = new GameObject("Widget");
 			UIWidget widget = go.AddComponent<UIWidget>();
 			TweenAlpha tween = TweenAlpha.Begin(go, 1f, 0f);
@@ -159,11 +166,11 @@ namespace Game.Tests
 		[Fact]
 		public void InstantiatedPrefabHasItsOwnWidgets()
 		{
-			SceneHelpers_C.NewRun();
+			SceneHelpers_B.NewRun(data);
 			GameObject prefab = (GameObject)Resources.Load("WorldMap/PopupWindow/Items/DailyRewardItem");
 
-			WindowUi_DailyRewardItem a = ((GameObject)Object.Instantiate(prefab)).GetComponent<WindowUi_DailyRewardItem>();
-			WindowUi_DailyRewardItem b = ((GameObject)Object.Instantiate(prefab)).GetComponent<WindowUi_DailyRewardItem>();
+			WindowUi_DailyRewardItem a = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<WindowUi_DailyRewardItem>();
+			WindowUi_DailyRewardItem b = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<WindowUi_DailyRewardItem>();
 			a.SetInfo(1, "icon_gold", 100);
 			b.SetInfo(2, "icon_heart", 1);
 
