@@ -88,8 +88,8 @@ namespace Game.Tests
 		}
 	}
 
-	// What the scene gives the game's server code: the settings and profile, the GameServer singleton (which adds
-	// its checkers), and the busy overlay; the player signed in.
+	// What the scene gives the game's server code: the settings and profile, the sound manager, the window list, the
+	// busy overlay and the toast; then the GameServer singleton (which adds its checkers) once the player signed in.
 	static class SceneHelpers_E
 	{
 		public static void NewRun(ServerStandIn server)
@@ -105,10 +105,16 @@ namespace Game.Tests
 			MonoSingleton<GameData>.Instance.gameServerSetting.gameServerUrl = server.url;
 			MonoSingleton<GameData>.Instance.gameServerSetting.realReceiptCheckUrl = server.url;
 
+			SceneHelpers_C.AddSoundManager();
+			SceneHelpers_C.AddWindowList();
 			GameObject working = new GameObject("WorkingUi");
 			GameObject waiting = new GameObject("WaitingUi");
 			waiting.transform.parent = working.transform;
 			working.AddComponent<WorkingUi>().waitingUi = waiting.AddComponent<WaitingUi>();
+			GameObject inform = new GameObject("InformMessage");
+			inform.AddComponent<InformMessage>().messageUi = new GameObject("Message").AddComponent<UILabel>();
+			inform.GetComponent<InformMessage>().messageUi.transform.parent = inform.transform;
+			Engine.StartPending();
 		}
 
 		public static void StartFirst(params Type[] types)
@@ -123,6 +129,11 @@ namespace Game.Tests
 			MonoSingleton<MyPlayerInfo>.Instance.SetLoginInfo(id, name);
 			StartFirst(typeof(GameServer));
 			Engine.StartPending();
+		}
+
+		public static bool NoErrors()
+		{
+			return !UnityEngine.Debug.log.Any(line => line.StartsWith("Error") || line.StartsWith("Exception"));
 		}
 
 		public static bool Sync()

@@ -47,6 +47,34 @@ namespace Game.Tests
 			string key = server.SignIn("j28-reader", "Bob");
 			string board = MiniJSON.jsonEncode(server.Post("action", "level_scores_world", "id", "j28-reader", "key", key, "code", "100", "friend", "0"));
 			Assert.Contains("[\"j28\",\"Ann\",\"700\"]", board);
+			Assert.True(NoErrors());
+		}
+
+		[Fact]
+		public void AHeartRequestOnTheServerShowsAsOneMessageAndAcceptingAddsAHeart()
+		{
+			NewRun(server);
+			string key = server.SignIn("j26-friend", "Bob");
+			server.Post("action", "send_request", "id", "j26-friend", "key", key, "data", "[\"0\",[[\"j26\",\"heart-1\",\"1\"]]]");
+			SignedIn("j26", "Ann");
+			Assert.True(Sync());
+			WindowList list = MonoSingleton<WindowList>.Instance;
+			MyPlayerInfo me = MonoSingleton<MyPlayerInfo>.Instance;
+			int hearts = me.heartCount;
+
+			WindowUi inbox = list.Show("FriendMessageWindow");
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+			WindowUi_FriendMessageItem[] rows = inbox.GetComponentsInChildren<WindowUi_FriendMessageItem>();
+			Assert.Single(rows);
+			Assert.Contains("Bob", rows[0].descUi.text);
+			UICamera.Click(rows[0].gameObject);
+			UICamera.Click(inbox.transform.Find("Accept").gameObject);
+
+			Assert.True(Engine.RunUntil(() => me.heartCount == hearts + 1, 5f));
+			Assert.Equal("complete_request", server.Received("j26", 5)[4]);
+			Assert.Empty(server.Post("action", "request_list", "id", "j26", "key", MonoSingleton<GameServer>.Instance.gameServerDataChecker.userKey));
+			Assert.False(rows[0].gameObject.activeSelf);
+			Assert.True(NoErrors());
 		}
 
 		[Fact]
