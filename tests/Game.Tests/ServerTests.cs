@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -74,6 +75,37 @@ namespace Game.Tests
 			Assert.Equal("complete_request", server.Received("j26", 5)[4]);
 			Assert.Empty(server.Post("action", "request_list", "id", "j26", "key", MonoSingleton<GameServer>.Instance.gameServerDataChecker.userKey));
 			Assert.False(rows[0].gameObject.activeSelf);
+			Assert.True(NoErrors());
+		}
+
+		[Fact]
+		public void ACashPurchaseIsGrantedOnlyWhenPaidAndItsReceiptIsCheckedOnTheServer()
+		{
+			NewRun(server);
+			SignedIn("j23", "Ann");
+			Assert.True(Sync());
+			StartFirst(typeof(Billing));
+			WindowList list = MonoSingleton<WindowList>.Instance;
+			MyPlayerInfo me = MonoSingleton<MyPlayerInfo>.Instance;
+			UILabel toast = MonoSingleton<InformMessage>.Instance.messageUi;
+			int diamonds = me.diamond;
+			WindowUi_Shop shop = (WindowUi_Shop)list.Show("ShopWindow");
+			shop.Init(ShopItemData.ItemType.Diamond);
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+			WindowUi_ShopItem row = shop.GetComponentsInChildren<WindowUi_ShopItem>()[0];
+			GameObject buy = shop.transform.Find("Buy").gameObject;
+			Assert.Equal("com.puzzlebreaker.diamond010", row.itemInfo.productId);
+
+			UICamera.Click(row.gameObject);
+			UICamera.Click(buy);
+			Assert.True(Engine.RunUntil(() => toast.text == MonoSingleton<StringTable>.Instance.Get("popup_shop_alert_buyfail"), 5f));
+			Assert.Equal(diamonds, me.diamond);
+
+			Unibiller.PayNextPurchase();
+			UICamera.Click(buy);
+			Assert.True(Engine.RunUntil(() => toast.text == MonoSingleton<StringTable>.Instance.Get("popup_shop_alert_buyok"), 5f));
+			Assert.Equal(diamonds + 10, me.diamond);
+			Assert.Equal(new[] { "purchase", "save_u" }, server.Received("j23", 6).Skip(4));
 			Assert.True(NoErrors());
 		}
 
