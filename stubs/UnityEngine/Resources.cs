@@ -12,7 +12,8 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static readonly string defaultRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static string root = defaultRoot;
 
 		/// <summary>Settings files whose class is not named after the file.</summary>
 		public static readonly Dictionary<string, string> scriptableTypes = new Dictionary<string, string> {
@@ -25,10 +26,11 @@ namespace UnityEngine
 		public static Object Load(string path)
 		{
 			Object asset;
-			if(cache.TryGetValue(path, out asset))
+			string key = Path.Combine(root, path);
+			if(cache.TryGetValue(key, out asset))
 				return asset;
 			asset = LoadFile(path);
-			cache[path] = asset;
+			cache[key] = asset;
 			return asset;
 		}
 
