@@ -1,53 +1,83 @@
-using System;
 using UnityEngine;
 using static Game.Tests.SceneHelpers_B;
 
 namespace Game.Tests
 {
-	// What the Login, Intro and WorldMap scenes hold, as blank placeholders.
+	// What the Login, Loading and WorldMap scenes hold, as blank placeholders.
 	static class SceneHelpers_G
 	{
+		public static WindowList List
+		{
+			get { return MonoSingleton<WindowList>.Instance; }
+		}
+
 		public static T Make<T>(string name, Component parent = null) where T : Component
 		{
-			GameObject go = new GameObject(name);
-			if(parent != null)
-				go.transform.parent = parent.transform;
-			return go.AddComponent<T>();
+			return Child(name, parent).AddComponent<T>();
 		}
 
 		public static GameObject Child(string name, Component parent)
 		{
 			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
+			if(parent != null)
+				go.transform.parent = parent.transform;
 			return go;
 		}
 
-		// A new run with the game's singletons started (script execution order) and the sound manager.
+		// A new run: the game's singletons started in Unity's script execution order, the sound manager, the window
+		// list, the toast; a requested Loading or WorldMap scene gets its objects.
 		public static MyPlayerInfo StartGame(string dir)
 		{
 			NewRun(dir);
-			StartFirst(typeof(GameData), typeof(MySystemInfo), typeof(StringTable), typeof(TestData), typeof(MyPlayerInfo),
-				typeof(LevelFileList), typeof(ChapterFileList), typeof(GameServer), typeof(ClickBlocker));
-			GameObject template;
-			using(Engine.AssetScope()) {
-				template = new GameObject("Sound");
-				template.AddComponent<AudioSource>();
-				template.AddComponent<Sound>();
-			}
-			GameObject sound = new GameObject("SoundManager");
-			sound.SetActive(false);
-			sound.AddComponent<SoundManager>()._Sound_obj = template.GetComponent<Sound>();
-			sound.SetActive(true);
-			BuildWindowList();
+			SceneHelpers_C.StartData();
+			StartFirst(typeof(ChapterFileList), typeof(ClickBlocker));
+			SceneHelpers_C.AddSoundManager();
+			SceneHelpers_C.AddWindowList();
+			MonoSingleton<InformMessage>.Instance.messageUi = Make<UILabel>("Message", MonoSingleton<InformMessage>.Instance);
+			Application.sceneLoader = name => {
+				if(name == "Loading") {
+					Loading loading = Make<Loading>("Loading");
+					loading.uiImage = Child("LoadingImage", loading);
+				}
+				if(name == "WorldMap")
+					BuildWorldMap();
+			};
+			Engine.StartPending();
 			return MonoSingleton<MyPlayerInfo>.Instance;
 		}
 
-		public static void BuildWindowList()
+		public static bool Requested(string scene)
 		{
-			UIPanel panel = Make<UIPanel>("Panel", Make<UIRoot>("UI Root"));
-			WindowList list = MonoSingleton<WindowList>.Instance;
-			list.parentPanel = panel;
-			list.backGroundCover = Child("Cover", panel);
+			return Engine.RunUntil(() => Application.loadedLevels.Contains(scene), 10f);
+		}
+
+		public static T Window<T>() where T : WindowUi
+		{
+			return List.parentPanel.GetComponentInChildren<T>();
+		}
+
+		public static string Toast()
+		{
+			return MonoSingleton<InformMessage>.Instance.messageUi.text;
+		}
+
+		public static string Text(string id)
+		{
+			return MonoSingleton<StringTable>.Instance.Get(id);
+		}
+
+		// A level played in an earlier scene, as the Ingame scene leaves it.
+		public static void Played(MyPlayerInfo player, int level, bool won, int score)
+		{
+			player.SetLevelStart(new Level.Info(level), GameModeData.ModeType.Normal, null);
+			UserData.LevelPlayedData data = new UserData.LevelPlayedData(level, 0, 0);
+			data.SetPlayInfo(score, 2, 0, 30, 4);
+			player.SetLevelEnd(won, data);
+		}
+
+		public static Level Level(int number)
+		{
+			return Singleton<WorldMap>.Instance.chapterManager.currentChapter.FindLevel(number);
 		}
 
 		public static Login BuildLogin()
