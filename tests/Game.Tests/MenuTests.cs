@@ -256,6 +256,10 @@ namespace Game.Tests
 			Engine.Run(1f);
 			Assert.Equal(1000, player.gold);
 			Assert.Equal(Level(6).transform.position, Singleton<WorldMap>.Instance.tutorialParentTm.GetComponentInChildren<WorldMapTutorial>().pointer.transform.position);
+			Assert.True(Singleton<WorldMap>.Instance.lockChapterMovement);
+			Input.Mouse(0, true, Vector3.zero);
+			Engine.Step();
+			Assert.False(Singleton<WorldMap>.Instance.lockChapterMovement);
 
 			player = StartGame(dir);
 			Played(player, 6, false, 99);
