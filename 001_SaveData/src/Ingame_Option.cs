@@ -37,14 +37,13 @@ public class Ingame_Option : MonoBehaviour
 
     void Update()
     {
-        // Escape resumes only when no help popup is open. On every other frame HelpEndMessage is
-        // called.
+        // Escape resumes only when no help popup is open, and otherwise brings the menu back from help.
         if (Input.GetKeyDown(KeyCode.Escape) && BlockManager.obj._HelpTmp == null)
         {
             this.enabled = false;
             _Parents.SendMessage("Option_Resume", _Parents, SendMessageOptions.DontRequireReceiver);
         }
-        else
+        else if (Input.GetKeyDown(KeyCode.Escape))
         {
             BlockManager.obj.HelpEndMessage();
         }

@@ -128,7 +128,7 @@ public class LevelXML : MonoBehaviour {
 								int cnt=i-3;
 								
 								MonsterManager.obj._MonsterSetup[cnt]._Code=(MonsterCode)System.Enum.Parse(typeof(MonsterCode), r2[i]) ;
-								MonsterManager.obj._MonsterSetup[cnt]._Hp=int.Parse(r3[3]);
+								MonsterManager.obj._MonsterSetup[cnt]._Hp=(int)(int.Parse(r3[3])*gameModeInfo.monsterHpPercent);
 								MonsterManager.obj._MonsterSetup[cnt]._TurnCount=int.Parse(r3[2]);
 								MonsterManager.obj._MonsterSetup[cnt]._Atk = (int)(int.Parse(r3[5])*gameModeInfo.monsterAttack);
 								MonsterManager.obj._MonsterSetup[cnt]._AtkRandom=(int)(int.Parse(r3[6])*gameModeInfo.monsterAttackDamageRandomPercent);
