@@ -1,12 +1,10 @@
 // Stand-in for the Everyplay recorder SDK: records nothing; logs what it is asked and keeps whether it records.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class Everyplay
 {
 	static bool recording;
 	static bool recorded;
-	static readonly Dictionary<string, object> metadata = new Dictionary<string, object>();
 
 	public static bool IsRecordingSupported()
 	{
@@ -21,7 +19,6 @@ public static class Everyplay
 	public static void StartRecording()
 	{
 		recording = true;
-		metadata.Clear();
 		Debug.Log("Everyplay.StartRecording()");
 	}
 
@@ -34,7 +31,6 @@ public static class Everyplay
 
 	public static void SetMetadata(string key, object value)
 	{
-		metadata[key] = value;
 		Debug.Log("Everyplay.SetMetadata(\"" + key + "\", " + value + ")");
 	}
 

@@ -5,7 +5,6 @@ public class GoogleMobileAdBanner
 {
 	public readonly TextAnchor anchor;
 	public readonly GADBannerSize size;
-	public bool IsShown { get; private set; }
 
 	public GoogleMobileAdBanner(TextAnchor anchor, GADBannerSize size)
 	{
@@ -16,19 +15,16 @@ public class GoogleMobileAdBanner
 
 	public void ShowAd()
 	{
-		IsShown = true;
 		Debug.Log("AdMob banner shown: " + size + " at " + anchor);
 	}
 
 	public void HideAd()
 	{
-		IsShown = false;
 		Debug.Log("AdMob banner hidden: " + size + " at " + anchor);
 	}
 
 	public void Destroy()
 	{
-		IsShown = false;
 		Debug.Log("AdMob banner destroyed: " + size + " at " + anchor);
 	}
 }

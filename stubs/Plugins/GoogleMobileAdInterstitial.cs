@@ -6,11 +6,11 @@ public class GoogleMobileAdInterstitial
 {
 	public Action<bool> OnLoaded;
 	public Action OnClosed;
-	public bool IsLoaded { get; private set; }
+	bool loaded;
 
 	public void Load()
 	{
-		IsLoaded = true;
+		loaded = true;
 		Debug.Log("AdMob interstitial loaded");
 		if(OnLoaded != null)
 			OnLoaded(true);
@@ -18,9 +18,9 @@ public class GoogleMobileAdInterstitial
 
 	public void Show()
 	{
-		if(!IsLoaded)
+		if(!loaded)
 			return;
-		IsLoaded = false;
+		loaded = false;
 		Debug.Log("AdMob interstitial shown");
 		Debug.Log("AdMob interstitial closed");
 		if(OnClosed != null)

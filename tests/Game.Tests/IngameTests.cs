@@ -102,6 +102,7 @@ namespace Game.Tests
 			Swipe(3, 7, 0, -1);
 			Settle();
 			Assert.Equal(1, PlayerInfo._TurnCount);
+			Assert.Equal(3, BlockManager.puzzleMatched);
 			Assert.False(BlockManager._PASS);
 		}
 
