@@ -9,12 +9,6 @@ namespace Game.Tests
 	// leaves it: the profile started, the level chosen, the SoundManager of Preload kept.
 	static class SceneHelpers_F
 	{
-		// Block kinds of the scene's block prefabs: swap, drop, break, grade, destroy type.
-		static readonly Dictionary<string, int[]> blockTypes = new Dictionary<string, int[]> {
-			{ "Blank", new[] { 0, 1, 0, 0, (int)BlockManager.BlockDestroyType.Not } },
-			{ "Special5", new[] { 1, 1, 1, 1, (int)BlockManager.BlockDestroyType.Special5 } },
-		};
-
 		public static void StartProfile(string dataFolder)
 		{
 			NewRun(dataFolder);
@@ -59,15 +53,13 @@ namespace Game.Tests
 			MonoSingleton<MyPlayerInfo>.Instance.SetLevelStart(new Level.Info(level), mode, new List<BoosterData.BoosterType>(boosters));
 			Load("SoundManager");
 			GameObject scene = (GameObject)Resources.Load("Scenes/Ingame");
+			// The block prefabs' kinds (a blank falls but is neither swapped nor broken) and the monster slots.
 			foreach(Block block in scene.GetComponentsInChildren<Block>(true)) {
-				int[] t;
-				if(!blockTypes.TryGetValue(block.tag, out t))
-					t = new[] { 1, 1, 1, 1, (int)BlockManager.BlockDestroyType.Normal };
-				block._Type._Swap = t[0];
-				block._Type._Drop = t[1];
-				block._Type._Break = t[2];
-				block._Type._BreakGrade = t[3];
-				block._Type._Type = (BlockManager.BlockDestroyType)t[4];
+				bool blank = block.tag == "Blank";
+				block._Type._Swap = block._Type._Break = block._Type._BreakGrade = blank ? 0 : 1;
+				block._Type._Drop = 1;
+				block._Type._Type = blank ? BlockManager.BlockDestroyType.Not
+					: block.tag == "Special5" ? BlockManager.BlockDestroyType.Special5 : BlockManager.BlockDestroyType.Normal;
 			}
 			MonsterManager monsters = scene.GetComponentInChildren<MonsterManager>();
 			monsters._ItemSetup = new MonsterManager.ItemRate[3];
