@@ -32,13 +32,4 @@ namespace UnityEngine
 			return default(T);
 		}
 	}
-
-	public class AndroidJavaClass : AndroidJavaObject
-	{
-		public AndroidJavaClass(string className) : base(className)
-		{
-		}
-	}
-
-	public delegate void AndroidJavaRunnable();
 }

@@ -1,29 +1,6 @@
 // Stand-in for Unity's AnimationCurve and Keyframe: a curve evaluated between its keys (Hermite, as in Unity).
 namespace UnityEngine
 {
-	public struct Keyframe
-	{
-		public float time;
-		public float value;
-		public float inTangent;
-		public float outTangent;
-
-		public Keyframe(float time, float value)
-		{
-			this.time = time;
-			this.value = value;
-			inTangent = 0f;
-			outTangent = 0f;
-		}
-
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
-	}
 
 	public class AnimationCurve
 	{

@@ -74,24 +74,4 @@ namespace UnityEngine
 			return new AnimationInfo[] { info };
 		}
 	}
-
-	public struct AnimatorStateInfo
-	{
-		internal int hash;
-
-		public int nameHash
-		{
-			get { return hash; }
-		}
-	}
-
-	public struct AnimationInfo
-	{
-		internal AnimationClip animationClip;
-
-		public AnimationClip clip
-		{
-			get { return animationClip; }
-		}
-	}
 }

@@ -80,40 +80,4 @@ namespace UnityEngine
 			Debug.Log("Application.CaptureScreenshot(\"" + filename + "\")");
 		}
 	}
-
-	public enum LogType
-	{
-		Error,
-		Assert,
-		Warning,
-		Log,
-		Exception,
-	}
-
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-	}
-
-	public enum SystemLanguage
-	{
-		Chinese = 6,
-		English = 10,
-		Japanese = 22,
-		Korean = 23,
-		Unknown = 42,
-	}
-
-	public enum NetworkReachability
-	{
-		NotReachable,
-		ReachableViaCarrierDataNetwork,
-		ReachableViaLocalAreaNetwork,
-	}
 }

@@ -41,11 +41,4 @@ namespace UnityEngine
 			startTime = -1f;
 		}
 	}
-
-	public enum AudioRolloffMode
-	{
-		Logarithmic,
-		Linear,
-		Custom,
-	}
 }

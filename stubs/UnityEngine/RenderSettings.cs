@@ -12,11 +12,4 @@ namespace UnityEngine
 		public static float fogEndDistance;
 		public static Material skybox;
 	}
-
-	public enum FogMode
-	{
-		Linear = 1,
-		Exponential = 2,
-		ExponentialSquared = 3,
-	}
 }

@@ -1,0 +1,14 @@
+// Stand-in for Unity's LogType: the kind of a log line.
+using System;
+
+namespace UnityEngine
+{
+	public enum LogType
+	{
+		Error,
+		Assert,
+		Warning,
+		Log,
+		Exception,
+	}
+}
