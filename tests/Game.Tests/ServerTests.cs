@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -48,6 +49,42 @@ namespace Game.Tests
 			string key = server.SignIn("j28-reader", "Bob");
 			string board = MiniJSON.jsonEncode(server.Post("action", "level_scores_world", "id", "j28-reader", "key", key, "code", "100", "friend", "0"));
 			Assert.Contains("[\"j28\",\"Ann\",\"700\"]", board);
+			Assert.True(NoErrors());
+		}
+
+		[Fact]
+		public void TheServersDayCountOpensThatDaysRewardAndAcceptingGivesItOnce()
+		{
+			NewRun(server);
+			// The player signed in on each of the two days before.
+			server.SignIn("j25", "Ann");
+			server.Post("action", "stand_in_clock", "shift_sec", "86400");
+			server.SignIn("j25", "Ann");
+			server.Post("action", "stand_in_clock", "shift_sec", "86400");
+			SignedIn("j25", "Ann");
+			Assert.True(Sync());
+			StartFirst(typeof(LevelFileList), typeof(ChapterFileList), typeof(ClickBlocker));
+			SceneHelpers_G.BuildWorldMap();
+			MyPlayerInfo me = MonoSingleton<MyPlayerInfo>.Instance;
+			GameServerRequest inbox = MonoSingleton<GameServer>.Instance.requests;
+			int gold = me.gold;
+
+			WindowUi_DailyReward window = null;
+			Assert.True(Engine.RunUntil(() => (window = SceneHelpers_G.Window<WindowUi_DailyReward>()) != null && !SceneHelpers_G.List.isAnimating, 5f));
+			Assert.Equal(new[] { 3 }, window.GetComponentsInChildren<WindowUi_DailyRewardItem>().Where(item => item.selectedUi.gameObject.activeSelf).Select(item => item.day));
+			UICamera.Click(window.transform.Find("Accept").gameObject);
+			Assert.True(Engine.RunUntil(() => inbox.requests.Count == 1, 5f));
+			Assert.Equal(string.Format(SceneHelpers_G.Text("popup_dailyreward_accepted_and_check"), 3), SceneHelpers_G.Toast());
+			GameServerRequest.Request reward = inbox.requests[0];
+			Assert.Equal(GameServerRequest.RequestType.DailyReward_Gold, reward.requestType);
+			RequestChecker.CompleteRequests(new List<GameServerRequest.Request>(inbox.requests));
+			Assert.True(Engine.RunUntil(() => me.gold == gold + reward.count, 5f));
+			Assert.InRange(reward.count, 150, 250);
+
+			window.OnAcceptClicked();
+			Assert.True(Engine.RunUntil(() => SceneHelpers_G.Toast() == SceneHelpers_G.Text("popup_dailyreward_fail"), 5f));
+			Assert.Contains("Warning: reason: daily reward already received today", Debug.log);
+			Assert.Equal(gold + reward.count, me.gold);
 			Assert.True(NoErrors());
 		}
 
