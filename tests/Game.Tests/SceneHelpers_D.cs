@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	// [D] A fresh engine and data folder holding the singletons that SNS and the player's profile start with.
+	static class SceneHelpers_D
+	{
+		public static string NewGame()
+		{
+			Engine.Reset();
+			string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			Application.persistentDataPath = dir;
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			GlobalPlayEvent.onFirstLevelStart = null;
+			GlobalPlayEvent.onSkillUpgrade = null;
+			GlobalPlayEvent.onNewChapterOpen = null;
+			GlobalPlayEvent.onLevelClearWithFullHp = null;
+			GlobalPlayEvent.onLevelCleared = null;
+			SignIn.SignInService.refuseNextLogin = false;
+			object[] started = { GameData.Instance, MySystemInfo.Instance, StringTable.Instance, MyPlayerInfo.Instance, SNS.Instance };
+			Engine.Step();
+			return dir;
+		}
+
+		/// <summary>Adds a component to a new object whose fields are set before its Awake.</summary>
+		public static T Build<T>(Action<T> setFields) where T : Component
+		{
+			GameObject go = new GameObject(typeof(T).Name);
+			go.SetActive(false);
+			T c = go.AddComponent<T>();
+			setFields(c);
+			go.SetActive(true);
+			return c;
+		}
+
+		public static UIButton Button(string name)
+		{
+			return new GameObject(name).AddComponent<UIButton>();
+		}
+
+		/// <summary>Unibill on the Google Play store, as on an Android device.</summary>
+		public static void GooglePlayBilling()
+		{
+			typeof(Unibiller).GetProperty("BillingPlatform").SetValue(null, Unibill.Impl.BillingPlatform.GooglePlay);
+		}
+
+		public static T ReadSave<T>(string dir, string file) where T : SaveDataInterface, new()
+		{
+			int version;
+			return SaveData.Serializer.Deserialize<T>(Path.Combine(dir, file), out version);
+		}
+	}
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using SignIn;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// [D] J09 sign-in, J29 automatic wall posts, J33 log out, J41 Play Games score, J18 local notifications,
+	// and a refused sign-in.
+	public class SnsTests : IDisposable
+	{
+		string dir;
+
+		public void Dispose()
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			Engine.Reset();
+			if(dir != null)
+				Directory.Delete(dir, true);
+		}
+
+		[Fact]
+		public void J09_SignInFromTitleSavesProfileAndFriends()
+		{
+			dir = SceneHelpers_D.NewGame();
+			int initDone = 0;
+			SNS.Instance.onInitializeDone += () => initDone++;
+			Login login = SceneHelpers_D.Build<Login>(l => {
+				l.connectBtnUi = SceneHelpers_D.Button("Connect");
+				l.buyBtnUi = SceneHelpers_D.Button("Buy");
+			});
+
+			login.SendMessage("OnConnectSNSClicked");
+
+			Assert.True(SNS.Instance.connected);
+			Assert.False(login.connectBtnUi.isEnabled);
+			Assert.Equal(1, initDone);
+			UserData.PlayerInfo profile = SceneHelpers_D.ReadSave<UserData.PlayerInfo>(dir, "PI_.info");
+			Assert.Equal("100001", profile.id);
+			Assert.Equal("Local Player", profile.name);
+			SaveData.SNS.SaveFriendData friends = SceneHelpers_D.ReadSave<SaveData.SNS.SaveFriendData>(dir, "SFD_.info");
+			Assert.Equal(new[] { "100002", "100003" }, friends.installedFriends.Keys);
+			Assert.Equal(new[] { "100004", "100005" }, friends.notInstalledFriends.Keys);
+		}
+
+		[Fact]
+		public void SessionOfLastRunSignsInAtStart()
+		{
+			dir = SceneHelpers_D.NewGame();
+			SNS.Instance.Login();
+
+			Engine.Reset();
+			Application.persistentDataPath = dir;
+			object[] started = { GameData.Instance, MyPlayerInfo.Instance, SNS.Instance };
+			Engine.Step();
+
+			Assert.True(SNS.Instance.connected);
+			Assert.True(SNS.Instance.alreadyLogined);
+			Assert.Equal(2, SNS.Instance.friendData.installedCount);
+		}
+
+		[Fact]
+		public void RefusedSignInLeavesGameOfflineAndCallsBack()
+		{
+			dir = SceneHelpers_D.NewGame();
+			List<bool> results = new List<bool>();
+			WindowUi_RequestFacebookLogin window = SceneHelpers_D.Build<WindowUi_RequestFacebookLogin>(w => w.closeButtons = new List<GameObject>());
+			window.SetCancelBallback(null, results.Add);
+			SignInService.refuseNextLogin = true;
+
+			window.SendMessage("OnSnsOkClicked");
+
+			Assert.Equal(new[] { false }, results);
+			Assert.False(SNS.Instance.connected);
+			Assert.Equal("", MyPlayerInfo.Instance.id);
+			Assert.Null(SignInService.user);
+		}
+
+		[Fact]
+		public void J29_FirstLevelStartPostsOnceWithinIgnoreTime()
+		{
+			dir = SceneHelpers_D.NewGame();
+			int posts = SignInService.feedPosts.Count;
+			MyPlayerInfo.Instance.SetLevelStart(new Level.Info(1), GameModeData.ModeType.Normal, null);
+			Assert.Equal(posts, SignInService.feedPosts.Count);
+
+			SNS.Instance.Login();
+			MyPlayerInfo.Instance.SetLevelStart(new Level.Info(1), GameModeData.ModeType.Normal, null);
+			MyPlayerInfo.Instance.SetLevelStart(new Level.Info(1), GameModeData.ModeType.Normal, null);
+
+			Assert.Equal(posts + 1, SignInService.feedPosts.Count);
+			Assert.StartsWith(StringTable.Instance.Get("sns_wallpost_title_01") + " | ", SignInService.feedPosts[posts]);
+		}
+
+		[Fact]
+		public void J18_PauseSchedulesHeartsFullAndResumeRemovesIt()
+		{
+			dir = SceneHelpers_D.NewGame();
+			Application.platform = RuntimePlatform.Android;
+			PuzzleBreakerPlugin.Instance.init();
+			for(int i = 0; i < 3; i++)
+				MyPlayerInfo.Instance.DecreaseHeartCount();
+
+			Engine.ApplicationPause(true);
+
+			string line = Debug.log.FindLast(l => l.Contains(".ScheduleLocalNotification("));
+			Assert.Contains(StringTable.Instance.Get("notification_heart_full"), line);
+			int seconds = int.Parse(line.Substring(line.LastIndexOf(", ") + 2).TrimEnd(')'));
+			Assert.InRange(seconds, 3 * 15 * 60 - 5, 3 * 15 * 60);
+			Assert.DoesNotContain(Debug.log, l => l.Contains(".cancelAllScheduleNotification("));
+
+			Engine.ApplicationPause(false);
+			Engine.Run(1.1f);
+
+			Assert.Contains(Debug.log, l => l.EndsWith(".cancelAllScheduleNotification()"));
+		}
+
+		[Fact]
+		public void J41_SignedInLevelClearReportsScore()
+		{
+			dir = SceneHelpers_D.NewGame();
+			SceneHelpers_D.GooglePlayBilling();
+			((PlatformSNSSetting)Resources.Load("PlatformSNSSetting")).and_leaderBoardId = "board_total";
+			object started = PlatformSNS.Instance;
+			Engine.Step();
+
+			PlatformSNS.Instance.Authentication();
+			MyPlayerInfo.Instance.gamePlayInfo.totalScore = 1234;
+			GlobalPlayEvent.LevelCleared(new Level.Info(1), GameModeData.ModeType.Normal, true, true, 0, 0);
+
+			Assert.True(PlatformSNS.Instance.isActive);
+			Assert.Contains("Social.ReportScore(1234, board_total)", Debug.log);
+		}
+	}
+}
