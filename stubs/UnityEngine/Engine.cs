@@ -182,6 +182,9 @@ namespace UnityEngine
 
 		static void Activate(Component c)
 		{
+			AudioSource audio = c as AudioSource;
+			if(audio != null && audio.enabled && audio.playOnAwake && audio.clip != null)
+				audio.Play();
 			MonoBehaviour b = c as MonoBehaviour;
 			if(b == null || b.destroyed)
 				return;
@@ -198,6 +201,8 @@ namespace UnityEngine
 
 		static void Deactivate(Component c)
 		{
+			if(c is AudioSource)
+				((AudioSource)c).Stop();
 			MonoBehaviour b = c as MonoBehaviour;
 			if(b == null)
 				return;
@@ -224,7 +229,7 @@ namespace UnityEngine
 				return;
 			if(!go.activeInHierarchy)
 				StopCoroutinesUnder(go);
-			ApplyActivation(go.transform, go.activeInHierarchy);
+			ApplyActivation(go.transform, go.activeInHierarchy, true);
 		}
 
 		internal static void OnParentChanged(GameObject go, bool wasActive)
@@ -232,9 +237,10 @@ namespace UnityEngine
 			OnActiveChanged(go, wasActive);
 		}
 
-		static void ApplyActivation(Transform t, bool active)
+		// The object switched itself is always applied; below it, children that are off themselves do not change.
+		static void ApplyActivation(Transform t, bool active, bool switched = false)
 		{
-			if(!t.gameObject.activeSelf)
+			if(!switched && !t.gameObject.activeSelf)
 				return;
 			foreach(Component c in new List<Component>(t.gameObject.components)) {
 				if(active)
