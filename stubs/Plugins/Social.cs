@@ -1,4 +1,5 @@
-// Stand-in for Unity's Social API (backed by the Google Play Games stand-in): a local user that signs in; scores are logged.
+// Stand-in for Unity's Social API (backed by the Google Play Games stand-in): a local user that signs in (answered on
+// the next frame, as the service answers later); scores are logged with their values.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -28,10 +29,14 @@ namespace UnityEngine
 
 			public void Authenticate(Action<bool> callback)
 			{
-				authenticated = true;
 				Debug.Log("Social.localUser.Authenticate");
-				if(callback != null)
-					callback(true);
+				GameObject go = new GameObject("Social.localUser");
+				Object.DontDestroyOnLoad(go);
+				go.AddComponent<SocialAnswer>().answer = () => {
+					authenticated = true;
+					if(callback != null)
+						callback(true);
+				};
 			}
 		}
 	}

@@ -36,9 +36,15 @@ namespace Game.Tests
 			return c;
 		}
 
-		public static UIButton Button(string name)
+		/// <summary>The Login scene: its sound, windows and title with the connect and buy buttons.</summary>
+		public static Login TitleScene()
 		{
-			return new GameObject(name).AddComponent<UIButton>();
+			SceneHelpers_C.AddSoundManager();
+			SceneHelpers_C.AddWindowList();
+			return Build<Login>(l => {
+				l.connectBtnUi = new GameObject("Connect").AddComponent<UIButton>();
+				l.buyBtnUi = new GameObject("Buy").AddComponent<UIButton>();
+			});
 		}
 
 		/// <summary>Unibill on the Google Play store, as on an Android device.</summary>

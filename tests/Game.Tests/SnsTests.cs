@@ -27,10 +27,8 @@ namespace Game.Tests
 			dir = SceneHelpers_D.NewGame();
 			int initDone = 0;
 			SNS.Instance.onInitializeDone += () => initDone++;
-			Login login = SceneHelpers_D.Build<Login>(l => {
-				l.connectBtnUi = SceneHelpers_D.Button("Connect");
-				l.buyBtnUi = SceneHelpers_D.Button("Buy");
-			});
+			Login login = SceneHelpers_D.TitleScene();
+			Engine.Step();
 
 			login.SendMessage("OnConnectSNSClicked");
 
@@ -62,20 +60,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RefusedSignInLeavesGameOfflineAndCallsBack()
+		public void RefusedSignInLeavesGameOfflineAndPlayGoesOn()
 		{
 			dir = SceneHelpers_D.NewGame();
-			List<bool> results = new List<bool>();
-			WindowUi_RequestFacebookLogin window = SceneHelpers_D.Build<WindowUi_RequestFacebookLogin>(w => w.closeButtons = new List<GameObject>());
-			window.SetCancelBallback(null, results.Add);
+			Login login = SceneHelpers_D.TitleScene();
+			Engine.Step();
+			login.SendMessage("OnPlayClicked");
+			Assert.True(Engine.RunUntil(() => !WindowList.Instance.isAnimating, 5f));
+			WindowUi_RequestFacebookLogin window = (WindowUi_RequestFacebookLogin)UnityEngine.Object.FindObjectOfType(typeof(WindowUi_RequestFacebookLogin));
 			SignInService.refuseNextLogin = true;
 
-			window.SendMessage("OnSnsOkClicked");
+			UICamera.Click(window.transform.Find("Ok").gameObject);
 
-			Assert.Equal(new[] { false }, results);
+			Assert.True(Engine.RunUntil(() => Application.loadedLevels.Contains("Loading"), 5f));
+			Assert.True(MySystemInfo.Instance.introPlayed);
 			Assert.False(SNS.Instance.connected);
 			Assert.Equal("", MyPlayerInfo.Instance.id);
-			Assert.Null(SignInService.user);
+			Assert.True(login.connectBtnUi.isEnabled);
 		}
 
 		[Fact]
@@ -118,15 +119,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J41_SignedInLevelClearReportsScore()
+		public void J41_SignInAtTitleAndLevelClearReportTheScore()
 		{
 			dir = SceneHelpers_D.NewGame();
 			SceneHelpers_D.GooglePlayBilling();
 			((PlatformSNSSetting)Resources.Load("PlatformSNSSetting")).and_leaderBoardId = "board_total";
-			object started = PlatformSNS.Instance;
-			Engine.Step();
+			SceneHelpers_D.TitleScene();
+			Engine.Run(0.5f);
 
-			PlatformSNS.Instance.Authentication();
 			MyPlayerInfo.Instance.gamePlayInfo.totalScore = 1234;
 			GlobalPlayEvent.LevelCleared(new Level.Info(1), GameModeData.ModeType.Normal, true, true, 0, 0);
 
