@@ -100,7 +100,8 @@ namespace Game.Tests
 		{
 			dir = SceneHelpers_D.NewGame();
 			Application.platform = RuntimePlatform.Android;
-			PuzzleBreakerPlugin.Instance.init();
+			SceneHelpers_D.TitleScene();
+			Engine.Step();
 			for(int i = 0; i < 3; i++)
 				MyPlayerInfo.Instance.DecreaseHeartCount();
 
