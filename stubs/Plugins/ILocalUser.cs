@@ -1,19 +1,11 @@
-// Stand-in for Unity's UnityEngine.SocialPlatforms interfaces.
+// Stand-in for Unity's UnityEngine.SocialPlatforms.ILocalUser: the signed-in user of the social platform.
 using System;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface ISocialPlatform
-	{
-	}
-
 	public interface ILocalUser
 	{
 		bool authenticated { get; }
 		void Authenticate(Action<bool> callback);
-	}
-
-	public interface IAchievement
-	{
 	}
 }
