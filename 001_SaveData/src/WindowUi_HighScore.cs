@@ -272,6 +272,7 @@ public class WindowUi_HighScore : WindowUi, WindowUi_LevelInfo.IGameModeChanged
             if (highRankIndex >= 0)
             {
                 var myScoreInfo = new SaveData.GS.ScoreInfo(MonoSingleton<MyPlayerInfo>.Instance.id, myPlayInfo.bestScore);
+                myScoreInfo.SetName(MonoSingleton<MyPlayerInfo>.Instance.playerName);
                 myScoreInfo.SetRank(scoreInfos[highRankIndex].rank);
                 scoreInfos.Insert(highRankIndex, myScoreInfo);
 

@@ -7,7 +7,9 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.Json;
 using System.Threading;
+using SignIn;
 using UnityEngine;
 using Xunit;
 
@@ -92,9 +94,12 @@ namespace Game.Tests
 	// busy overlay and the toast; then the GameServer singleton (which adds its checkers) once the player signed in.
 	static class SceneHelpers_E
 	{
+		static readonly string signInFile = SignInService.dataFile;
+
 		public static void NewRun(ServerStandIn server)
 		{
 			Engine.Reset();
+			SignInService.dataFile = signInFile;
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Application.persistentDataPath);
 			// A new run of the program: static events hold no listener of an earlier run.
@@ -124,11 +129,35 @@ namespace Game.Tests
 			Engine.StartPending();
 		}
 
+		// Signed in as the given player, or (with a null id) through SNS as the sign-in stand-in's user.
 		public static void SignedIn(string id, string name)
 		{
-			MonoSingleton<MyPlayerInfo>.Instance.SetLoginInfo(id, name);
+			if(id != null)
+				MonoSingleton<MyPlayerInfo>.Instance.SetLoginInfo(id, name);
 			StartFirst(typeof(GameServer));
 			Engine.StartPending();
+			if(id == null) {
+				MonoSingleton<SNS>.Instance.Login();
+				Assert.True(Sync());
+			}
+		}
+
+		// The sign-in stand-in's user and friends ("id name", "id name -" for one without the game).
+		public static void SnsUser(string id, string name, params string[] friends)
+		{
+			string file = Path.Combine(Application.persistentDataPath, "SignIn.json");
+			File.WriteAllText(file, JsonSerializer.Serialize(new {
+				user = new { id = id, name = name },
+				friends = friends.Select(f => f.Split(' ')).Select(f => new { id = f[0], name = f[1], installed = f.Length == 2 }),
+			}));
+			SignInService.dataFile = file;
+		}
+
+		// The data folder goes, and the sign-in stand-in reads its own file again.
+		public static void EndRun()
+		{
+			SignInService.dataFile = signInFile;
+			Directory.Delete(Application.persistentDataPath, true);
 		}
 
 		public static bool NoErrors()

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using SignIn;
 using Unibill.Impl;
 using UnityEngine;
 using Xunit;
@@ -25,7 +26,7 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
-			Directory.Delete(Application.persistentDataPath, true);
+			EndRun();
 		}
 
 		[Fact]
@@ -143,6 +144,65 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => toast.text == MonoSingleton<StringTable>.Instance.Get("popup_shop_alert_buyok"), 5f));
 			Assert.Equal(diamonds + 10, me.diamond);
 			Assert.Equal(new[] { "purchase", "save_u" }, server.Received("j23", 6).Skip(4));
+			Assert.True(NoErrors());
+		}
+
+		static string[] Rows(WindowUi window)
+		{
+			return window.GetComponentsInChildren<FriendScoreUi>().Select(row => row.nameUi.text + " " + row.scoreUi.text + (row.rankUi.gameObject.activeSelf ? " " + row.rankUi.spriteName : "")).ToArray();
+		}
+
+		[Fact]
+		public void TheLeaderboardRanksFriendAndWorldScoresOfTheServerWithThePlayersOwnBest()
+		{
+			NewRun(server);
+			SnsUser("j19", "Ann", "j19-anna Anna", "j19-ben Ben", "j19-cid Cid -");
+			foreach(string player in new[] { "j19-anna Anna 900", "j19-ben Ben 700", "j19-wes Wes 1000" }) {
+				string[] p = player.Split(' ');
+				string key = server.SignIn(p[0], p[1]);
+				server.Post("action", "save_lp", "id", p[0], "key", key, "data_g", "[\"2\",\"0\",\"60\",\"3\",\"" + p[2] + "\",\"" + p[2] + "\",\"30\",\"0\",\"2\"]",
+					"data_l", "[\"200\",\"" + p[2] + "\",\"0\",\"1\",\"0\"]");
+			}
+			SceneHelpers_G.Played(MonoSingleton<MyPlayerInfo>.Instance, 2, true, 800);
+			SignedIn(null, null);
+			Assert.True(Engine.RunUntil(() => MonoSingleton<GameServer>.Instance.friends.friendCount == 2, 5f));
+
+			WindowUi_HighScore window = (WindowUi_HighScore)MonoSingleton<WindowList>.Instance.Show("HighScoreWindow");
+			window.SetLevel(new Level.Info(2));
+			Assert.True(Engine.RunUntil(() => Rows(window).Length == 4, 5f));
+			Assert.Equal(new[] { "Wes 1000 highScore_badge_01", "Anna 900 highScore_badge_02", "Ann 800 highScore_badge_03", "Ben 700" }, Rows(window));
+			UICamera.Click(window.transform.Find("Sns/Friends").gameObject);
+			Assert.True(Engine.RunUntil(() => Rows(window).Length == 4 && Rows(window)[0].StartsWith("Anna"), 5f));
+			string invite = SceneHelpers_G.Text("worldmap_highscore_invite");
+			Assert.Equal(new[] { "Anna 900 highScore_badge_01", "Ann 800 highScore_badge_02", "Ben 700 highScore_badge_03", "Cid " + invite }, Rows(window));
+			Assert.Equal(new[] { "level_scores_world", "level_scores_friend" }, server.Received("j19", 7).Skip(5));
+			Assert.True(NoErrors());
+		}
+
+		[Fact]
+		public void AHeartFromTheFriendListReachesTheServerAndTheCoolDownBlocksASecond()
+		{
+			NewRun(server);
+			SnsUser("j27", "Ann", "j27-bob Bob", "j27-eve Eve -");
+			SignedIn(null, null);
+			WindowList list = MonoSingleton<WindowList>.Instance;
+			WindowUi window = list.Show("FriendListWindow");
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+			WindowUi_FriendListItem bob = window.GetComponentsInChildren<WindowUi_FriendListItem>().First(item => item.nameUi.text == "Bob");
+
+			UICamera.Click(bob.gameObject);
+			Assert.Equal("send_request", server.Received("j27", 6)[5]);
+			string key = server.SignIn("j27-bob", "Bob");
+			List<object> request = (List<object>)server.Post("action", "request_list", "id", "j27-bob", "key", key).Single();
+			Assert.Equal(new object[] { "j27", "Ann", "0" }, request.Take(3));
+
+			UICamera.Click(bob.gameObject);
+			list.HideShowingWindows(true);
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+			list.Show("FriendListWindow");
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+			Assert.False(bob.GetComponent<Collider>().enabled);
+			Assert.Single(SignInService.requests.Values, to => to.Contains("j27-bob"));
 			Assert.True(NoErrors());
 		}
 
