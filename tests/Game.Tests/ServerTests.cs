@@ -40,10 +40,7 @@ namespace Game.Tests
 			Assert.True(MonoSingleton<GameServer>.Instance.isEnable);
 			Assert.Equal(new[] { "server_number", "save_g", "request_list", "friend_list" }, server.Received("j28", 4));
 			MyPlayerInfo me = MonoSingleton<MyPlayerInfo>.Instance;
-			me.SetLevelStart(new Level.Info(1, 0, false), GameModeData.ModeType.Normal, null);
-			UserData.LevelPlayedData play = new UserData.LevelPlayedData(1, 0, 0);
-			play.SetPlayInfo(700, 3, 0, 40, 5);
-			me.SetLevelEnd(true, play);
+			SceneHelpers_G.Played(me, 1, true, 700);
 			GlobalPlayEvent.LevelCleared(me.lastPlayedLevel, me.lastPlayedLevelGameMode, me.lastPlayedNewGameMode, true, 40, 3);
 			Engine.Run(1f);
 			Assert.Equal("save_lp", server.Received("j28", 5)[4]);
@@ -223,7 +220,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AServerThatDoesNotAnswerInTimeEndsTheSyncFailed()
+		public void AServerThatDoesNotAnswerEndsTheSyncFailed()
 		{
 			NewRun(server);
 			TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
