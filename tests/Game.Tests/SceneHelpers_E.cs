@@ -116,9 +116,7 @@ namespace Game.Tests
 			GameObject waiting = new GameObject("WaitingUi");
 			waiting.transform.parent = working.transform;
 			working.AddComponent<WorkingUi>().waitingUi = waiting.AddComponent<WaitingUi>();
-			GameObject inform = new GameObject("InformMessage");
-			inform.AddComponent<InformMessage>().messageUi = new GameObject("Message").AddComponent<UILabel>();
-			inform.GetComponent<InformMessage>().messageUi.transform.parent = inform.transform;
+			MonoSingleton<InformMessage>.Instance.messageUi = SceneHelpers_G.Make<UILabel>("Message", MonoSingleton<InformMessage>.Instance);
 			Engine.StartPending();
 		}
 
