@@ -130,6 +130,7 @@ namespace Game.Tests
 			WindowUi_ShopItem row = shop.GetComponentsInChildren<WindowUi_ShopItem>()[0];
 			GameObject buy = shop.transform.Find("Buy").gameObject;
 			Assert.Equal("com.puzzlebreaker.diamond010", row.itemInfo.productId);
+			Assert.Equal("$0.99", row.priceUi.image.label.text);
 
 			UICamera.Click(row.gameObject);
 			UICamera.Click(buy);
