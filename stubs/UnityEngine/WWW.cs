@@ -51,12 +51,13 @@ namespace UnityEngine
 			return new WWW(url);
 		}
 
-		// The request has its answer (or its error) by the time anyone asks, so runs on simulated time are repeatable.
+		// Each look waits up to one frame's length of real time for the answer, so a quick answer comes on the same
+		// simulated frame in every run, and a server that does not answer lets simulated time run on.
 		public bool isDone
 		{
 			get
 			{
-				task.Wait();
+				task.Wait(TimeSpan.FromSeconds(Engine.frameTime));
 				return done;
 			}
 		}

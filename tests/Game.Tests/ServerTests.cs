@@ -226,10 +226,10 @@ namespace Game.Tests
 			NewRun(server);
 			TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
 			silent.Start();
-			// It takes the request and drops it unanswered a second later.
+			// It takes the request and holds it unanswered past the game's wait.
 			Task.Run(() => {
 				using(TcpClient client = silent.AcceptTcpClient())
-					Thread.Sleep(1000);
+					Thread.Sleep(5000);
 			});
 			GameServerSetting setting = MonoSingleton<GameData>.Instance.gameServerSetting;
 			setting.gameServerUrl = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/puzzlebreaker.php";
