@@ -221,6 +221,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J33_LogOutSavesToTheServerThenSignsOutToTheTitle()
+		{
+			NewRun(server);
+			SnsUser("j33", "Ann");
+			SignedIn(null, null);
+			StartFirst(typeof(LevelFileList), typeof(ChapterFileList), typeof(ClickBlocker));
+			SceneHelpers_G.BuildWorldMap();
+			Application.sceneLoader = name => {
+				if(name == "Loading") {
+					Loading loading = SceneHelpers_G.Make<Loading>("Loading");
+					loading.uiImage = SceneHelpers_G.Child("LoadingImage", loading);
+				}
+			};
+			Engine.Run(1f);
+
+			SceneHelpers_G.List.Show("OptionWindow_SNSLogout", true).SendMessage("OnLogoutClicked");
+
+			Assert.True(Engine.RunUntil(() => SceneHelpers_G.Requested("Login"), 10f));
+			Assert.False(SNS.Instance.connected);
+			Assert.Equal("", MonoSingleton<MyPlayerInfo>.Instance.id);
+			Assert.False(MonoSingleton<GameServer>.Instance.isEnable);
+			Assert.Contains("save_g", server.Received("j33", 5));
+		}
+
+		[Fact]
 		public void AServerThatDoesNotAnswerEndsTheSyncFailed()
 		{
 			NewRun(server);
