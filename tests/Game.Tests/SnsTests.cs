@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using SignIn;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	// [D] J09 sign-in, J29 automatic wall posts, J33 log out, J41 Play Games score, J18 local notifications,
-	// and a refused sign-in.
+	// [D] J09 sign-in, J29 automatic wall posts, J41 Play Games score, J18 local notifications, and a refused
+	// sign-in (J33 is in ServerTests, against the server stand-in).
 	public class SnsTests : IDisposable
 	{
 		string dir;
@@ -134,48 +133,6 @@ namespace Game.Tests
 
 			Assert.True(PlatformSNS.Instance.isActive);
 			Assert.Contains("Social.ReportScore(1234, board_total)", Debug.log);
-		}
-	}
-
-	// [D] J33 against the server stand-in.
-	public class SnsLogoutTests : IClassFixture<ServerStandIn>, IDisposable
-	{
-		readonly ServerStandIn server;
-
-		public SnsLogoutTests(ServerStandIn server)
-		{
-			this.server = server;
-		}
-
-		public void Dispose()
-		{
-			SceneHelpers_E.EndRun();
-		}
-
-		[Fact]
-		public void J33_LogOutSavesToTheServerThenSignsOutToTheTitle()
-		{
-			SceneHelpers_E.NewRun(server);
-			SceneHelpers_E.SnsUser("j33", "Ann");
-			SceneHelpers_E.SignedIn(null, null);
-			SceneHelpers_E.StartFirst(typeof(LevelFileList), typeof(ChapterFileList));
-			SceneHelpers_G.BuildWorldMap();
-			Engine.Run(1f);
-			Application.sceneLoader = name => {
-				if(name == "Loading")
-					new GameObject("Loading").AddComponent<Loading>().uiImage = new GameObject("Image").AddComponent<UISprite>().gameObject;
-			};
-			WindowUi window = WindowList.Instance.Show("OptionWindow_SNSLogout");
-			Assert.True(Engine.RunUntil(() => !WindowList.Instance.isAnimating, 5f));
-
-			UICamera.Click(window.transform.Find("Logout").gameObject);
-
-			Assert.True(Engine.RunUntil(() => Application.loadedLevels.Contains("Login"), 30f));
-			string[] pass = { "server_number", "save_g", "request_list", "friend_list" };
-			Assert.Equal(pass.Concat(pass), server.Received("j33", 8));
-			Assert.Equal("", MyPlayerInfo.Instance.id);
-			Assert.False(SNS.Instance.connected);
-			Assert.False(GameServer.Instance.isEnable);
 		}
 	}
 }
