@@ -124,7 +124,6 @@ namespace Game.Tests
 		{
 			dir = SceneHelpers_D.NewGame();
 			SceneHelpers_D.GooglePlayBilling();
-			((PlatformSNSSetting)Resources.Load("PlatformSNSSetting")).and_leaderBoardId = "board_total";
 			SceneHelpers_D.TitleScene();
 			Engine.Run(0.5f);
 
