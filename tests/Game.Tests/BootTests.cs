@@ -8,22 +8,8 @@ using static Game.Tests.SceneHelpers_B;
 namespace Game.Tests
 {
 	// J02 boot, J03 data tables, J07 profile through MyPlayerInfo, J18 heart refill.
-	public class BootTests : IDisposable
+	public class BootTests : DataFolderTests
 	{
-		readonly System.Collections.Generic.List<string> folders = new System.Collections.Generic.List<string>();
-
-		string Folder()
-		{
-			folders.Add(NewDataFolder());
-			return folders[folders.Count - 1];
-		}
-
-		public void Dispose()
-		{
-			foreach(string folder in folders)
-				Directory.Delete(folder, true);
-		}
-
 		static string[] Rows(string table)
 		{
 			string[] lines = File.ReadAllLines(Path.Combine(Resources.defaultRoot, "CSV", table + ".txt"));

@@ -9,22 +9,8 @@ using static Game.Tests.SceneHelpers_G;
 namespace Game.Tests
 {
 	// J01, J08, J10–J17, J20–J22, J24, J30–J32: title, intro, world map and its windows.
-	public class MenuTests : IDisposable
+	public class MenuTests : DataFolderTests
 	{
-		readonly List<string> folders = new List<string>();
-
-		string Folder()
-		{
-			folders.Add(NewDataFolder());
-			return folders[folders.Count - 1];
-		}
-
-		public void Dispose()
-		{
-			foreach(string folder in folders)
-				Directory.Delete(folder, true);
-		}
-
 		static WindowUi_LevelInfo OpenLevel(int number)
 		{
 			UICamera.Click(Level(number).gameObject);

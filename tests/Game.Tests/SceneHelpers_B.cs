@@ -4,6 +4,24 @@ using UnityEngine;
 
 namespace Game.Tests
 {
+	// Tests that make data folders, removed after each test.
+	public abstract class DataFolderTests : IDisposable
+	{
+		readonly System.Collections.Generic.List<string> folders = new System.Collections.Generic.List<string>();
+
+		protected string Folder()
+		{
+			folders.Add(SceneHelpers_B.NewDataFolder());
+			return folders[folders.Count - 1];
+		}
+
+		public void Dispose()
+		{
+			foreach(string folder in folders)
+				Directory.Delete(folder, true);
+		}
+	}
+
 	// What the Preload scene and Unity's script execution order give the game (as host/ does).
 	static class SceneHelpers_B
 	{
