@@ -33,9 +33,10 @@ namespace UnityEngine
 					string path = Environment.GetEnvironmentVariable(DataPathVariable);
 					if(string.IsNullOrEmpty(path))
 						path = Path.Combine(Path.GetTempPath(), "game-data");
-					Directory.CreateDirectory(path);
 					persistentDataPathValue = path;
 				}
+				// As on a device, the folder is there whenever the game asks for it.
+				Directory.CreateDirectory(persistentDataPathValue);
 				return persistentDataPathValue;
 			}
 			set { persistentDataPathValue = value; }
