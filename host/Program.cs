@@ -5,7 +5,7 @@ using System;
 using System.IO;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static int Main(string[] args)
 	{
@@ -16,27 +16,7 @@ static class Program
 
 		string next = null;
 		Application.sceneLoader = name => next = name;
-
-		// The singletons that Preload's Start reads start first, as Unity's script execution order had it:
-		// GameData before MyPlayerInfo; MyPlayerInfo and LevelFileList before Preload.
-		new GameObject("GameData").AddComponent<GameData>();
-		new GameObject("MySystemInfo").AddComponent<MySystemInfo>();
-		new GameObject("StringTable").AddComponent<StringTable>();
-		new GameObject("MyPlayerInfo").AddComponent<MyPlayerInfo>();
-		new GameObject("LevelFileList").AddComponent<LevelFileList>();
-		Engine.StartPending();
-
-		GameObject soundTemplate;
-		using(Engine.AssetScope()) {
-			soundTemplate = new GameObject("Sound");
-			soundTemplate.AddComponent<AudioSource>();
-			soundTemplate.AddComponent<Sound>();
-		}
-		GameObject sound = new GameObject("SoundManager");
-		sound.SetActive(false);
-		sound.AddComponent<SoundManager>()._Sound_obj = soundTemplate.GetComponent<Sound>();
-		sound.SetActive(true);
-		new GameObject("Preload").AddComponent<Preload>();
+		StartPreloadScene();
 
 		if(!Engine.RunUntil(() => next != null, 60f)) {
 			Console.WriteLine("no next scene requested");
@@ -44,5 +24,35 @@ static class Program
 		}
 		Console.WriteLine("next scene: " + next);
 		return 0;
+	}
+
+	/// <summary>The Preload scene's objects, started as Unity did.</summary>
+	public static void StartPreloadScene()
+	{
+		// The singletons that Preload's Start reads start first, as Unity's script execution order had it:
+		// GameData before MyPlayerInfo; MyPlayerInfo and LevelFileList before Preload.
+		foreach(Type type in new[] { typeof(GameData), typeof(MySystemInfo), typeof(StringTable), typeof(MyPlayerInfo), typeof(LevelFileList) })
+			new GameObject(type.Name).AddComponent(type);
+		Engine.StartPending();
+
+		AddSoundManager();
+		new GameObject("Preload").AddComponent<Preload>();
+	}
+
+	/// <summary>The scene's SoundManager, whose pooled sound template is a blank object with Sound and AudioSource.</summary>
+	public static SoundManager AddSoundManager()
+	{
+		GameObject template;
+		using(Engine.AssetScope()) {
+			template = new GameObject("Sound");
+			template.AddComponent<AudioSource>();
+			template.AddComponent<Sound>();
+		}
+		GameObject go = new GameObject("SoundManager");
+		go.SetActive(false);
+		SoundManager manager = go.AddComponent<SoundManager>();
+		manager._Sound_obj = template.GetComponent<Sound>();
+		go.SetActive(true);
+		return manager;
 	}
 }

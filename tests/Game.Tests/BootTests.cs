@@ -43,8 +43,7 @@ namespace Game.Tests
 				if(name == "Loading")
 					new GameObject("Loading").AddComponent<Loading>().uiImage = new GameObject("LoadingImage");
 			};
-			StartFirst(typeof(GameData), typeof(MySystemInfo), typeof(StringTable), typeof(MyPlayerInfo), typeof(LevelFileList));
-			BuildPreloadScene();
+			Program.StartPreloadScene();
 
 			Assert.True(Engine.RunUntil(() => Application.loadedLevels.Contains("Login"), 10f));
 

@@ -52,20 +52,5 @@ namespace Game.Tests
 			StartFirst(typeof(GameData), typeof(MyPlayerInfo));
 			return MonoSingleton<MyPlayerInfo>.Instance;
 		}
-
-		public static void BuildPreloadScene()
-		{
-			GameObject template;
-			using(Engine.AssetScope()) {
-				template = new GameObject("Sound");
-				template.AddComponent<AudioSource>();
-				template.AddComponent<Sound>();
-			}
-			GameObject sound = new GameObject("SoundManager");
-			sound.SetActive(false);
-			sound.AddComponent<SoundManager>()._Sound_obj = template.GetComponent<Sound>();
-			sound.SetActive(true);
-			new GameObject("Preload").AddComponent<Preload>();
-		}
 	}
 }

@@ -12,23 +12,6 @@ namespace Game.Tests
 				typeof(MyPlayerInfo), typeof(LevelFileList), typeof(GameServer));
 		}
 
-		// The SoundManager of the Preload scene, with its blank pooled sound.
-		public static SoundManager AddSoundManager()
-		{
-			GameObject template;
-			using(Engine.AssetScope()) {
-				template = new GameObject("Sound");
-				template.AddComponent<AudioSource>();
-				template.AddComponent<Sound>();
-			}
-			GameObject go = new GameObject("SoundManager");
-			go.SetActive(false);
-			SoundManager manager = go.AddComponent<SoundManager>();
-			manager._Sound_obj = template.GetComponent<Sound>();
-			go.SetActive(true);
-			return manager;
-		}
-
 		// The WindowList of the Login and WorldMap scenes: on the UI root, with the panel that windows open under and
 		// the cover shown behind them.
 		public static WindowList AddWindowList()

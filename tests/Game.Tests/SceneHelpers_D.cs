@@ -39,7 +39,7 @@ namespace Game.Tests
 		/// <summary>The Login scene: its sound, windows and title with the connect and buy buttons.</summary>
 		public static Login TitleScene()
 		{
-			SceneHelpers_C.AddSoundManager();
+			Program.AddSoundManager();
 			SceneHelpers_C.AddWindowList();
 			return Build<Login>(l => {
 				l.connectBtnUi = new GameObject("Connect").AddComponent<UIButton>();

@@ -106,11 +106,11 @@ namespace Game.Tests
 			foreach(Type type in new[] { typeof(GlobalPlayEvent), typeof(Unibiller) })
 				foreach(FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
 					f.SetValue(null, null);
-			StartFirst(typeof(GameData), typeof(TestData), typeof(MySystemInfo), typeof(StringTable), typeof(MyPlayerInfo));
+			SceneHelpers_B.StartFirst(typeof(GameData), typeof(TestData), typeof(MySystemInfo), typeof(StringTable), typeof(MyPlayerInfo));
 			MonoSingleton<GameData>.Instance.gameServerSetting.gameServerUrl = server.url;
 			MonoSingleton<GameData>.Instance.gameServerSetting.realReceiptCheckUrl = server.url;
 
-			SceneHelpers_C.AddSoundManager();
+			Program.AddSoundManager();
 			SceneHelpers_C.AddWindowList();
 			GameObject working = new GameObject("WorkingUi");
 			GameObject waiting = new GameObject("WaitingUi");
@@ -120,19 +120,12 @@ namespace Game.Tests
 			Engine.StartPending();
 		}
 
-		public static void StartFirst(params Type[] types)
-		{
-			foreach(Type type in types)
-				new GameObject(type.Name).AddComponent(type);
-			Engine.StartPending();
-		}
-
 		// Signed in as the given player, or (with a null id) through SNS as the sign-in stand-in's user.
 		public static void SignedIn(string id, string name)
 		{
 			if(id != null)
 				MonoSingleton<MyPlayerInfo>.Instance.SetLoginInfo(id, name);
-			StartFirst(typeof(GameServer));
+			SceneHelpers_B.StartFirst(typeof(GameServer));
 			Engine.StartPending();
 			if(id == null) {
 				MonoSingleton<SNS>.Instance.Login();

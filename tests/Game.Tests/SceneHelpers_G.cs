@@ -31,7 +31,7 @@ namespace Game.Tests
 			NewRun(dir);
 			SceneHelpers_C.StartData();
 			StartFirst(typeof(ChapterFileList), typeof(ClickBlocker));
-			SceneHelpers_C.AddSoundManager();
+			Program.AddSoundManager();
 			SceneHelpers_C.AddWindowList();
 			MonoSingleton<InformMessage>.Instance.messageUi = Make<UILabel>("Message", MonoSingleton<InformMessage>.Instance);
 			Application.sceneLoader = name => {

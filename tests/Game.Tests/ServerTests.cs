@@ -10,6 +10,7 @@ using SignIn;
 using Unibill.Impl;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.SceneHelpers_B;
 using static Game.Tests.SceneHelpers_E;
 
 namespace Game.Tests

@@ -19,7 +19,7 @@ namespace Game.Tests
 		public void J04_LoadGoesThroughTheLoadingOverlay()
 		{
 			SceneHelpers_B.NewRun(data);
-			SceneHelpers_C.AddSoundManager();
+			Program.AddSoundManager();
 			UISprite image = null;
 			float alphaShown = 0f;
 			int ends = 0;
@@ -51,7 +51,7 @@ namespace Game.Tests
 		public void J05_WindowOpensUnderThePanelWithTheCoverAndItsCloseButtonHidesBoth()
 		{
 			SceneHelpers_B.NewRun(data);
-			SceneHelpers_C.AddSoundManager();
+			Program.AddSoundManager();
 			WindowList list = SceneHelpers_C.AddWindowList();
 			Engine.StartPending();
 
@@ -77,7 +77,7 @@ namespace Game.Tests
 		public void J06_MusicPlaysFromItsPrefabAndMuteLastsIntoTheNextRun()
 		{
 			SceneHelpers_B.NewRun(data);
-			SoundManager sound = SceneHelpers_C.AddSoundManager();
+			SoundManager sound = Program.AddSoundManager();
 
 			sound.BgmPlay("bgm_level_flight");
 			Engine.Run(1.5f);
@@ -91,7 +91,7 @@ namespace Game.Tests
 			Assert.False(music.isPlaying);
 
 			SceneHelpers_B.NewRun(data);
-			sound = SceneHelpers_C.AddSoundManager();
+			sound = Program.AddSoundManager();
 			Assert.True(sound.MUTE_BGM);
 			sound.BgmPlay("bgm_level_flight");
 			Engine.Run(1.5f);
@@ -111,7 +111,7 @@ namespace Game.Tests
 		{
 			SceneHelpers_B.NewRun(data);
 			SceneHelpers_C.StartData();
-			SceneHelpers_C.AddSoundManager();
+			Program.AddSoundManager();
 			WindowList list = SceneHelpers_C.AddWindowList();
 			Engine.StartPending();
 
