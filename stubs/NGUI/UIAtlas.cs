@@ -1,8 +1,6 @@
-// Stand-in for NGUI's UIAtlas: a sprite sheet; only the names of its sprites (no art here).
-using System.Collections.Generic;
+// Stand-in for NGUI's UIAtlas: a sprite sheet (no art here).
 using UnityEngine;
 
 public class UIAtlas : MonoBehaviour
 {
-	public List<string> spriteNames = new List<string>();
 }
