@@ -7,7 +7,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public AudioRolloffMode rolloffMode;
 		float startTime = -1f;

@@ -14,10 +14,5 @@ namespace UnityEngine
 		{
 			return position;
 		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return position;
-		}
 	}
 }

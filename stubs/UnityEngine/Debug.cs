@@ -24,11 +24,6 @@ namespace UnityEngine
 			Write(LogType.Error, "Error: ", message);
 		}
 
-		public static void LogException(Exception exception)
-		{
-			Write(LogType.Exception, "Exception: ", exception);
-		}
-
 		static void Write(LogType type, string prefix, object message)
 		{
 			string text = message == null ? "Null" : message.ToString();

@@ -232,11 +232,6 @@ namespace UnityEngine
 			ApplyActivation(go.transform, go.activeInHierarchy, true);
 		}
 
-		internal static void OnParentChanged(GameObject go, bool wasActive)
-		{
-			OnActiveChanged(go, wasActive);
-		}
-
 		// The object switched itself is always applied; below it, children that are off themselves do not change.
 		static void ApplyActivation(Transform t, bool active, bool switched = false)
 		{
@@ -339,7 +334,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static object InvokeMethod(MonoBehaviour target, string name, object value, bool withValue)
+		internal static object InvokeMethod(MonoBehaviour target, string name, object value)
 		{
 			MethodInfo m = FindMethod(target.GetType(), name, 1);
 			if(m == null) {
@@ -469,11 +464,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour target, string method)
 		{
 			invokes.RemoveAll(e => e.target == target && (method == null || e.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Exists(e => e.target == target && e.method == method);
 		}
 
 		static void StepInvokes()

@@ -11,11 +11,5 @@ namespace UnityEngine
 		{
 			offsets[propertyName] = offset;
 		}
-
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 offset;
-			return offsets.TryGetValue(propertyName, out offset) ? offset : Vector2.zero;
-		}
 	}
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			IEnumerator routine = Engine.InvokeMethod(this, methodName, value, true) as IEnumerator;
+			IEnumerator routine = Engine.InvokeMethod(this, methodName, value) as IEnumerator;
 			if(routine == null)
 				return null;
 			return Engine.StartCoroutine(this, routine, methodName);
@@ -31,11 +31,6 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine)
 		{
 			Engine.StopCoroutines(this, null, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this, null, null);
 		}
 
 		public void Invoke(string methodName, float time)
@@ -56,11 +51,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			Engine.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.IsInvoking(this, methodName);
 		}
 
 		public static void print(object message)

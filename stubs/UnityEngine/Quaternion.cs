@@ -46,26 +46,6 @@ namespace UnityEngine
 			return new Quaternion(-q.x, -q.y, -q.z, q.w);
 		}
 
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-			if(dot < 0f) {
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				dot = -dot;
-			}
-			float wa = 1f - t, wb = t;
-			if(dot < 0.9995f) {
-				double theta = Math.Acos(dot);
-				double sin = Math.Sin(theta);
-				wa = (float)(Math.Sin((1f - t) * theta) / sin);
-				wb = (float)(Math.Sin(t * theta) / sin);
-			}
-			Quaternion r = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-			float n = (float)Math.Sqrt(r.x * r.x + r.y * r.y + r.z * r.z + r.w * r.w);
-			return new Quaternion(r.x / n, r.y / n, r.z / n, r.w / n);
-		}
-
 		public Vector3 eulerAngles
 		{
 			get

@@ -15,11 +15,6 @@ namespace UnityEngine
 			get { return content; }
 		}
 
-		public byte[] bytes
-		{
-			get { return System.Text.Encoding.UTF8.GetBytes(content); }
-		}
-
 		public override string ToString()
 		{
 			return content;

@@ -10,8 +10,6 @@ namespace UnityEngine
 		public static float time { get { return timeValue; } }
 		public static float deltaTime { get { return deltaTimeValue; } }
 		public static float realtimeSinceStartup { get { return timeValue; } }
-		public static float timeSinceLevelLoad { get { return timeValue; } }
-		public static int frameCount { get { return frame; } }
 		public static float timeScale = 1f;
 	}
 }

@@ -29,7 +29,7 @@ namespace UnityEngine
 			parentValue = value;
 			if((object)value != null)
 				value.children.Add(this);
-			Engine.OnParentChanged(gameObject, wasActive);
+			Engine.OnActiveChanged(gameObject, wasActive);
 		}
 
 		public Transform root
@@ -91,18 +91,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public int childCount
 		{
 			get { return children.Count; }
@@ -144,11 +132,6 @@ namespace UnityEngine
 					return true;
 			}
 			return false;
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			localPosition += translation;
 		}
 
 		public IEnumerator GetEnumerator()
