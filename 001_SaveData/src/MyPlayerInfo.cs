@@ -488,6 +488,7 @@ public class MyPlayerInfo : MonoSingleton<MyPlayerInfo>
 				else {
 					counterTime = MonoSingleton<GameData>.Instance.gameSetting.heartCreationTime - 
 											( passedTime - addCount * MonoSingleton<GameData>.Instance.gameSetting.heartCreationTime );
+					playerInfo.heartCreatedTime += TimeSpan.TicksPerSecond * addCount * MonoSingleton<GameData>.Instance.gameSetting.heartCreationTime;
 				}
 				
 				if ( addCount > 0 )

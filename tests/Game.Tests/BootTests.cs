@@ -143,12 +143,20 @@ namespace Game.Tests
 			SaveProfile(dir, 2, DateTime.Now.AddMinutes(-40));
 
 			MyPlayerInfo player = StartPlayer();
+			int left = player.heartCountDownTimer.leftSeconds;
+			Engine.ApplicationPause(true);
+			Engine.ApplicationPause(false);
+			Assert.Equal(4, player.heartCount);
+			Assert.InRange(player.heartCountDownTimer.leftSeconds, left - 1, left);
+			Engine.ApplicationPause(true);
+			NewRun(dir);
+			player = StartPlayer();
 			HeartUi ui = new GameObject("HeartUi").AddComponent<HeartUi>();
 			ui.heartCountUi = new GameObject("HeartCount").AddComponent<UILabel>();
 			ui.leftTimeUi = new GameObject("LeftTime").AddComponent<UILabel>();
 
 			Assert.Equal(4, player.heartCount);
-			int left = player.heartCountDownTimer.leftSeconds;
+			Assert.InRange(player.heartCountDownTimer.leftSeconds, left - 1, left);
 			Assert.InRange(left, 295, 300);
 			Engine.Run(60f);
 			Assert.Equal("4", ui.heartCountUi.text);
