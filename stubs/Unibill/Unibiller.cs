@@ -1,5 +1,6 @@
-// Stand-in for Unibill's store front (in-app purchases), as in the editor. There is no store here: the products are the
-// rows of Resources/CSV/shop sold for cash, priced as the table says, and every purchase answers unpaid
+// Stand-in for Unibill's store front (in-app purchases), as on Google Play, the one store the game sells in:
+// it reports BillingPlatform.GooglePlay. There is no store here: the products are the rows of
+// Resources/CSV/shop sold for cash, priced as the table says, and every purchase answers unpaid
 // (onPurchaseFailed). Only a test's own call, PayNextPurchase (visible to the tests alone), makes the next
 // purchase complete, with a receipt naming the product.
 using System;
@@ -30,7 +31,7 @@ public static class Unibiller
 
 	static Unibiller()
 	{
-		BillingPlatform = BillingPlatform.UnityEditor;
+		BillingPlatform = BillingPlatform.GooglePlay;
 		AllPurchasableItems = new PurchasableItem[0];
 		Errors = new UnibillError[0];
 	}

@@ -48,11 +48,6 @@ namespace Game.Tests
 		}
 
 		/// <summary>Unibill on the Google Play store, as on an Android device.</summary>
-		public static void GooglePlayBilling()
-		{
-			typeof(Unibiller).GetProperty("BillingPlatform").SetValue(null, Unibill.Impl.BillingPlatform.GooglePlay);
-		}
-
 		public static T ReadSave<T>(string dir, string file) where T : SaveDataInterface, new()
 		{
 			int version;

@@ -123,7 +123,6 @@ namespace Game.Tests
 		public void J41_SignInAtTitleAndLevelClearReportTheScore()
 		{
 			dir = SceneHelpers_D.NewGame();
-			SceneHelpers_D.GooglePlayBilling();
 			SceneHelpers_D.TitleScene();
 			Engine.Run(0.5f);
 
@@ -131,6 +130,7 @@ namespace Game.Tests
 			GlobalPlayEvent.LevelCleared(new Level.Info(1), GameModeData.ModeType.Normal, true, true, 0, 0);
 
 			Assert.True(PlatformSNS.Instance.isActive);
+			Assert.True(Social.localUser.authenticated);
 			Assert.Contains("Social.ReportScore(1234, board_total)", Debug.log);
 		}
 	}
