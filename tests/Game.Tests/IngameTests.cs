@@ -93,17 +93,30 @@ namespace Game.Tests
 		{
 			StartLevel(dir, 1);
 			Assert.True(BlockManager._Tutorial);
-			Assert.NotEqual("", ((Tutorial)UnityEngine.Object.FindObjectOfType(typeof(Tutorial)))._Label.text);
+			Tutorial tutorial = (Tutorial)UnityEngine.Object.FindObjectOfType(typeof(Tutorial));
 
 			Swipe(2, 7, 1, 0);
 			Assert.Equal(0, PlayerInfo._TurnCount);
 			Assert.Equal("Red", BlockManager.obj._BlockList[3, 7].tag);
 
-			Swipe(3, 7, 0, -1);
-			Settle();
-			Assert.Equal(1, PlayerInfo._TurnCount);
-			Assert.Equal(3, BlockManager.puzzleMatched);
-			Assert.False(BlockManager._PASS);
+			// Each step shows the table's text for its key until its swap is made and the hint is clicked away.
+			int[][] swaps = { new[] { 3, 7, 0, -1 }, new[] { 3, 3, -1, 0 }, new[] { 5, 7, 0, -1 }, new[] { 5, 6, 0, -1 } };
+			for(int step = 0; step < tutorial._Explain.Length; step++) {
+				Engine.Run(1f);
+				Assert.NotEqual("?????????", tutorial._Label.text);
+				Assert.Equal(StringTable.Instance.Get(tutorial._Explain[step]), tutorial._Label.text);
+				if(step < swaps.Length) {
+					Swipe(swaps[step][0], swaps[step][1], swaps[step][2], swaps[step][3]);
+					Settle();
+					Assert.Equal(step + 1, PlayerInfo._TurnCount);
+					Assert.False(BlockManager._PASS);
+				}
+				if(step == 0)
+					Assert.Equal(3, BlockManager.puzzleMatched);
+				Input.Mouse(0, true, Vector3.zero);
+			}
+			Engine.Run(1f);
+			Assert.False(BlockManager._Tutorial);
 		}
 
 		[Fact]
