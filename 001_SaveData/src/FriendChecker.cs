@@ -19,10 +19,15 @@ public class FriendChecker
                     needAddFriendID.Add(friendInfo.Key);
             }
 
-            // The server is called only for missing IDs; when none are missing, callBack is never
-            // invoked.
+            // The server is called only for missing IDs; otherwise callBack is invoked at once.
             if (needAddFriendID.Count > 0)
+            {
                 MonoSingleton<GameServer>.Instance.AddFriendList(needAddFriendID, callBack);
+                return;
+            }
         }
+
+        if (callBack != null)
+            callBack(false, true, null);
     }
 }
