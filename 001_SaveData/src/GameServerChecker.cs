@@ -230,11 +230,11 @@ public class GameServerChecker : MonoBehaviour
 
     void SyncFailedRequest(bool success)
     {
-		// With failed requests present, each type is resent and this path does not call
-		// RequestFriendListOrEnd or EndProcess.
+		// With failed requests present, each type leaves the queue and is resent once (SendRequest
+		// queues it again while the server is disabled); the pass then goes on.
 		if (MonoSingleton<GameServer>.Instance.gameServerDataChecker.failedRequest.Count > 0)
         {
-			foreach(KeyValuePair<GameServerRequest.RequestType,  SaveData.GS.Requests> requestsData in MonoSingleton<GameServer>.Instance.gameServerDataChecker.failedRequest)
+			foreach(KeyValuePair<GameServerRequest.RequestType,  SaveData.GS.Requests> requestsData in new Dictionary<GameServerRequest.RequestType, SaveData.GS.Requests>(MonoSingleton<GameServer>.Instance.gameServerDataChecker.failedRequest))
             {
                 List<GameServerRequest.Request> request = new List<GameServerRequest.Request>();
 
@@ -259,13 +259,12 @@ public class GameServerChecker : MonoBehaviour
                     }
                 }
 
+				MonoSingleton<GameServer>.Instance.gameServerDataChecker.failedRequest.Remove(reqType);
 				MonoSingleton<GameServer>.Instance.SendRequest(reqType, request);
             }
         }
-        else
-        {
-            RequestFriendListOrEnd(success);
-        }
+
+        RequestFriendListOrEnd(success);
     }
 
     void RequestFriendListOrEnd(bool success)
