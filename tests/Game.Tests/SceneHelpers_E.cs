@@ -96,11 +96,12 @@ namespace Game.Tests
 	{
 		static readonly string signInFile = SignInService.dataFile;
 
-		public static void NewRun(ServerStandIn server)
+		// A new run of the program, on a new data folder or (for a restart) on the given one.
+		public static void NewRun(ServerStandIn server, string dataFolder = null)
 		{
 			Engine.Reset();
 			SignInService.dataFile = signInFile;
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Application.persistentDataPath = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Application.persistentDataPath);
 			// A new run of the program: static events hold no listener of an earlier run.
 			foreach(Type type in new[] { typeof(GlobalPlayEvent), typeof(Unibiller) })

@@ -40,14 +40,56 @@ namespace Game.Tests
 
 			Assert.True(MonoSingleton<GameServer>.Instance.isEnable);
 			Assert.Equal(new[] { "server_number", "save_g", "request_list", "friend_list" }, server.Received("j28", 4));
-			MyPlayerInfo me = MonoSingleton<MyPlayerInfo>.Instance;
-			SceneHelpers_G.Played(me, 1, true, 700);
-			GlobalPlayEvent.LevelCleared(me.lastPlayedLevel, me.lastPlayedLevelGameMode, me.lastPlayedNewGameMode, true, 40, 3);
-			Engine.Run(1f);
+			LevelWin();
 			Assert.Equal("save_lp", server.Received("j28", 5)[4]);
 			string key = server.SignIn("j28-reader", "Bob");
 			string board = MiniJSON.jsonEncode(server.Post("action", "level_scores_world", "id", "j28-reader", "key", key, "code", "100", "friend", "0"));
 			Assert.Contains("[\"j28\",\"Ann\",\"700\"]", board);
+			Assert.True(NoErrors());
+		}
+
+		static void LevelWin()
+		{
+			MyPlayerInfo me = MonoSingleton<MyPlayerInfo>.Instance;
+			SceneHelpers_G.Played(me, 1, true, 700);
+			GlobalPlayEvent.LevelCleared(me.lastPlayedLevel, me.lastPlayedLevelGameMode, me.lastPlayedNewGameMode, true, 40, 3);
+			Engine.Run(1f);
+		}
+
+		[Fact]
+		public void ARestartWithAFriendTheServerDoesNotListEndsItsSyncAndALevelWinUploads()
+		{
+			NewRun(server);
+			SnsUser("j28r", "Ann", "j28r-bob Bob");
+			SignedIn(null, null);
+			Engine.Run(1f);
+			Engine.ApplicationQuit();
+
+			NewRun(server, Application.persistentDataPath);
+			SnsUser("j28r", "Ann", "j28r-bob Bob");
+			SignedIn("j28r", "Ann");
+			Assert.True(Sync());
+			LevelWin();
+
+			Assert.Equal(new[] { "server_number", "request_list", "save_lp" }, server.Received("j28r", 8).Skip(5));
+			Assert.True(NoErrors());
+		}
+
+		[Fact]
+		public void AHeartQueuedWhileTheServerWasOffReachesTheFriendOnceAndEachSyncEnds()
+		{
+			NewRun(server);
+			SnsUser("j28h", "Ann", "j28h-bob Bob");
+			SignedIn(null, null);
+			MonoSingleton<GameServer>.Instance.DisableServer();
+			SNS.Instance.SendHeart(new[] { "j28h-bob" });
+
+			Assert.True(Sync());
+			string key = server.SignIn("j28h-bob", "Bob");
+			List<object> heart = (List<object>)server.Post("action", "request_list", "id", "j28h-bob", "key", key).Single();
+			server.Post("action", "complete_request", "id", "j28h-bob", "key", key, "data", "[[[\"" + heart[3] + "\"]]]");
+			Assert.True(Sync());
+			Assert.Empty(server.Post("action", "request_list", "id", "j28h-bob", "key", key));
 			Assert.True(NoErrors());
 		}
 
