@@ -8,7 +8,7 @@ public class FriendChecker
     {
         GameServerFriend friends = MonoSingleton<GameServer>.Instance.friends;
         SNSFriendData friendData = MonoSingleton<SNS>.Instance.friendData;
-        // Nothing happens until the server friend list has arrived and at least one installed SNS
+        // Friends are added only once the server friend list has arrived and at least one installed SNS
         // friend exists.
         if (friends != null && friends.receivedInfo && friendData != null && friendData.installedCount > 0)
         {
