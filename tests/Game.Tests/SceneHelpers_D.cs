@@ -47,7 +47,6 @@ namespace Game.Tests
 			});
 		}
 
-		/// <summary>Unibill on the Google Play store, as on an Android device.</summary>
 		public static T ReadSave<T>(string dir, string file) where T : SaveDataInterface, new()
 		{
 			int version;
