@@ -599,9 +599,10 @@ public class MonsterManager : MonoBehaviour
             }
         }
         // Advances the ticket so the next queued MonsterAttack_Wait may start. It must run on
-        // every path, or later attack waves wait forever.
+        // every path, or later attack waves wait forever. The attack flag stays set while a
+        // queued wave is still to run.
         _CurrentCount++;
-        MONSTER_ATK = false;
+        MONSTER_ATK = _CurrentCount != _AttackCount;
 
         // 몬스터가 죽고 나서 공격중
         if (ACTIVE)

@@ -156,7 +156,7 @@ public class MotionTime : MonoBehaviour {
 			switch(code){
 			case MonsterCode.golem_fire :
 				atk = Random.Range(0, 100) < 50 ? 0 : 0.25f;
-				wait = atk == 0 ? _Golem_Stone1 : _Golem_Stone2;
+				wait = atk == 0 ? _Golem_Fire1 : _Golem_Fire2;
 				break;
 			case MonsterCode.golem_iron :
 				atk = Random.Range(0, 100) < 50 ? 0 : 0.25f;

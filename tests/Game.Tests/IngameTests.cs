@@ -377,5 +377,40 @@ namespace Game.Tests
 			Assert.Equal(60, MonsterManager.obj._ItemSetup[0]._DropRate);
 			Assert.Equal(13, board._BonusRate);
 		}
+
+		// Monster attack waves and motion timings.
+		[Fact]
+		public void ASecondQueuedAttackWaveKeepsTheBoardWaiting()
+		{
+			StartLevel(dir, 6);
+			MonsterManager.Monster[] monsters = MonsterInfo.obj._Monster;
+			foreach(MonsterManager.Monster monster in monsters) {
+				monster._TurnCount_Current = 0;
+				monster._Skill._Rate = 0;
+			}
+
+			MonsterManager.obj.MonsterAttack(new[] { 0, 1, 1 });
+			MonsterManager.obj.MonsterAttack(new[] { 1, 0, 1 });
+
+			Assert.True(Engine.RunUntil(() => monsters[0]._TurnCount_Current != 0, 10f));
+			Assert.Equal(0, monsters[1]._TurnCount_Current);
+			Assert.True(MonsterManager.MONSTER_ATK);
+			Assert.True(Engine.RunUntil(() => !MonsterManager.MONSTER_ATK, 10f));
+			Assert.NotEqual(0, monsters[1]._TurnCount_Current);
+		}
+
+		[Fact]
+		public void AFireGolemAttackWaitsForTheFireGolemMotion()
+		{
+			MotionTime motion = new GameObject("MotionTime").AddComponent<MotionTime>();
+			motion._Golem_Stone1 = motion._Golem_Stone2 = 1f;
+			motion._Golem_Fire1 = motion._Golem_Fire2 = 2f;
+			MonsterCode code = MonsterCode.golem_fire;
+			float atk = 0, wait = 0;
+
+			motion.AtackMotionCheck(ref code, ref atk, ref wait);
+
+			Assert.Equal(2f, wait);
+		}
 	}
 }
