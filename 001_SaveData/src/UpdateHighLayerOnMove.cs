@@ -41,12 +41,12 @@ public class UpdateHighLayerOnMove : MonoBehaviour {
 			tween.ResetToBeginning();
 		}
 
-		// The fade tweens are turned into 0→1 and rewound; whether they play again depends on each
-		// tweener's enabled state.
+		// The fade tweens are turned into 0→1, rewound and played again, also once they have finished.
 		foreach(TweenAlpha tween in tweenAlphas) {
 			tween.from = 0;
 			tween.to = 1;
 			tween.ResetToBeginning();
+			tween.PlayForward();
 		}
 	}
 }

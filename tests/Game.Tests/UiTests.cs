@@ -179,5 +179,26 @@ namespace Game.Tests
 			Assert.Same(a.transform, a.dayUi.transform.parent);
 			Assert.Equal("", prefab.GetComponent<WindowUi_DailyRewardItem>().dayUi.text);
 		}
+
+		// Effects on the world map's layers.
+		[Fact]
+		public void TheHighLayerFadesBackInWhenAChapterMoveEndsAfterItsFadeOut()
+		{
+			SceneHelpers_B.NewRun(data);
+			GameObject layer = new GameObject("HighLayer");
+			UISprite cloud = new GameObject("Cloud").AddComponent<UISprite>();
+			cloud.transform.parent = layer.transform;
+			cloud.gameObject.AddComponent<TweenPosition>();
+			UpdateHighLayerOnMove high = layer.AddComponent<UpdateHighLayerOnMove>();
+			Transform chapter = new GameObject("Chapter").transform;
+
+			high.SetStartObj(chapter);
+			Engine.Run(1f);
+			Assert.Equal(0f, cloud.alpha);
+			high.SetEndObj(chapter);
+			Engine.Run(1f);
+
+			Assert.Equal(1f, cloud.alpha);
+		}
 	}
 }
