@@ -25,11 +25,11 @@ public class ScrollingUVs : MonoBehaviour
         {
             if (repeat)
             {
-                // On crossing ±1 the offset wraps near zero on the axes that move, keeping one
-                // frame's step so the scroll stays smooth. An axis with rate 0 is also reset to 0.
+                // On crossing ±1 the offset steps back by one whole texture on each axis that
+                // moves, so the scroll stays smooth. An axis with rate 0 is left as it is.
                 Vector2 sign = new Vector2(MapToOneIfNotZero(uvAnimationRate.x),
                                            MapToOneIfNotZero(uvAnimationRate.y)) * -1;
-                uvOffset = sign + uvAnimationRate;
+                uvOffset = sign + uvOffset;
             }
             else
             {
