@@ -114,9 +114,8 @@ public class Ingame_ComboState : MonoBehaviour
                 }
                 else
                 {
-                    // The view animation fires only when the count is exactly _ViewCount. A type
-                    // that jumps past it while hidden never appears.
-                    if (_InfoList[index[i]]._Count == _ViewCount && !_InfoList[index[i]].gameObject.activeInHierarchy) //처음 보이는 인포 이펙트
+                    // The view animation fires for a hidden type whose count has reached _ViewCount.
+                    if (_InfoList[index[i]]._Count >= _ViewCount && !_InfoList[index[i]].gameObject.activeInHierarchy) //처음 보이는 인포 이펙트
                     {
                         tmp_v.x = _StartPos.x + _NextPos.x;
                         tmp_v.y = _StartPos.y + _NextPos.y * i;
