@@ -289,7 +289,7 @@ public class MonsterInfo : MonoBehaviour
                         _Label_Posion[i].text = _Monster[i]._Posion_Current.ToString();
                         if (_Monster[i]._Posion_Current == 1)
                         {
-                            _Label_Posion[i].gameObject.SetActive(true);
+                            _Label_Posion[i].gameObject.SetActive(false);
                         }
                     }
                 }
