@@ -115,12 +115,12 @@ public class Ingame_Critical : MonoBehaviour
 
     /// <summary>
     /// Berserk lasts _TurnCount turns. SetTurnCount counts them down, and this coroutine waits for
-    /// zero before restoring everything. _Mul is set to 1.5 directly, not to _DamageMul.
+    /// zero before restoring everything. _Mul is set to _DamageMul.
     /// </summary>
     IEnumerator BlinkOn()
     {
         SoundManager.obj.Berserk_Play();
-        _Mul = 1.5f;
+        _Mul = _DamageMul;
 
         _Gauge.spriteName = _GaugeFullSpriteName;
         _Eff.SetActive(true);
