@@ -23,7 +23,7 @@ public class RemoveNormal : MonoBehaviour {
 			_Tween.enabled = false;
 			gameObject.GetComponent<UISprite>().alpha = 1;
 			_Tween.style = UITweener.Style.Once;
-			_Tween.from = 0;
+			_Tween.from = 1;
 			_Tween.enabled = true;
 			_Step++;
 		}
