@@ -39,6 +39,7 @@ public class SpritFade : MonoBehaviour
         _curTime = 0;
         _cnt = 1 / _duration;
         FADE_OUT = false;
+        DOWN = false;
     }
 
 	// Update is called once per frame
