@@ -254,7 +254,7 @@ public class GameServer : MonoSingleton<GameServer>
 			// Only raw response text read during callback dispatch can report the reason. An
 			// "invalid version" reason sets versionNotMatch, and later server-number requests then
 			// fail without contacting the server.
-			if (currentReceivedWWW != null && !string.IsNullOrEmpty (currentReceivedWWW.text)) {
+			if (currentReceivedWWW != null && currentReceivedWWW.isDone && !string.IsNullOrEmpty (currentReceivedWWW.text)) {
 				Dictionary<string, object> parsedData = GameServerProto.DeserializeData (currentReceivedWWW.text);
 
 				if (parsedData != null && parsedData.Count > 0 && parsedData.ContainsKey ("reason")) {
@@ -871,8 +871,8 @@ public class GameServer : MonoSingleton<GameServer>
 
 	/// <summary>
 	/// Polls until the request finishes or maxResponseTime_Sec elapses, counting frame time. On
-	/// timeout the WWW is not aborted; the callbacks still run, with whatever text is present,
-	/// usually as a failure with no response.
+	/// timeout the WWW is not aborted and its text is not read; the callbacks still run, as a
+	/// failure with no response.
 	/// </summary>
 	private System.Collections.IEnumerator WaitForRequest (WWW www, Action<bool, bool, object>[] callBacks)
 	{
@@ -893,7 +893,7 @@ public class GameServer : MonoSingleton<GameServer>
 		bool isSuccess = false;
 		object recvData = null;
 
-		if (!string.IsNullOrEmpty (www.text)) {
+		if (www.isDone && !string.IsNullOrEmpty (www.text)) {
 			Dictionary<string, object> parsedData = GameServerProto.DeserializeData (www.text);
 
 			if (parsedData != null) {
