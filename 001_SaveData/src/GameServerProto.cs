@@ -289,7 +289,8 @@ public class GameServerProto
 			else
 			{
 				RefreshUserInfo(parsedData[ 6 ] );
-				RefreshAllLevelData(parsedData[ 7 ] );
+				if (parsedData.Count > 7)
+					RefreshAllLevelData(parsedData[ 7 ] );
 				MonoSingleton< GameServer >.Instance.gameServerDataChecker.SetLocalSaveNumber(saveCount);
 			}
 		}
@@ -359,9 +360,9 @@ public class GameServerProto
 			return;
 		}
 
-		// Fewer than 15 fields is taken as a client older than the server format, and nothing is
+		// Fewer than 14 fields is taken as a client older than the server format, and nothing is
 		// overwritten.
-		if(parsedData.Count < 15)
+		if(parsedData.Count < 14)
 		{
 			UnityEngine.Debug.LogError("need to update client...");
 			return;

@@ -57,6 +57,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANewDeviceGetsTheProfileTheServerHolds()
+		{
+			NewRun(server);
+			SignedIn("j28n", "Ann");
+			MyPlayerInfo me = MonoSingleton<MyPlayerInfo>.Instance;
+			me.AddGold(321);
+			int gold = me.gold;
+			Assert.True(Sync());
+			LevelWin();
+			EndRun();
+
+			NewRun(server);
+			SignedIn("j28n", "Ann");
+			Assert.True(Sync());
+
+			me = MonoSingleton<MyPlayerInfo>.Instance;
+			Assert.Equal(gold, me.gold);
+			Assert.Equal(700, me.gamePlayInfo.bestScore);
+			Assert.True(NoErrors());
+			// A reply that holds the user record without a level list.
+			Assert.True(GameServerProto.ServerNumberReceived(new List<object> { "9", "0", "k", "0", "0", "0", MiniJSON.jsonDecode("[\"\",\"0\",\"0\",\"0\",\"\",\"1\",\"0\",\"0\",\"0\",\"700\",\"0\",\"0\",\"0\",\"0\"]") }));
+			Assert.Equal(9, MonoSingleton<GameServer>.Instance.gameServerDataChecker.localSaveNumber);
+		}
+
+		[Fact]
 		public void ARestartWithAFriendTheServerDoesNotListEndsItsSyncAndALevelWinUploads()
 		{
 			NewRun(server);
