@@ -77,6 +77,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TwoRecordsOfALevelKeepTheBestScoreAndTheHighestClearedMode()
+		{
+			using(BinaryWriter bw = new BinaryWriter(File.Create(Path.Combine(dir, UserData.GamePlayedData.fileName)))) {
+				bw.Write(UserData.GamePlayedData.version);
+				for(int i = 0; i < 9; i++)
+					bw.Write(0);
+				bw.Write(2);
+				// level 3, sub 0: mode 2 with 100 points, then mode 0 with 500
+				foreach(int[] record in new[] { new[] { 3, 0, 2, 100 }, new[] { 3, 0, 0, 500 } }) {
+					foreach(int value in record)
+						bw.Write(value);
+					for(int i = 0; i < 6; i++)
+						bw.Write(0);
+					bw.Write(0L);
+					bw.Write(0);
+					bw.Write(0);
+				}
+				bw.Write(5);
+			}
+
+			UserData.LevelPlayedData level = UserData.Loader.LoadGamePlayInfo(dir).levelPlayedData[300];
+
+			Assert.Equal(500, level.bestScore);
+			Assert.Equal(2, level.clearedGameModeType);
+		}
+
+		[Fact]
 		public void MissingProfileIsNull()
 		{
 			Assert.Null(UserData.Loader.LoadPlayerInfo(dir));
