@@ -145,7 +145,7 @@ namespace UserData
 					if ( info.levelPlayedData.ContainsKey(lpdLevelCode))
 					{
 						LevelPlayedData lpdPrev = info.levelPlayedData[lpdLevelCode];
-						lpdPrev.clearedGameModeType = System.Math.Max( lpd.gameModeType, lpdPrev.gameModeType );
+						lpd.clearedGameModeType = lpdPrev.clearedGameModeType = System.Math.Max( lpd.gameModeType, lpdPrev.clearedGameModeType );
 						
 						if(lpd.bestScore <= lpdPrev.bestScore)
 							continue; // 이미 기존 값에 bestScore가 더 높거나 같은 데이터가 있다면 추가하지 않는다.
