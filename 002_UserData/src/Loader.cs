@@ -46,19 +46,21 @@ namespace UserData
 			}
 			
 			// 버전을 확인해서 로드하기. 설치시에 다른 버전의 파일이 남아있을 수 있다...
-			FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate);
-	        BinaryReader br = new BinaryReader(fs);
-			// The first four bytes are the format version; Read expects them already consumed.
-			int version = br.ReadInt32();
-			bool isMatchVersion = (version == PlayerInfo.version);
-			
-			if(isMatchVersion){
-				info.Read(br);
-			}else{
-				PrevVersionLoader.Read_PlayerInfo(br, ref info);
+			using(FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate))
+			{
+				BinaryReader br = new BinaryReader(fs);
+				// The first four bytes are the format version; Read expects them already consumed.
+				int version = br.ReadInt32();
+				bool isMatchVersion = (version == PlayerInfo.version);
+				
+				if(isMatchVersion){
+					info.Read(br);
+				}else{
+					PrevVersionLoader.Read_PlayerInfo(br, ref info);
+				}
+				
+				br.Close();
 			}
-			
-			br.Close();
 			return info;
         }
 		
@@ -81,18 +83,20 @@ namespace UserData
 			}
 			
 			// FileMode.OpenOrCreate never creates here since existence was checked above.
-			FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate);
-			BinaryReader br = new BinaryReader(fs);
-			int version = br.ReadInt32();
-			bool isMatchVersion = (version == GamePlayedData.version);
-			
-			if(isMatchVersion){
-        		info.Read(br);
-			}else{
-				PrevVersionLoader.Read_GamePlayInfo(br, ref info);
+			using(FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate))
+			{
+				BinaryReader br = new BinaryReader(fs);
+				int version = br.ReadInt32();
+				bool isMatchVersion = (version == GamePlayedData.version);
+				
+				if(isMatchVersion){
+					info.Read(br);
+				}else{
+					PrevVersionLoader.Read_GamePlayInfo(br, ref info);
+				}
+				
+				br.Close();
 			}
-			
-			br.Close();
 			return info;
         }
     }
