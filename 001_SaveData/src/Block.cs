@@ -328,7 +328,7 @@ public class Block : MonoBehaviour {
 				DelFreezer(null);
 			}
 			else {
-				string tmp2 = Freezer.transform.FindChild("Sprite").gameObject.GetComponent<UISprite>().spriteName;
+				string tmp2 = Freezer.gameObject.GetComponent<UISprite>().spriteName;
 				tmp2 = tmp2.Substring(0,tmp2.Length-1);
 				Freezer.gameObject.GetComponent<UISprite>().spriteName = tmp2+_FreezerGrade;
 				DelTarget();

@@ -377,5 +377,33 @@ namespace Game.Tests
 			Assert.Equal(60, MonsterManager.obj._ItemSetup[0]._DropRate);
 			Assert.Equal(13, board._BonusRate);
 		}
+
+		// Obstacles, the spawn table and a win with no recorded level.
+		static string Layout(Action<string[,]> change)
+		{
+			string[] colours = { "Blue", "Green", "Purple", "White" };
+			string[,] cells = new string[8, 8];
+			for(int x = 0; x < 8; x++)
+				for(int y = 0; y < 8; y++)
+					cells[x, y] = colours[(x + 2 * y) % 4];
+			change(cells);
+			return string.Join("\n", Enumerable.Range(0, 8).Select(x => string.Concat(Enumerable.Range(0, 8).Select(y => cells[x, y] + "\t"))));
+		}
+
+		[Fact]
+		public void AGradeTwoFreezerHitOnceStaysWithTheGradeOneSprite()
+		{
+			BlockManager board = StartLevel(dir, 6, GameModeData.ModeType.Normal, Layout(cells => {
+				cells[0, 0] = cells[1, 0] = cells[2, 1] = "Red";
+				cells[2, 0] = cells[2, 2] = "Gold";
+				cells[2, 3] = "GoldF";
+			}));
+			Block frozen = board._BlockList[2, 3];
+			Swipe(2, 1, 0, -1);
+			Settle();
+
+			Assert.True(frozen.FreezerChk);
+			Assert.Equal("freezer1", frozen.Freezer.GetComponent<UISprite>().spriteName);
+		}
 	}
 }
