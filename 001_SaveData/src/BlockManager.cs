@@ -2860,6 +2860,7 @@ public class BlockManager : MonoBehaviour {
 				case LockType.Locker:
 					_BlockCreateIndex_Current = (++_BlockCreateIndex_Current) < 100 ? _BlockCreateIndex_Current : 0;
 					_BlockList[i, 7] = BlockSet(_BlockCreateIndex[_BlockCreateIndex_Current]);
+					_BlockList[i, 7].SetLock(_BlockS_Overlay_Lock);
 					break;
 				case LockType.Freezer1:
 					_BlockCreateIndex_Current = (++_BlockCreateIndex_Current) < 100 ? _BlockCreateIndex_Current : 0;
@@ -2991,9 +2992,8 @@ public class BlockManager : MonoBehaviour {
 				_BlockList[index, i].SetLock(_BlockS_Overlay_Lock);
 				tmp_v = _BlockList[index, i].transform.localPosition;
 				
-				// Locker and Freezer pieces all aim at row 7's height whatever their row, unlike
-				// the obstacle case.
-				tmp_v.y = _BlockPoint_Start.y;
+				// Locker and Freezer pieces aim at their own row's height, as in the obstacle case.
+				tmp_v.y = _BlockPoint_Start.y - (128 * ((_MaxCol - 1) - i));
 				_BlockList[index, i].MoveSet(tmp_v, Earthquake_Duration * 0.75f, -10, _acc, false);
 				break;
 			case LockType.Freezer1:
@@ -3005,7 +3005,7 @@ public class BlockManager : MonoBehaviour {
 				_BlockList[index, i].SetFreezer(_BlockS_Overlay_FreezerG1, 1);
 				tmp_v = _BlockList[index, i].transform.localPosition;
 				
-				tmp_v.y = _BlockPoint_Start.y;
+				tmp_v.y = _BlockPoint_Start.y - (128 * ((_MaxCol - 1) - i));
 				_BlockList[index, i].MoveSet(tmp_v, Earthquake_Duration * 0.75f, -10, _acc, false);
 				break;
 			case LockType.Freezer2:
@@ -3017,7 +3017,7 @@ public class BlockManager : MonoBehaviour {
 				_BlockList[index, i].SetFreezer(_BlockS_Overlay_FreezerG2, 2);
 				tmp_v = _BlockList[index, i].transform.localPosition;
 				
-				tmp_v.y = _BlockPoint_Start.y;
+				tmp_v.y = _BlockPoint_Start.y - (128 * ((_MaxCol - 1) - i));
 				_BlockList[index, i].MoveSet(tmp_v, Earthquake_Duration * 0.75f, -10, _acc, false);
 				break;
 			}

@@ -405,5 +405,20 @@ namespace Game.Tests
 			Assert.True(frozen.FreezerChk);
 			Assert.Equal("freezer1", frozen.Freezer.GetComponent<UISprite>().spriteName);
 		}
+
+		[Fact]
+		public void TheThirdEarthquakeSetsLockedPiecesIntoTheirOwnRows()
+		{
+			BlockManager board = StartLevel(dir, 6);
+			board._BlockS_Object = new GameObject[14];
+			board._BlockS_Object[3] = new GameObject("WoodChest1");
+			board.SkillEarthquake3(LockType.Locker, 3);
+			Engine.Run(2f);
+
+			for(int x = 0; x < 8; x++)
+				for(int y = 0; y < 8; y++)
+					Assert.Equal(board._BlockPoint_Start.y - 128 * (7 - y), board._BlockList[x, y].transform.localPosition.y);
+			Assert.Equal(3, board._BlockList.Cast<Block>().Count(b => b.LockChk));
+		}
 	}
 }
