@@ -415,12 +415,12 @@ public class BlockManager : MonoBehaviour {
 			}
 			else
 			{
-				// Moving to the next colour writes that colour into the current slot at once,
-				// before its own ratio is checked.
+				// Moving to the next colour checks the current slot again against that colour's
+				// ratio, so a colour with a ratio of zero gets no slot.
 				if(index < 5)
 				{
-					_BlockCreateIndex[i] = ++index;
-					Ratio += _BlockRatio[index];
+					Ratio += _BlockRatio[++index];
+					--i;
 				}
 				else
 				{

@@ -420,5 +420,25 @@ namespace Game.Tests
 					Assert.Equal(board._BlockPoint_Start.y - 128 * (7 - y), board._BlockList[x, y].transform.localPosition.y);
 			Assert.Equal(3, board._BlockList.Cast<Block>().Count(b => b.LockChk));
 		}
+
+		[Fact]
+		public void AColourWithASpawnRatioOfZeroNeverFalls()
+		{
+			string csv = Path.Combine(CopyResources(dir), "CSV", "level.txt");
+			File.WriteAllLines(csv, File.ReadAllLines(csv).Select(l => l.StartsWith("6\t")
+				? string.Join("\t", l.Split('\t').Select((c, i) => i < 6 || i > 11 ? c : new[] { "34", "33", "0", "0", "0", "33" }[i - 6])) : l));
+			BlockManager board = StartLevel(dir, 6, GameModeData.ModeType.Normal, string.Join("\n", Lines("level_006")));
+			board._BlockS_Object = new GameObject[14];
+			board._BlockS_Object[3] = new GameObject("WoodChest1");
+
+			// Each quake brings eight blocks from the table into the top row; 13 go through all its 100 slots.
+			var fallen = new System.Collections.Generic.HashSet<string>();
+			for(int n = 0; n < 13; n++) {
+				board.SkillEarthquake2(LockType.Locker, 0);
+				Engine.Run(1.5f);
+				fallen.UnionWith(Enumerable.Range(0, 8).Select(x => board._BlockList[x, 7].tag));
+			}
+			Assert.Equal(new[] { "Blue", "Green", "Red" }, fallen.OrderBy(t => t));
+		}
 	}
 }

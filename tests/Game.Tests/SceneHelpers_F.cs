@@ -21,13 +21,15 @@ namespace Game.Tests
 		}
 
 		// A copy of Resources under <folder>/Assets/Resources, where the level editor finds it: dataPath less 10 chars.
+		// Files already copied there are kept.
 		public static string CopyResources(string folder)
 		{
 			string root = Path.Combine(folder, "Assets", "Resources");
 			foreach(string file in Directory.GetFiles(Resources.defaultRoot, "*", SearchOption.AllDirectories)) {
 				string copy = Path.Combine(root, Path.GetRelativePath(Resources.defaultRoot, file));
 				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
+				if(!File.Exists(copy))
+					File.Copy(file, copy);
 			}
 			Application.dataPath = Path.Combine(folder, "Build", "Data");
 			return Resources.root = root;
