@@ -3879,7 +3879,7 @@ public class BlockManager : MonoBehaviour {
             GlobalPlayEvent.LevelClearWithFullHp();
         }
 
-		xml.LevelClearData_Save(MonoSingleton<MyPlayerInfo>.Instance.lastPlayedLevel.levelFileName);
+		xml.LevelClearData_Save(MonoSingleton<MyPlayerInfo>.Instance.lastPlayedLevel == null ? _XML_name : MonoSingleton<MyPlayerInfo>.Instance.lastPlayedLevel.levelFileName);
 		
 		yield return new WaitForSeconds( 1.5f );
 		

@@ -440,5 +440,15 @@ namespace Game.Tests
 			}
 			Assert.Equal(new[] { "Blue", "Green", "Red" }, fallen.OrderBy(t => t));
 		}
+
+		[Fact]
+		public void AWinWithNoRecordedLevelStillShowsTheWinPanel()
+		{
+			StartLevel(dir, 6);
+			Player.ResetPlayInfo();
+			for(int i = 0; i < 3; i++)
+				MonsterInfo.obj.MonsterHit(i, 1000, 5, Vector3.zero, null);
+			Assert.True(Engine.RunUntil(() => GameObject.Find("OK") != null, 20f));
+		}
 	}
 }
