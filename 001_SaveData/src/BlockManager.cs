@@ -2220,6 +2220,7 @@ public class BlockManager : MonoBehaviour {
 		}
 		else
 		{
+			_BlockList[i, j].gameObject.SetActive(false);
 			_BlockList[i, j] = BlankBlockSet();
 			_BlockList[i, j].transform.localPosition = new Vector3(_BlockPoint_Start.x + (128 * i), _BlockPoint_Start.y - (128 * ((_MaxCol - 1) - j)), -15f);
 			_BlockList[i, j]._Index.x = i;
