@@ -415,12 +415,12 @@ public class BlockManager : MonoBehaviour {
 			}
 			else
 			{
-				// Moving to the next colour writes that colour into the current slot at once,
-				// before its own ratio is checked.
+				// Moving to the next colour checks the current slot again against that colour's
+				// ratio, so a colour with a ratio of zero gets no slot.
 				if(index < 5)
 				{
-					_BlockCreateIndex[i] = ++index;
-					Ratio += _BlockRatio[index];
+					Ratio += _BlockRatio[++index];
+					--i;
 				}
 				else
 				{
@@ -2220,6 +2220,7 @@ public class BlockManager : MonoBehaviour {
 		}
 		else
 		{
+			_BlockList[i, j].gameObject.SetActive(false);
 			_BlockList[i, j] = BlankBlockSet();
 			_BlockList[i, j].transform.localPosition = new Vector3(_BlockPoint_Start.x + (128 * i), _BlockPoint_Start.y - (128 * ((_MaxCol - 1) - j)), -15f);
 			_BlockList[i, j]._Index.x = i;
@@ -2860,6 +2861,7 @@ public class BlockManager : MonoBehaviour {
 				case LockType.Locker:
 					_BlockCreateIndex_Current = (++_BlockCreateIndex_Current) < 100 ? _BlockCreateIndex_Current : 0;
 					_BlockList[i, 7] = BlockSet(_BlockCreateIndex[_BlockCreateIndex_Current]);
+					_BlockList[i, 7].SetLock(_BlockS_Overlay_Lock);
 					break;
 				case LockType.Freezer1:
 					_BlockCreateIndex_Current = (++_BlockCreateIndex_Current) < 100 ? _BlockCreateIndex_Current : 0;
@@ -2991,9 +2993,8 @@ public class BlockManager : MonoBehaviour {
 				_BlockList[index, i].SetLock(_BlockS_Overlay_Lock);
 				tmp_v = _BlockList[index, i].transform.localPosition;
 				
-				// Locker and Freezer pieces all aim at row 7's height whatever their row, unlike
-				// the obstacle case.
-				tmp_v.y = _BlockPoint_Start.y;
+				// Locker and Freezer pieces aim at their own row's height, as in the obstacle case.
+				tmp_v.y = _BlockPoint_Start.y - (128 * ((_MaxCol - 1) - i));
 				_BlockList[index, i].MoveSet(tmp_v, Earthquake_Duration * 0.75f, -10, _acc, false);
 				break;
 			case LockType.Freezer1:
@@ -3005,7 +3006,7 @@ public class BlockManager : MonoBehaviour {
 				_BlockList[index, i].SetFreezer(_BlockS_Overlay_FreezerG1, 1);
 				tmp_v = _BlockList[index, i].transform.localPosition;
 				
-				tmp_v.y = _BlockPoint_Start.y;
+				tmp_v.y = _BlockPoint_Start.y - (128 * ((_MaxCol - 1) - i));
 				_BlockList[index, i].MoveSet(tmp_v, Earthquake_Duration * 0.75f, -10, _acc, false);
 				break;
 			case LockType.Freezer2:
@@ -3017,7 +3018,7 @@ public class BlockManager : MonoBehaviour {
 				_BlockList[index, i].SetFreezer(_BlockS_Overlay_FreezerG2, 2);
 				tmp_v = _BlockList[index, i].transform.localPosition;
 				
-				tmp_v.y = _BlockPoint_Start.y;
+				tmp_v.y = _BlockPoint_Start.y - (128 * ((_MaxCol - 1) - i));
 				_BlockList[index, i].MoveSet(tmp_v, Earthquake_Duration * 0.75f, -10, _acc, false);
 				break;
 			}
@@ -3879,7 +3880,7 @@ public class BlockManager : MonoBehaviour {
             GlobalPlayEvent.LevelClearWithFullHp();
         }
 
-		xml.LevelClearData_Save(MonoSingleton<MyPlayerInfo>.Instance.lastPlayedLevel.levelFileName);
+		xml.LevelClearData_Save(MonoSingleton<MyPlayerInfo>.Instance.lastPlayedLevel == null ? _XML_name : MonoSingleton<MyPlayerInfo>.Instance.lastPlayedLevel.levelFileName);
 		
 		yield return new WaitForSeconds( 1.5f );
 		

@@ -412,5 +412,78 @@ namespace Game.Tests
 
 			Assert.Equal(2f, wait);
 		}
+
+		// Obstacles, the spawn table and a win with no recorded level.
+		static string Layout(Action<string[,]> change)
+		{
+			string[] colours = { "Blue", "Green", "Purple", "White" };
+			string[,] cells = new string[8, 8];
+			for(int x = 0; x < 8; x++)
+				for(int y = 0; y < 8; y++)
+					cells[x, y] = colours[(x + 2 * y) % 4];
+			change(cells);
+			return string.Join("\n", Enumerable.Range(0, 8).Select(x => string.Concat(Enumerable.Range(0, 8).Select(y => cells[x, y] + "\t"))));
+		}
+
+		[Fact]
+		public void AGradeTwoFreezerHitOnceStaysWithTheGradeOneSprite()
+		{
+			BlockManager board = StartLevel(dir, 6, GameModeData.ModeType.Normal, Layout(cells => {
+				cells[0, 0] = cells[1, 0] = cells[2, 1] = "Red";
+				cells[2, 0] = cells[2, 2] = "Gold";
+				cells[2, 3] = "GoldF";
+			}));
+			Block frozen = board._BlockList[2, 3];
+			Swipe(2, 1, 0, -1);
+			Settle();
+
+			Assert.True(frozen.FreezerChk);
+			Assert.Equal("freezer1", frozen.Freezer.GetComponent<UISprite>().spriteName);
+		}
+
+		[Fact]
+		public void TheThirdEarthquakeSetsLockedPiecesIntoTheirOwnRows()
+		{
+			BlockManager board = StartLevel(dir, 6);
+			board._BlockS_Object = new GameObject[14];
+			board._BlockS_Object[3] = new GameObject("WoodChest1");
+			board.SkillEarthquake3(LockType.Locker, 3);
+			Engine.Run(2f);
+
+			for(int x = 0; x < 8; x++)
+				for(int y = 0; y < 8; y++)
+					Assert.Equal(board._BlockPoint_Start.y - 128 * (7 - y), board._BlockList[x, y].transform.localPosition.y);
+			Assert.Equal(3, board._BlockList.Cast<Block>().Count(b => b.LockChk));
+		}
+
+		[Fact]
+		public void AColourWithASpawnRatioOfZeroNeverFalls()
+		{
+			string csv = Path.Combine(CopyResources(dir), "CSV", "level.txt");
+			File.WriteAllLines(csv, File.ReadAllLines(csv).Select(l => l.StartsWith("6\t")
+				? string.Join("\t", l.Split('\t').Select((c, i) => i < 6 || i > 11 ? c : new[] { "34", "33", "0", "0", "0", "33" }[i - 6])) : l));
+			BlockManager board = StartLevel(dir, 6, GameModeData.ModeType.Normal, string.Join("\n", Lines("level_006")));
+			board._BlockS_Object = new GameObject[14];
+			board._BlockS_Object[3] = new GameObject("WoodChest1");
+
+			// Each quake brings eight blocks from the table into the top row; 13 go through all its 100 slots.
+			var fallen = new System.Collections.Generic.HashSet<string>();
+			for(int n = 0; n < 13; n++) {
+				board.SkillEarthquake2(LockType.Locker, 0);
+				Engine.Run(1.5f);
+				fallen.UnionWith(Enumerable.Range(0, 8).Select(x => board._BlockList[x, 7].tag));
+			}
+			Assert.Equal(new[] { "Blue", "Green", "Red" }, fallen.OrderBy(t => t));
+		}
+
+		[Fact]
+		public void AWinWithNoRecordedLevelStillShowsTheWinPanel()
+		{
+			StartLevel(dir, 6);
+			Player.ResetPlayInfo();
+			for(int i = 0; i < 3; i++)
+				MonsterInfo.obj.MonsterHit(i, 1000, 5, Vector3.zero, null);
+			Assert.True(Engine.RunUntil(() => GameObject.Find("OK") != null, 20f));
+		}
 	}
 }
