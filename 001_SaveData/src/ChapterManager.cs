@@ -89,6 +89,7 @@ public class ChapterManager : MonoBehaviour {
 		if(newChatper != oldChapter) {
 			oldChapter.Refresh(playableLevelNumber);
 			oldChapter.gameObject.SetActive(false);
+			currentChapter = null;
 			
 			if(created)
 				newChatper.Init(lastPlayedLevelNumber, playableLevelNumber, 0, 0);
@@ -183,8 +184,8 @@ public class ChapterManager : MonoBehaviour {
 			MoveToNextChapter();
 			
 			// currentChapter still names the old chapter here, because the swap happens when the
-			// slide finishes.
-			GlobalPlayEvent.NewChapterOpend(currentChapter.chapterNumber);
+			// slide finishes, so the next chapter's number is sent.
+			GlobalPlayEvent.NewChapterOpend(MonoSingleton<ChapterFileList>.Instance.NextChapterNumber(currentChapter.chapterNumber));
 		}
 		
 		return true;
@@ -286,7 +287,7 @@ public class ChapterManager : MonoBehaviour {
 		// off screen.
 		int moveWidth = isMoveToLeft? -8 : 8;
 		
-		Vector3 currChapterPos = currentChapter.transform.position; 
+		Vector3 currChapterPos = currentChapter.transform.localPosition; 
 		currentChapter.MoveAnim(currChapterPos + new Vector3(Screen.width * moveWidth, 0, 0), UITweener.Method.Linear, moveAnimTime);
 		currentChapter.onTweenPositionFinished += ChapterMoveFinished;
 		

@@ -133,6 +133,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J13_J20_APlayableLevelInTheNextChapterShowsThatChapterAndNamesItOpened()
+		{
+			MyPlayerInfo player = StartGame(Folder());
+			player.gamePlayInfo.SetClearLevelInfo(4, 0);
+			WorldMap map = BuildWorldMap();
+			Engine.Run(0.1f);
+			player.gamePlayInfo.SetClearLevelInfo(7, 0);
+			GlobalPlayEvent.GameServerProcess(false, true);
+			Engine.Run(1f);
+			Assert.Equal(2, map.chapterManager.currentChapter.chapterNumber);
+			Assert.True(map.chapterManager.currentChapter.gameObject.activeSelf);
+
+			player = StartGame(Folder());
+			player.gamePlayInfo.SetClearLevelInfo(6, 0);
+			Played(player, 7, true, 1234);
+			int opened = 0;
+			GlobalPlayEvent.onNewChapterOpen = number => opened = number;
+			Loading.Load("WorldMap");
+			Assert.True(Engine.RunUntil(() => List.IsLastShowing("LevelSuccessWindow"), 10f));
+			Engine.Run(1.5f);
+			UICamera.Click(Window<WindowUi_LevelSuccess>().nextButtonUi.gameObject);
+			Assert.True(Engine.RunUntil(() => opened != 0, 5f));
+			Assert.Equal(2, opened);
+		}
+
+		[Fact]
 		public void J14_LevelInfoAndHighScoreWindowsAreFilledFromTheData()
 		{
 			MyPlayerInfo player = StartGame(Folder());
