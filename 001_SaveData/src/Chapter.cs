@@ -98,6 +98,9 @@ public class Chapter : MonoBehaviour
 				level.SetState(Level.State.Played);
 			}
 			
+			// Runs for valid levels only, including Locked ones; calling Init twice adds the
+			// handler twice.
+			level.onClicked += LevelClicked;
 
 			// Only levels below the playable one show a cleared mode; block levels never show one.
 			if (level.levelNumber < playableLevelNumber && level.levelInfo.isBlockLevel == false)
@@ -141,10 +144,6 @@ public class Chapter : MonoBehaviour
 					level.SetLevelClearedGameMode(gameMode);
 				}
 			}			
-
-			// Runs for valid levels only, including Locked ones; calling Init twice adds the
-			// handler twice.
-			level.onClicked += LevelClicked;
 		}
 
 		if (sb.Length > 0)
@@ -210,12 +209,11 @@ public class Chapter : MonoBehaviour
 			PoolManager.Despawn(level.gameObject);
 		}
 
-		// wayPoints is not emptied, so calling Clear again despawns the same objects a second
-		// time.
 		foreach(GameObject wayPoint in wayPoints)
 		{
 			PoolManager.Despawn(wayPoint);
 		}
+		wayPoints.Clear();
 	}
 
 	public bool HasLevel(int levelNumber)
@@ -449,6 +447,7 @@ public class Chapter : MonoBehaviour
 							Debug.LogWarning(string.Format("duplicated level: {0}", levelNumber));
 							return false;
 						}
+						levelNumbers.Add(levelNumber);
 
 						ChapterData.LevelData levelData = new ChapterData.LevelData();
 						levelData.levelNum = levelNumber;

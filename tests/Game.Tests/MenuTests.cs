@@ -179,6 +179,10 @@ namespace Game.Tests
 			Engine.Run(1f);
 			Assert.Equal("Best score 1,234", window.bestScoreUi.text);
 			Assert.Equal("70", archer.hpUi.text);
+			// Level 2 is cleared with no mode saved for it.
+			window.CloseWindow();
+			Engine.Run(1f);
+			Assert.Equal("Level 2", OpenLevel(2).levelNumberUi.text);
 		}
 
 		[Fact]
