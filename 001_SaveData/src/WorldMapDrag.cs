@@ -65,6 +65,9 @@ public class WorldMapDrag : MonoBehaviour {
 			return false;
 		}
 		Touch touch = Input.touches[0];
+		if(touch.phase == TouchPhase.Began) {
+			deltaPos = 0;
+		}
 		deltaPos += touch.deltaPosition.x;
 		if(Mathf.Abs(deltaPos) < touchCehckValue) {
 			return true;

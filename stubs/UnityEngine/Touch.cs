@@ -5,5 +5,6 @@ namespace UnityEngine
 	{
 		public Vector2 position;
 		public Vector2 deltaPosition;
+		public TouchPhase phase;
 	}
 }

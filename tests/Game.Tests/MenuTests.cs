@@ -124,6 +124,15 @@ namespace Game.Tests
 			Assert.Equal(Level.State.Playable, Level(5).state);
 			Assert.Equal(Level.State.Lock, Level(6).state);
 			Assert.False(Level(6).collider.enabled);
+			// Two short swipes, each below the threshold, do not add up.
+			for(int swipe = 0; swipe < 2; swipe++) {
+				Input.touches = new[] { new Touch { deltaPosition = new Vector2(-300, 0) } };
+				Engine.Step();
+				Input.touches = new Touch[0];
+				Engine.Step();
+			}
+			Engine.Run(1f);
+			Assert.Same(first, map.chapterManager.currentChapter);
 			Input.Mouse(0, true, new Vector3(600, 300, 0));
 			Engine.Step();
 			Input.mousePosition = new Vector3(100, 300, 0);
