@@ -137,14 +137,14 @@ public class Level : MonoBehaviour {
 	}
 	
 	public void SetLevelNumber(int levelNumber, bool isBlockedLevel) {
+		FindControls();
+		
 		// Numbers of zero or less keep the old level info and show a red placeholder.
 		if(levelNumber <= 0) {
 			RefreshLabelTextOnNextFrame("[FF0000]---[-]");
 			Debug.LogWarning(string.Format("invalid level number: {0}", levelNumber));
 			return;
 		}
-		
-		FindControls();
 		
 		levelInfo.levelNumber = levelNumber;
 		levelInfo.isBlockLevel = isBlockedLevel;

@@ -537,6 +537,7 @@ public class WorldMap : Singleton<WorldMap>
 		if(tutorialLevel == null)
 		{
 			Debug.LogWarning(string.Format("fail to find tutorial level: {0}", MonoSingleton<GameData>.Instance.gameSetting.worldMap_ShowTutorialLevl));
+			this.lockChapterMovement = false;
 			return;
 		}
 
@@ -556,6 +557,7 @@ public class WorldMap : Singleton<WorldMap>
 		else
 		{
 			Debug.LogWarning("fail to create world map tutorial.");
+			this.lockChapterMovement = false;
 		}
 	}
 	
