@@ -55,12 +55,12 @@ public class PlatformSNS : MonoSingleton<PlatformSNS> {
 	}
 
 	/// <summary>
-	/// When the platform is not enabled, this only flags the request and starts sign-in.
-	/// ProcessAuthentication then calls back here, which loops back into sign-in while the platform
-	/// is still disabled.
+	/// When the platform is not enabled or not signed in, this only flags the request and starts
+	/// sign-in. ProcessAuthentication then calls back here, which loops back into sign-in while the
+	/// platform is still disabled.
 	/// </summary>
 	public void ShowLeaderboard () {
-		if( false == isEnablePlatform ) {
+		if( false == isEnablePlatform || false == isActive ) {
 			showLeaderboard = true;
 			Authentication();
 			return;

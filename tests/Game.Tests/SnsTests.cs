@@ -133,5 +133,18 @@ namespace Game.Tests
 			Assert.True(Social.localUser.authenticated);
 			Assert.Contains("Social.ReportScore(1234, board_total)", Debug.log);
 		}
+
+		[Fact]
+		public void J41_TheLeaderboardAskedForBeforeSignInShowsOnceSignedIn()
+		{
+			dir = SceneHelpers_D.NewGame();
+			PlatformSNS platform = PlatformSNS.Instance;
+			Engine.Step();
+			platform.ShowLeaderboard();
+			Assert.DoesNotContain("PlayGamesPlatform.ShowLeaderboardUI(board_total)", Debug.log);
+
+			Assert.True(Engine.RunUntil(() => Debug.log.Contains("PlayGamesPlatform.ShowLeaderboardUI(board_total)"), 1f));
+			Assert.True(Social.localUser.authenticated);
+		}
 	}
 }
