@@ -6,7 +6,7 @@ public class TestSetting : ScriptableObject
 	public bool testModeOnEditor = true;
 	
     /// <summary>
-    /// Only testModeOnRelease is returned; testModeOnEditor plays no part in it.
+    /// In the editor testModeOnEditor is returned, elsewhere testModeOnRelease.
     /// </summary>
-    public bool testMode { get { return this.testModeOnRelease; } }
+    public bool testMode { get { return (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)? this.testModeOnEditor : this.testModeOnRelease; } }
 }

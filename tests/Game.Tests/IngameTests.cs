@@ -269,6 +269,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheEditorsDefaultTestModeShowsTheLog()
+		{
+			SceneHelpers_B.NewRun(dir);
+			SceneHelpers_B.StartFirst(typeof(GameData), typeof(TestData), typeof(MyPlayerInfo));
+			Application.platform = RuntimePlatform.WindowsEditor;
+			new GameObject("InGameLogLoader").AddComponent<InGameLogLoader>();
+			Engine.Step();
+			Assert.NotNull(Player.GetComponent<InGameLog>());
+		}
+
+		[Fact]
 		public void TheLevelEditorLoadsChangesAndWritesALevelFileThatReadsBackEqual()
 		{
 			SceneHelpers_B.NewRun(dir);
