@@ -6,7 +6,7 @@ public class StringTable : MonoSingleton<StringTable>
 {
 	private const string xmlFile = "CSV/language";
   
-	public Dictionary< string, string > strings;
+	public Dictionary< string, string > strings = new Dictionary< string, string >();
     
     protected override void OnSingletoneCreated()
     {
@@ -73,15 +73,15 @@ public class StringTable : MonoSingleton<StringTable>
                 continue;
 
             string[] stuffs = token.Split('\t');
-            if (stuffs.Length == 0) continue;
+            if (stuffs.Length <= languageColumn) continue;
             // The first occurrence of a key wins; later duplicates are logged and dropped.
             if( this.strings.ContainsKey( stuffs[ 0 ] ) )
             {
                 Debug.LogWarning( string.Format( "StringTable> same key: {0}", stuffs[ 0 ] ) );
                 continue;
             }
-            // A row with fewer columns than languageColumn throws here and stops the rest of the
-            // refresh.
+            // A row with fewer columns than languageColumn was skipped above, so its key shows the
+            // placeholder.
             this.strings.Add( stuffs[ 0 ], UtilFunctions.ParseNewLineCharacter( stuffs[ languageColumn ] ) );
 		}
 

@@ -79,6 +79,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AStringAskedForBeforeTheTableLoadsOrARowWithoutItsLanguageGivesThePlaceholder()
+		{
+			string dir = Folder();
+			NewRun(dir);
+			Assert.Equal("?????????", MonoSingleton<StringTable>.Instance.Get("a"));
+
+			Directory.CreateDirectory(Path.Combine(dir, "CSV"));
+			File.WriteAllText(Path.Combine(dir, "CSV", "language.txt"), "a\tA\nb\nc\tC\n");
+			Resources.root = dir;
+			Engine.StartPending();
+			Assert.Equal("C", MonoSingleton<StringTable>.Instance.Get("c"));
+			Assert.Equal("?????????", MonoSingleton<StringTable>.Instance.Get("b"));
+		}
+
+		[Fact]
 		public void MissingTableIsLoggedAndTheOthersLoad()
 		{
 			NewRun(Folder());
