@@ -524,7 +524,7 @@ public class SoundManager : MonoBehaviour {
       GameObject obj = Resources.Load("Sound/BGM/"+name) as GameObject;
       obj = GameObject.Instantiate(obj) as GameObject;
 
-      if( _BGM != null && obj.name == _BGM.name ) {
+      if( _BGM != null && obj.name == _BGM.name && _BGM.FADEOUT == false ) {
         Destroy(obj);
       }
       else{
@@ -574,7 +574,7 @@ public class SoundManager : MonoBehaviour {
   //deactive가 BGM 자르듯 없어지는 효과 방지용
   IEnumerator FadeOut(Sound set){
     // When muted, the track is destroyed at once with no fade.
-    if( MUTE_BGM ){
+    if( set != null && MUTE_BGM ){
       Destroy(set.gameObject);
     }
 

@@ -98,6 +98,27 @@ namespace Game.Tests
 			Assert.False(sound._BGM.GetComponent<AudioSource>().isPlaying);
 		}
 
+		[Fact]
+		public void J06_TheSameMusicStartedDuringItsFadeOutPlaysAndBerserkWhileMutedWithNoMusicStartsItsTrack()
+		{
+			SceneHelpers_B.NewRun(data);
+			SoundManager sound = Program.AddSoundManager();
+			sound.BgmPlay("bgm_level_flight");
+			Engine.Run(1.5f);
+			sound.BgmStop();
+			Engine.Step();
+			sound.BgmPlay("bgm_level_flight");
+			Engine.Run(2f);
+			Assert.True(sound._BGM != null && sound._BGM.GetComponent<AudioSource>().isPlaying);
+
+			SceneHelpers_B.NewRun(data);
+			sound = Program.AddSoundManager();
+			sound.MuteSet_BGM();
+			sound.Berserk_Play();
+			Assert.NotNull(sound._Berserk);
+			Assert.DoesNotContain(Debug.log, l => l.StartsWith("Error"));
+		}
+
 		// The names that the code opens (the last three have no opener in the code), each set up as its opener does.
 		[Theory]
 		[InlineData("BuyFullVersionWindow"), InlineData("RequestFacebookLogin"), InlineData("Quit"), InlineData("DailyRewardWindow")]
