@@ -38,6 +38,7 @@ public class GameData : MonoSingleton<GameData> {
 		boosterData = null;
 		gameItemInfo = null;
 		gameModeData = null;
+		dailyRewardData = null;
 	}
 	
 	#endregion
