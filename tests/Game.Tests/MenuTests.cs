@@ -124,12 +124,47 @@ namespace Game.Tests
 			Assert.Equal(Level.State.Playable, Level(5).state);
 			Assert.Equal(Level.State.Lock, Level(6).state);
 			Assert.False(Level(6).collider.enabled);
+			// Two short swipes, each below the threshold, do not add up.
+			for(int swipe = 0; swipe < 2; swipe++) {
+				Input.touches = new[] { new Touch { deltaPosition = new Vector2(-300, 0) } };
+				Engine.Step();
+				Input.touches = new Touch[0];
+				Engine.Step();
+			}
+			Engine.Run(1f);
+			Assert.Same(first, map.chapterManager.currentChapter);
 			Input.Mouse(0, true, new Vector3(600, 300, 0));
 			Engine.Step();
 			Input.mousePosition = new Vector3(100, 300, 0);
 			Engine.Run(1f);
 			Assert.Equal(2, map.chapterManager.currentChapter.chapterNumber);
 			Assert.False(first.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void J13_J20_APlayableLevelInTheNextChapterShowsThatChapterAndNamesItOpened()
+		{
+			MyPlayerInfo player = StartGame(Folder());
+			player.gamePlayInfo.SetClearLevelInfo(4, 0);
+			WorldMap map = BuildWorldMap();
+			Engine.Run(0.1f);
+			player.gamePlayInfo.SetClearLevelInfo(7, 0);
+			GlobalPlayEvent.GameServerProcess(false, true);
+			Engine.Run(1f);
+			Assert.Equal(2, map.chapterManager.currentChapter.chapterNumber);
+			Assert.True(map.chapterManager.currentChapter.gameObject.activeSelf);
+
+			player = StartGame(Folder());
+			player.gamePlayInfo.SetClearLevelInfo(6, 0);
+			Played(player, 7, true, 1234);
+			int opened = 0;
+			GlobalPlayEvent.onNewChapterOpen = number => opened = number;
+			Loading.Load("WorldMap");
+			Assert.True(Engine.RunUntil(() => List.IsLastShowing("LevelSuccessWindow"), 10f));
+			Engine.Run(1.5f);
+			UICamera.Click(Window<WindowUi_LevelSuccess>().nextButtonUi.gameObject);
+			Assert.True(Engine.RunUntil(() => opened != 0, 5f));
+			Assert.Equal(2, opened);
 		}
 
 		[Fact]
@@ -153,6 +188,10 @@ namespace Game.Tests
 			Engine.Run(1f);
 			Assert.Equal("Best score 1,234", window.bestScoreUi.text);
 			Assert.Equal("70", archer.hpUi.text);
+			// Level 2 is cleared with no mode saved for it.
+			window.CloseWindow();
+			Engine.Run(1f);
+			Assert.Equal("Level 2", OpenLevel(2).levelNumberUi.text);
 		}
 
 		[Fact]
