@@ -108,8 +108,10 @@ public abstract class WindowUi : MonoBehaviour
 	public void Clear()
 	{
 		// This skips the tween and the completion callbacks, but both hide hooks still run in
-		// order.
+		// order. Turning off stops the coroutines, so their flags are reset here.
 		this.gameObject.SetActive(false);
+		this.isShowing = false;
+		this.isHiding = false;
 
 		this.OnWindowPrevHide();
 		this.OnWindowHide();
@@ -176,6 +178,8 @@ public abstract class WindowUi : MonoBehaviour
 	IEnumerator ShowWindow(WindowList.ShowType applyType, float originalAlpha)
 	{
 		this.isShowing = true;
+		// A hide still running sees isHiding cleared and ends without turning the window off.
+		this.isHiding = false;
 
 		// OnWindowPrevShow
 		this.OnWindowPrevShow();
@@ -288,10 +292,14 @@ public abstract class WindowUi : MonoBehaviour
 		tweener.animationCurve = this.hideAnimationCurve;
 		while(true)
 		{
-			// A show started during the hide wins. The window is still turned off below, and
-			// onHideCompleted still fires.
+			// A show started during the hide wins: the hide ends here and leaves the window on. A
+			// show still running when the hide starts is cut off when the window is turned off below.
 			if(this.isShowing == true)
+			{
+				if(this.isHiding == false)
+					yield break;
 				break;
+			}
 				
 			if(tweener.enabled == false)
 				break;

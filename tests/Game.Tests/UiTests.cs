@@ -74,6 +74,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J05_WindowShownAgainWhileItHidesStaysShownAndHidesLater()
+		{
+			SceneHelpers_B.NewRun(data);
+			Program.AddSoundManager();
+			WindowList list = SceneHelpers_C.AddWindowList();
+			Engine.StartPending();
+			WindowUi window = list.Show("Quit");
+			Assert.True(Engine.RunUntil(() => !list.isAnimating, 5f));
+
+			window.Hide();
+			Engine.Run(0.1f);
+			window.Show(list);
+			Engine.Run(2f);
+			Assert.True(window.gameObject.activeSelf);
+			Assert.Equal(Vector3.one, window.transform.localScale);
+
+			window.Hide();
+			Engine.Run(2f);
+			Assert.False(window.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void J06_MusicPlaysFromItsPrefabAndMuteLastsIntoTheNextRun()
 		{
 			SceneHelpers_B.NewRun(data);
