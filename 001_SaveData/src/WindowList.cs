@@ -426,14 +426,14 @@ public class WindowList : MonoSingleton<WindowList> {
 	/// can is slid back in from the right, and the cover is hidden once the stack is empty.
 	/// </summary>
 	void OnLayerHideCompleted(WindowLayer windowLayer) {
+		if(windowLayers.Contains(windowLayer) == false) {
+			windowLayer.Clear();
+		}
+		
 		if(windowLayersToShow.Count > 0) {
 			StartCoroutine("StartShow");
 		}
 		else {
-			if(windowLayers.Contains(windowLayer) == false) {
-				windowLayer.Clear();
-			}
-			
 			while(windowLayers.Count > 0) {
 				WindowLayer currentLayer = windowLayers[windowLayers.Count - 1];
 				if(currentLayer.NeedToRestore() == false) {
