@@ -78,6 +78,11 @@ public class WindowUi_FriendListWindow : WindowUi
 
 	protected override void OnWindowPrevShow()
 	{
+		// Pooled items lost their picture handler in OnWindowPrevHide, so they get it back here.
+		foreach(var itemUi in itemUis)
+		{
+			itemUi.Init();
+		}
 		RefreshUi();
 	}
 

@@ -105,10 +105,14 @@ public class WindowUi_FriendMessage : WindowUi
 			itemUi.SetSelected(false);
 		}
 		isCheckAll = false;
-		// checkAll is disabled when the list is empty but is never re-enabled here.
+		// checkAll is disabled while the list is empty and enabled again once it has requests.
 		if(requests.Count == 0)
 		{
 			checkAll.isEnabled = false;
+		}
+		else
+		{
+			checkAll.isEnabled = true;
 		}
 		acceptButton.isEnabled = false;
        
@@ -174,6 +178,11 @@ public class WindowUi_FriendMessage : WindowUi
 		// only update a visible window.
 		MonoSingleton<GameServer>.Instance.onRequestListReveived += OnRequestListReveived;
 		MonoSingleton<GameServer>.Instance.onCompleteRequestReveived += OnCompleteRequestReveived;
+		// Pooled items lost their picture handler in OnWindowPrevHide, so they get it back here.
+		foreach(var itemUi in itemUis)
+		{
+			itemUi.Init(this);
+		}
 
 		RefreshRequests();
 	}

@@ -153,6 +153,18 @@ namespace Game.Tests
 			Assert.Equal("complete_request", server.Received("j26", 5)[4]);
 			Assert.Empty(server.Post("action", "request_list", "id", "j26", "key", MonoSingleton<GameServer>.Instance.gameServerDataChecker.userKey));
 			Assert.False(rows[0].gameObject.activeSelf);
+
+			// Shown again with a request from another friend: the pooled row shows that sender's picture, and all can be selected.
+			list.HideShowingWindows(true);
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+			key = server.SignIn("j26-cid", "Cid");
+			server.Post("action", "send_request", "id", "j26-cid", "key", key, "data", "[\"0\",[[\"j26\",\"heart-2\",\"1\"]]]");
+			Assert.True(Sync());
+			list.Show("FriendMessageWindow");
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+			Assert.Contains("Cid", rows[0].descUi.text);
+			Assert.Equal("j26-cid", rows[0].pictureUi.picture.mainTexture.name);
+			Assert.True(((WindowUi_FriendMessage)inbox).checkAll.isEnabled);
 			Assert.True(NoErrors());
 		}
 
@@ -244,6 +256,28 @@ namespace Game.Tests
 			Engine.RunUntil(() => !list.isAnimating, 5f);
 			Assert.False(bob.GetComponent<Collider>().enabled);
 			Assert.Single(SignInService.requests.Values, to => to.Contains("j27-bob"));
+			Assert.True(NoErrors());
+		}
+
+		[Fact]
+		public void AFriendListShownAgainShowsAFriendsNewPictureOnItsPooledItem()
+		{
+			NewRun(server);
+			SnsUser("j27p", "Ann", "j27p-bob Bob");
+			SignedIn(null, null);
+			WindowList list = MonoSingleton<WindowList>.Instance;
+			WindowUi window = list.Show("FriendListWindow");
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+			list.HideShowingWindows(true);
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+
+			// The cached pictures and friends are cleared, as a data reset does, and signing in fetches the friends again.
+			MonoSingleton<SNS>.Instance.RemoveLocalCacheData();
+			MonoSingleton<SNS>.Instance.Login();
+			list.Show("FriendListWindow");
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+			WindowUi_FriendListItem bob = window.GetComponentsInChildren<WindowUi_FriendListItem>().Single();
+			Assert.True(bob.pictureUi.picture.gameObject.activeSelf);
 			Assert.True(NoErrors());
 		}
 
