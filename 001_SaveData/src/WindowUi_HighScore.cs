@@ -23,7 +23,7 @@ public class WindowUi_HighScore : WindowUi, WindowUi_LevelInfo.IGameModeChanged
     public UIToggle worldSelected;
 	
     List<FriendScoreUi> scoreUis = new List<FriendScoreUi>();
-    Dictionary<string, FriendScoreUi> scoreSearch;
+    Dictionary<string, FriendScoreUi> scoreSearch = new Dictionary<string, FriendScoreUi>();
 
     Level.Info levelInfo = null;
     GameModeData.ModeType gameModeType = GameModeData.ModeType.Normal;

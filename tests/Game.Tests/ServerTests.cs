@@ -233,6 +233,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APictureArrivingBeforeTheLeaderboardHasAListIsIgnored()
+		{
+			NewRun(server);
+			SignedIn("j19p", "Ann");
+			WindowList list = MonoSingleton<WindowList>.Instance;
+			((WindowUi_HighScore)list.Show("HighScoreWindow")).SetLevel(new Level.Info(2));
+			Engine.RunUntil(() => !list.isAnimating, 5f);
+
+			MonoSingleton<SNS>.Instance.RequestPicture("j19p-bob");
+			Assert.True(NoErrors());
+		}
+
+		[Fact]
 		public void AHeartFromTheFriendListReachesTheServerAndTheCoolDownBlocksASecond()
 		{
 			NewRun(server);
