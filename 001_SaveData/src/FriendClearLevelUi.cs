@@ -39,6 +39,7 @@ public class FriendClearLevelUi : MonoBehaviour {
 		}
 		picturesUis.Clear();
 		unUsePicturesUis.Clear();
+		pictureSearch.Clear();
 	}
 	
 	
@@ -60,6 +61,7 @@ public class FriendClearLevelUi : MonoBehaviour {
 		// 사용중인 ui들을 사용하지않는 ui pool로 넘긴다.
 		unUsePicturesUis.AddRange(picturesUis);
 		picturesUis.Clear();
+		pictureSearch.Clear();
 
 		// loop stage
 		foreach(Chapter chapter in chapterMgr.chapters) {
