@@ -134,13 +134,12 @@ public class WindowUi_UnlockLevel : WindowUi
 
     void RefreshLevelInfo()
     {
-        // The first show captures count positions from levelStates, so levelStates must have at
-        // least that many entries.
+        // The first show captures the positions of all levelStates, whatever this level's count.
         var count = MonoSingleton<LevelFileList>.Instance.GetSubLevelCount(levelInfo.levelNumber);
 
         if (levelStatePos == null)
         {
-            levelStatePos = new Vector3[count];
+            levelStatePos = new Vector3[levelStates.Length];
             for (int i = 0; i < levelStatePos.Length; i++)
             {
                 levelStatePos[i] = levelStates[i].tm.localPosition;
