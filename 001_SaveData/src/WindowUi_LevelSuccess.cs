@@ -95,7 +95,7 @@ public class WindowUi_LevelSuccess : WindowUi
     private void EnableNewGameMode()
     {
         // Relies on the mode enum values being consecutive, so +1 is the next mode.
-        GameModeData.ModeType gameModeType = userSelectGameMode + 1;
+        GameModeData.ModeType gameModeType = MyPlayerInfo.Instance.lastPlayedLevelGameMode + 1;
         gameModeUi.EanbleGameMode(gameModeType);
 
         // Removes the unlock effect objects once their animation has finished.
