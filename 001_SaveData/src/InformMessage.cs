@@ -38,9 +38,14 @@ public class InformMessage : MonoSingleton<InformMessage>
         {
             showTime = defaultShowTime;
         }
-        // Each call starts its own coroutine; an earlier one still running can hide the newer
-        // message.
-        StartCoroutine(StartShow(showTime));
+        // A newer message stops the earlier countdown or fade, so it shows for its own time.
+        StopCoroutine("StartShow");
+        if (tweener != null)
+        {
+            tweener.ResetToBeginning();
+            tweener.enabled = false;
+        }
+        StartCoroutine("StartShow", showTime);
     }
 
     IEnumerator StartShow(float showTime)
