@@ -9,8 +9,7 @@ public class WebBrowser {
 
 	public void Open(string url, int left, int top, int right, int bottom)
 	{
-		// A new GameObject is created on every call; Close only destroys the component, so the
-		// "WebView" GameObject itself stays in the scene.
+		// A new GameObject is created on every call; Close destroys it again.
 		webViewObject = (new GameObject("WebView")).AddComponent<WebViewObject>();
 		webViewObject.Init(OnInitCallBack);
 		webViewObject.SetMargins(left, top, right, bottom);
@@ -30,7 +29,7 @@ public class WebBrowser {
 	{
 		if(webViewObject != null)
 		{
-			Object.Destroy(webViewObject);
+			Object.Destroy(webViewObject.gameObject);
 			webViewObject = null;
 		}
 	}
