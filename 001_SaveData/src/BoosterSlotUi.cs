@@ -9,7 +9,7 @@ public class BoosterSlotUi : MonoBehaviour {
 	public UISprite selectedUi;
 	private UITweener tweener;
 
-	private void Start()
+	private void Awake()
 	{
         tweener = selectedUi.GetComponent<UITweener>();
         EventDelegate.Set(tweener.onFinished, new EventDelegate.Callback(OnTweenEnd));

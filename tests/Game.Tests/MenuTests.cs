@@ -185,6 +185,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J15_ARetryPreselectsTheLastBoostersWithTheirGoldReserved()
+		{
+			MyPlayerInfo player = StartGame(Folder());
+			player.AddGold(100);
+			int shown = -1;
+			player.onGoldChanged += (total, changed) => shown = total;
+			player.SetLevelStart(new Level.Info(1), GameModeData.ModeType.Normal, new List<BoosterData.BoosterType> { BoosterData.BoosterType.Portion });
+			player.SetLevelEnd(false, new UserData.LevelPlayedData(1, 0, 0));
+			Loading.Load("WorldMap");
+			Assert.True(Engine.RunUntil(() => List.IsLastShowing("LevelFailedWindow"), 10f));
+			Engine.Run(1.5f);
+			UICamera.Click(Window<WindowUi_LevelFailed>().retryButtonUi.gameObject);
+			Engine.Run(1.5f);
+
+			WindowUi_LevelInfo window = Window<WindowUi_LevelInfo>();
+			Assert.Equal(new[] { BoosterData.BoosterType.Portion }, window.boosterInfoUi.GetSelectedBoosters());
+			Assert.Equal(50, shown);
+			Booster(window, BoosterData.BoosterType.Portion);
+			Assert.Equal(100, shown);
+		}
+
+		[Fact]
 		public void J16_PlayTakesAHeartPaysTheBoostersAndGoesIngame()
 		{
 			MyPlayerInfo player = StartGame(Folder());
