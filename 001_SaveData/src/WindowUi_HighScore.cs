@@ -153,6 +153,13 @@ public class WindowUi_HighScore : WindowUi, WindowUi_LevelInfo.IGameModeChanged
         isReceivingData = false;
         SetEnableTabSelection(true);
 
+        // A mode changed while the request was in flight was dropped by RefreshScores; it is asked for now.
+        if (lastShowLevelCode != UserData.LevelPlayedData.GetLevelCode(levelInfo.levelNumber, levelInfo.subLevelNumber, (int)gameModeType))
+        {
+            RefreshScores(lastShowFriendRanking);
+            return;
+        }
+
         // Rebuilt on every list so picture and request callbacks only reach rows shown now.
         scoreSearch = new Dictionary<string, FriendScoreUi>();
 
