@@ -153,7 +153,8 @@ public class WindowUi_HighScore : WindowUi, WindowUi_LevelInfo.IGameModeChanged
         isReceivingData = false;
         SetEnableTabSelection(true);
 
-        // A mode changed while the request was in flight was dropped by RefreshScores; it is asked for now.
+        // A mode chosen while the request was in flight was dropped by RefreshScores, so it is
+        // asked for now.
         if (lastShowLevelCode != UserData.LevelPlayedData.GetLevelCode(levelInfo.levelNumber, levelInfo.subLevelNumber, (int)gameModeType))
         {
             RefreshScores(lastShowFriendRanking);
