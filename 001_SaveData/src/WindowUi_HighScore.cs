@@ -23,7 +23,7 @@ public class WindowUi_HighScore : WindowUi, WindowUi_LevelInfo.IGameModeChanged
     public UIToggle worldSelected;
 	
     List<FriendScoreUi> scoreUis = new List<FriendScoreUi>();
-    Dictionary<string, FriendScoreUi> scoreSearch;
+    Dictionary<string, FriendScoreUi> scoreSearch = new Dictionary<string, FriendScoreUi>();
 
     Level.Info levelInfo = null;
     GameModeData.ModeType gameModeType = GameModeData.ModeType.Normal;
@@ -152,6 +152,14 @@ public class WindowUi_HighScore : WindowUi, WindowUi_LevelInfo.IGameModeChanged
     {
         isReceivingData = false;
         SetEnableTabSelection(true);
+
+        // A mode chosen while the request was in flight was dropped by RefreshScores, so it is
+        // asked for now.
+        if (lastShowLevelCode != UserData.LevelPlayedData.GetLevelCode(levelInfo.levelNumber, levelInfo.subLevelNumber, (int)gameModeType))
+        {
+            RefreshScores(lastShowFriendRanking);
+            return;
+        }
 
         // Rebuilt on every list so picture and request callbacks only reach rows shown now.
         scoreSearch = new Dictionary<string, FriendScoreUi>();
