@@ -316,7 +316,7 @@ public class WindowUi_LevelInfo : WindowUi
         SelectGameMode(gameMode, false);
         
         // Resets virtual money left from a previous opening before new boosters are reserved;
-        // Refresh runs before SetLevel.
+        // SetLevel runs before Refresh.
         MonoSingleton<MyPlayerInfo>.Instance.ClearVirtualMoney(false);
     }
     
