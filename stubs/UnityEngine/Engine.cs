@@ -74,6 +74,7 @@ namespace UnityEngine
 			Application.logCallback = null;
 			Application.loadedLevelName = "";
 			Application.systemLanguage = SystemLanguage.English;
+			Application.platform = RuntimePlatform.LinuxPlayer;
 			Time.timeScale = 1f;
 			Random.InitState(0);
 			Physics.pointed = null;
