@@ -13,7 +13,6 @@ namespace Game.Tests
 			string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			Application.persistentDataPath = dir;
-			Application.platform = RuntimePlatform.LinuxPlayer;
 			GlobalPlayEvent.onFirstLevelStart = null;
 			GlobalPlayEvent.onSkillUpgrade = null;
 			GlobalPlayEvent.onNewChapterOpen = null;
