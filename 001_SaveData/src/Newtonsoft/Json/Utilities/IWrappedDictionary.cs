@@ -2,7 +2,7 @@
 using System.Collections;
 #endregion
 
-namespace Newtonsoft2.Json.Utilities
+namespace Newtonsoft.Json.Utilities
 {
 	internal interface IWrappedDictionary : ICollection, IEnumerable, IDictionary
 	{

@@ -2,7 +2,7 @@
 using System;
 #endregion
 
-namespace Newtonsoft2.Json.Schema
+namespace Newtonsoft.Json.Schema
 {
 	[Flags]
 	public enum JsonSchemaType
