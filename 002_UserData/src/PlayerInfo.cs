@@ -78,8 +78,8 @@ namespace UserData
 			for(int i=0; i<count; ++i)
 			{
 				int id = br.ReadInt32();
-				int k = br.ReadInt32();
-				this.gameItemInfo.Add(id, k);
+				int itemCount = br.ReadInt32();
+				this.gameItemInfo.Add(id, itemCount);
 			}
 			this.fv = br.ReadInt32();
 		}
