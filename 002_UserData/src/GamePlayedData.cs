@@ -59,9 +59,9 @@ namespace UserData
 			this.totalPlayTime = br.ReadInt32();
 			
 			// Count of level records that follow; zero leaves the dictionary as it was.
-			int i = br.ReadInt32();
+			int count = br.ReadInt32();
 			
-			for(int j=0; j<i; j++)
+			for(int i=0; i<count; i++)
 			{
 				LevelPlayedData lpd = new LevelPlayedData();
 				lpd.Read(br);
