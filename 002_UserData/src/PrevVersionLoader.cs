@@ -15,9 +15,9 @@ namespace UserData
 				char[] c = new char[2];
 				// Fewer than two characters read leaves c[1] as the null char, so a one-character
 				// file is only treated as text if empty.
-				int tc = sr.Read(c, 0, 2);
+				int readCount = sr.Read(c, 0, 2);
 				
-				if(tc == 0 || ((c[0] == 'g' || c[0] == 'p') && c[1] == '1') )
+				if(readCount == 0 || ((c[0] == 'g' || c[0] == 'p') && c[1] == '1') )
 					return true;
 			}
 			
