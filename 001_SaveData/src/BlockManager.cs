@@ -2685,7 +2685,7 @@ public class BlockManager : MonoBehaviour {
 		}
 	}
 	
-	private IEnumerator Earthquake(GameObject type)
+	private IEnumerator Earthquake(GameObject prefab)
 	{
 		NOT_MOVE = true;
 		
@@ -2720,11 +2720,11 @@ public class BlockManager : MonoBehaviour {
 			tmp_start.x = (_BlockPoint_Start.x + (128 * i));
 			tmp_start.y = (_BlockPoint_Start.y - (128 * 8));
 			tmp_start.z = -10f;
-			GameObject eff = (GameObject)Instantiate(type);
-			eff.transform.parent = gameObject.transform;
-			eff.transform.localPosition = tmp_start;
-			eff.transform.localScale = Vector3.one;
-			_BlockList[i, 0] = eff.GetComponent<Block>();
+			GameObject block = (GameObject)Instantiate(prefab);
+			block.transform.parent = gameObject.transform;
+			block.transform.localPosition = tmp_start;
+			block.transform.localScale = Vector3.one;
+			_BlockList[i, 0] = block.GetComponent<Block>();
 			_BlockList[i, 0]._Index.x = i;
 			_BlockList[i, 0]._Index.y = 0;
 			Vector3 tmp_v = _BlockList[i, 0].transform.localPosition;
@@ -2740,7 +2740,7 @@ public class BlockManager : MonoBehaviour {
 		NoMoreMatchCheck2();
 	}
 	
-	public void SkillEarthquake2(LockType type, int v)
+	public void SkillEarthquake2(LockType type, int count)
 	{
 		GameObject obj = null;
 		switch(type)
@@ -2773,12 +2773,12 @@ public class BlockManager : MonoBehaviour {
 		
 		if(obj != null)
 		{
-			StartCoroutine(Earthquake2(obj, type, v));
+			StartCoroutine(Earthquake2(obj, type, count));
 		}
 	}
-	private IEnumerator Earthquake2(GameObject type2, LockType type, int v)
+	private IEnumerator Earthquake2(GameObject prefab, LockType type, int count)
 	{
-		Debug.Log(type2.name);
+		Debug.Log(prefab.name);
 		NOT_MOVE = true;
 		
 		SoundManager.obj.Sound_Skill_Earthquake();
@@ -2809,26 +2809,27 @@ public class BlockManager : MonoBehaviour {
 		
 		_Board.clipping = UIDrawCall.Clipping.None;
 		
-		// v columns get the obstacle. v must be between 0 and 8, or Li[i] goes out of range.
-		bool[] Li = new bool[8];
-		for(int i = 0 ; i < v ; ++i)
-			Li[i] = true;
+		// count columns get the obstacle. count must be between 0 and 8, or obstacleColumn[i] goes
+		// out of range.
+		bool[] obstacleColumn = new bool[8];
+		for(int i = 0 ; i < count ; ++i)
+			obstacleColumn[i] = true;
 		
-		// Three shuffle passes spread the v true entries over random columns.
+		// Three shuffle passes spread the count true entries over random columns.
 		for(int i = 0 ; i < 3 ; ++i)
 		{
-			for(int j = 0 ; j < v ; ++j)
+			for(int j = 0 ; j < count ; ++j)
 			{
-				int tmp_cnt = Random.Range(0, 8);
-				bool tmp = Li[j];
-				Li[j] = Li[tmp_cnt];
-				Li[tmp_cnt] = tmp;
+				int other = Random.Range(0, 8);
+				bool tmp = obstacleColumn[j];
+				obstacleColumn[j] = obstacleColumn[other];
+				obstacleColumn[other] = tmp;
 			}
 		}
 		
 		for(int i = 0 ; i < 8 ; ++i)
 		{
-			if(Li[i])
+			if(obstacleColumn[i])
 			{
 				tmp_start.x = (_BlockPoint_Start.x + (128 * i));
 				tmp_start.y = (_BlockPoint_Start.y + (128 * (_MaxCol - 1)));
@@ -2839,7 +2840,7 @@ public class BlockManager : MonoBehaviour {
 				case LockType.WoodChest1:
 				case LockType.WoodChest2:
 				case LockType.WoodChest3:
-					GameObject block = (GameObject)Instantiate(type2);
+					GameObject block = (GameObject)Instantiate(prefab);
 					block.transform.parent = gameObject.transform;
 					block.transform.localPosition = tmp_start;
 					block.transform.localScale = Vector3.one;
@@ -2892,7 +2893,7 @@ public class BlockManager : MonoBehaviour {
 		MonsterManager.MONSTER_SKILL = false;
 	}
 	
-	public void SkillEarthquake3(LockType type, int v)
+	public void SkillEarthquake3(LockType type, int count)
 	{
 		GameObject obj = null;
 		switch(type)
@@ -2919,27 +2920,27 @@ public class BlockManager : MonoBehaviour {
 		
 		if(obj != null)
 		{
-			StartCoroutine(Earthquake3(obj, type, v));
+			StartCoroutine(Earthquake3(obj, type, count));
 		}
 	}
 	
-	private IEnumerator Earthquake3(GameObject type2, LockType type, int v)
+	private IEnumerator Earthquake3(GameObject prefab, LockType type, int count)
 	{
 		NOT_MOVE = true;
 		
 		SoundManager.obj.Sound_Skill_Earthquake();
 		PlayerInfo.obj.ShakeBoard();
 		_Board.clipping = UIDrawCall.Clipping.None;
-		// One random column loses its bottom v blocks, the rest slide down, and v new pieces fill
-		// the top. v must not be above 8.
+		// One random column loses its bottom count blocks, the rest slide down, and count new
+		// pieces fill the top. count must not be above 8.
 		int index = Random.Range(0, 8);
 		int i2 = 0;
 		for(int i = 0; i < 8; ++i)
 		{
-			if(i < v)
+			if(i < count)
 			{
 				Vector3 tmp_v = _BlockList[index, i].transform.localPosition;
-				tmp_v.y -= 128 * v;
+				tmp_v.y -= 128 * count;
 				Destroy(TweenPosition.Begin(_BlockList[index, i].gameObject, Earthquake_Duration * 0.75f, tmp_v), Earthquake_Duration);
 				_BlockList[index, i].gameObject.SetActive(false);
 			}
@@ -2957,9 +2958,9 @@ public class BlockManager : MonoBehaviour {
 		for(int i = i2 ; i < 8 ; ++i)
 		{
 			tmp_start.x = (_BlockPoint_Start.x + (128 * index));
-			// The new pieces start v rows above their target row so they fall the same distance as
-			// the blocks below them.
-			tmp_start.y = (_BlockPoint_Start.y + (128 * (i + v)));
+			// The new pieces start count rows above their target row so they fall the same distance
+			// as the blocks below them.
+			tmp_start.y = (_BlockPoint_Start.y + (128 * (i + count)));
 			tmp_start.z = -10f;
 			
 			switch(type)
@@ -2969,7 +2970,7 @@ public class BlockManager : MonoBehaviour {
 			case LockType.WoodChest3:
 			case LockType.Ice1:
 			case LockType.Ice2:
-				GameObject block = (GameObject)Instantiate(type2);
+				GameObject block = (GameObject)Instantiate(prefab);
 				block.transform.parent = gameObject.transform;
 				block.transform.localPosition = tmp_start;
 				block.transform.localScale = Vector3.one;
