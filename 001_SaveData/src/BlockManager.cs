@@ -3056,7 +3056,7 @@ public class BlockManager : MonoBehaviour {
 	/// Flood-fills the group of connected movable pieces. A frozen or webbed cell (-1) joins the
 	/// group but stops the spread.
 	/// </summary>
-	private void ChangeFill(int i, int j, int[,] chk_l, int num)
+	private void ChangeFill(int i, int j, int[,] chk_l, int groupNo)
 	{
 		if(-1 < i && i < 8 && -1 < j && j < 8)
 		{
@@ -3067,18 +3067,18 @@ public class BlockManager : MonoBehaviour {
 				   || _BlockList[i, j]._Type._Type == BlockDestroyType.Special5L
 				   || _BlockList[i, j]._Type._Type == BlockDestroyType.Special5)
 				{
-					chk_l[i, j] = num;
+					chk_l[i, j] = groupNo;
 					++no_cnt;
-					ChangeFill(i - 1, j, chk_l, num);
-					ChangeFill(i + 1, j, chk_l, num);
-					ChangeFill(i, j - 1, chk_l, num);
-					ChangeFill(i, j + 1, chk_l, num);
+					ChangeFill(i - 1, j, chk_l, groupNo);
+					ChangeFill(i + 1, j, chk_l, groupNo);
+					ChangeFill(i, j - 1, chk_l, groupNo);
+					ChangeFill(i, j + 1, chk_l, groupNo);
 					return;
 				}
 			}
 			if(chk_l[i, j] == -1)
 			{
-				chk_l[i, j] = num;
+				chk_l[i, j] = groupNo;
 				++no_cnt;
 			}
 		}
@@ -3104,7 +3104,7 @@ public class BlockManager : MonoBehaviour {
 		
 		//순환하면서 어떤쌓인 그룹별로 표시
 		
-		int num = 1;
+		int groupNo = 1;
 		no_cnt = 0;
 		
 		
@@ -3141,24 +3141,24 @@ public class BlockManager : MonoBehaviour {
 					{
 						if(no_cnt == 0)
 						{
-							chk_l[i, j] = num;
+							chk_l[i, j] = groupNo;
 							++no_cnt;
-							ChangeFill(i - 1, j, chk_l, num);
-							ChangeFill(i + 1, j, chk_l, num);
-							ChangeFill(i, j - 1, chk_l, num);
-							ChangeFill(i, j + 1, chk_l, num);
+							ChangeFill(i - 1, j, chk_l, groupNo);
+							ChangeFill(i + 1, j, chk_l, groupNo);
+							ChangeFill(i, j - 1, chk_l, groupNo);
+							ChangeFill(i, j + 1, chk_l, groupNo);
 							// A group of two or fewer cells can never make three, so it is
 							// skipped.
 							if(no_cnt > 2)
 							{
-								if(!NoMoreMatchCheck3(chk_l, num))
+								if(!NoMoreMatchCheck3(chk_l, groupNo))
 								{
 									ret = false;
 								}
 							}
 							
 							no_cnt = 0;
-							++num;
+							++groupNo;
 							
 							if( _FREEZER_CREATE || _WEB_CREATE )
 							{
@@ -3196,105 +3196,102 @@ public class BlockManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Returns true when group num cannot make a match. It needs three group cells in a row or
-	/// column somewhere, and some colour with three movable pieces, or two movable plus fixed ones
-	/// to make three.
+	/// Returns true when group groupNo cannot make a match. It needs three group cells in a row
+	/// or column somewhere, and some colour with three movable pieces, or two movable plus fixed
+	/// ones to make three.
 	/// </summary>
-	private bool NoMoreMatchCheck3(int[,] chk_l, int num)
+	private bool NoMoreMatchCheck3(int[,] chk_l, int groupNo)
 	{
 		
-		int [] chk_C2 = new int[6];
-		int [] chk_a2 = new int[6];
+		int [] movableCnt = new int[6];
+		int [] fixedCnt = new int[6];
 		
 		
 		bool ret1 = true;
 		int step_x = 0, step_y = 0;
-		bool chk_f= false;
+		bool hasLine= false;
 		
 		
-		string chk_s;
-		int chk_i = 0;
+		int colour = 0;
 		
 		int i;
-		for(i = 0; i < 8 && !chk_f ; ++i)
+		for(i = 0; i < 8 && !hasLine ; ++i)
 		{
 			step_x = step_y = 0;
-			for(int j = 0; j < 8 && !chk_f; ++j)
+			for(int j = 0; j < 8 && !hasLine; ++j)
 			{
 				
-				if(chk_l[i, j] == num)
+				if(chk_l[i, j] == groupNo)
 				{
-					if(!chk_f)
+					if(!hasLine)
 					{
 						++step_x;
-						chk_f = (step_x > 2) ? true : false;
+						hasLine = (step_x > 2) ? true : false;
 					}
 				}
 				else
 				{
-					if(!chk_f)
+					if(!hasLine)
 						step_x = 0;
 				}
 				
-				if(chk_l[j, i] == num)
+				if(chk_l[j, i] == groupNo)
 				{
-					if(!chk_f)
+					if(!hasLine)
 					{
 						++step_y;
-						chk_f = (step_y > 2) ? true : false;
+						hasLine = (step_y > 2) ? true : false;
 					}
 				}
 				else
 				{
-					if(!chk_f)
+					if(!hasLine)
 						step_y = 0;
 				}
 			}
 		}
 		
-		if(!chk_f)
+		if(!hasLine)
 			return true;
 		
 		for(i = 0 ; i < 8 && ret1 ; ++i)
 		{
 			for(int j = 0 ; j < 8 && ret1 ; ++j)
 			{
-				if(chk_l[i, j] == num)
+				if(chk_l[i, j] == groupNo)
 				{
 					/* 속성 체크 */
-					chk_s = _BlockList[i, j].tag;
-					
-					// An unknown tag keeps chk_i from the cell before it.
-					switch(chk_s)
+					// An unknown tag keeps colour from the cell before it.
+					switch(_BlockList[i, j].tag)
 					{
 					case "Blue":
-						chk_i = 0;
+						colour = 0;
 						break;
 					case "Purple":
-						chk_i = 1;
+						colour = 1;
 						break;
 					case "Red":
-						chk_i = 2;
+						colour = 2;
 						break;
 					case "Gold":
-						chk_i = 3;
+						colour = 3;
 						break;
 					case "White":
-						chk_i = 4;
+						colour = 4;
 						break;
 					case "Green":
-						chk_i = 5;
+						colour = 5;
 						break;
 					}
 					
 					if(_BlockList[i, j].FreezerChk
 					   || _BlockList[i, j].WebChk)
 					{
-						chk_a2[chk_i]++;
+						fixedCnt[colour]++;
 					}
 					else
 					{
-						ret1 = !(++chk_C2[chk_i] >= 3);
+						ret1 = !(++movableCnt[colour] >= 3);
 					}
 				}
 				
@@ -3303,11 +3300,11 @@ public class BlockManager : MonoBehaviour {
 		
 		if(ret1)
 		{
-			for(int Chck_Index = 0; Chck_Index < chk_C2.Length && ret1 ;++Chck_Index)
+			for(int c = 0; c < movableCnt.Length && ret1 ;++c)
 			{
-				ret1 = !( (chk_C2[Chck_Index] + chk_a2[Chck_Index]) >= 3
-				         && chk_C2[Chck_Index] >= 2
-				         && chk_f);
+				ret1 = !( (movableCnt[c] + fixedCnt[c]) >= 3
+				         && movableCnt[c] >= 2
+				         && hasLine);
 			}
 		}
 		
