@@ -1513,37 +1513,37 @@ public class BlockManager : MonoBehaviour {
 		}
 	}
 	
-	private void MakeSpecialCheck(Match.sBlockMatch2 tmp_s, int[,] db)
+	private void MakeSpecialCheck(Match.sBlockMatch2 match, int[,] db)
 	{
 		
-		Block blk = _BlockList[tmp_s.x, tmp_s.y];
-		switch(tmp_s.type)
+		Block blk = _BlockList[match.x, match.y];
+		switch(match.type)
 		{
 		case Match.BlockMatchType.Straight:
 			// Five or more in a line makes a colour bomb, four makes a Special4, and an L shape
 			// makes a Special5L. The creating cell is removed from db so it survives the clear.
-			if(tmp_s.cnt > 4)
+			if(match.cnt > 4)
 			{
-				db[tmp_s.x, tmp_s.y] = 0;
-				BlockCreate(tmp_s.x, tmp_s.y, BlockDestroyType.Special5);
+				db[match.x, match.y] = 0;
+				BlockCreate(match.x, match.y, BlockDestroyType.Special5);
 			}
-			else if(tmp_s.cnt > 3)
+			else if(match.cnt > 3)
 			{
 				if(blk._Type._Type == BlockManager.BlockDestroyType.Special4)
 				{
 					// A Special4 turned into another Special4 keeps its centre burst marked for
 					// playback.
-					_EffectList[tmp_s.x, tmp_s.y] = 400;
+					_EffectList[match.x, match.y] = 400;
 				}
-				db[tmp_s.x, tmp_s.y] = 0;
-				BlockCreate(tmp_s.x, tmp_s.y, BlockDestroyType.Special4);
+				db[match.x, match.y] = 0;
+				BlockCreate(match.x, match.y, BlockDestroyType.Special4);
 				blk.DelLock(_DestroyEffect_Locker);
 				blk.DelFreezer(_DestroyEffect_Ice);
 			}
 			break;
 		case Match.BlockMatchType.L:
-			db[tmp_s.x, tmp_s.y] = 0;
-			BlockCreate(tmp_s.x, tmp_s.y, BlockDestroyType.Special5L);
+			db[match.x, match.y] = 0;
+			BlockCreate(match.x, match.y, BlockDestroyType.Special5L);
 			blk.DelLock(_DestroyEffect_Locker);
 			blk.DelFreezer(_DestroyEffect_Ice);
 			break;
@@ -2210,8 +2210,7 @@ public class BlockManager : MonoBehaviour {
 		{
 			_BlockList[i, j].gameObject.SetActive(false);
 			
-			GameObject eff = (GameObject)Instantiate(obj);
-			_BlockList[i, j] = eff.GetComponent<Block>();
+			_BlockList[i, j] = ((GameObject)Instantiate(obj)).GetComponent<Block>();
 			_BlockList[i, j].transform.parent = gameObject.transform;
 			_BlockList[i, j].transform.localPosition = new Vector3(_BlockPoint_Start.x + (128 * i), _BlockPoint_Start.y - (128 * ((_MaxCol - 1) - j)), -15f);
 			_BlockList[i, j].transform.localScale = Vector3.one;
@@ -3523,8 +3522,7 @@ public class BlockManager : MonoBehaviour {
 					}
 					else
 					{
-						int tmp_ran = Random.Range(0, 2);
-						if(tmp_ran == 0)
+						if(Random.Range(0, 2) == 0)
 						{
 							_SpecialChk[index, index2] = 0;
 						}
@@ -3548,10 +3546,10 @@ public class BlockManager : MonoBehaviour {
 		if(HOLD)
 		{
 			
-			Vector2 chk = hold_index - block._Index;
-			chk.x = Mathf.Abs(chk.x);
-			chk.y = Mathf.Abs(chk.y);
-			int total = (int)(chk.x + chk.y);
+			Vector2 dist = hold_index - block._Index;
+			dist.x = Mathf.Abs(dist.x);
+			dist.y = Mathf.Abs(dist.y);
+			int total = (int)(dist.x + dist.y);
 			
 			HOLD = false;
 			tmp_select.SetActive(false);
@@ -3561,7 +3559,7 @@ public class BlockManager : MonoBehaviour {
 			{
 				// In 8-direction mode, diagonal neighbours count too. Otherwise only the four
 				// direct neighbours do (Manhattan distance 1).
-				if( chk != Vector2.zero && chk.x < 2 && chk.y < 2 )
+				if( dist != Vector2.zero && dist.x < 2 && dist.y < 2 )
 				{
 					NOT_MOVE = true;
 					index = hold_index;
