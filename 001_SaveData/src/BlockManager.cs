@@ -1513,37 +1513,37 @@ public class BlockManager : MonoBehaviour {
 		}
 	}
 	
-	private void MakeSpecialCheck(Match.sBlockMatch2 tmp_s, int[,] db)
+	private void MakeSpecialCheck(Match.sBlockMatch2 match, int[,] db)
 	{
 		
-		Block blk = _BlockList[tmp_s.x, tmp_s.y];
-		switch(tmp_s.type)
+		Block blk = _BlockList[match.x, match.y];
+		switch(match.type)
 		{
 		case Match.BlockMatchType.Straight:
 			// Five or more in a line makes a colour bomb, four makes a Special4, and an L shape
 			// makes a Special5L. The creating cell is removed from db so it survives the clear.
-			if(tmp_s.cnt > 4)
+			if(match.cnt > 4)
 			{
-				db[tmp_s.x, tmp_s.y] = 0;
-				BlockCreate(tmp_s.x, tmp_s.y, BlockDestroyType.Special5);
+				db[match.x, match.y] = 0;
+				BlockCreate(match.x, match.y, BlockDestroyType.Special5);
 			}
-			else if(tmp_s.cnt > 3)
+			else if(match.cnt > 3)
 			{
 				if(blk._Type._Type == BlockManager.BlockDestroyType.Special4)
 				{
 					// A Special4 turned into another Special4 keeps its centre burst marked for
 					// playback.
-					_EffectList[tmp_s.x, tmp_s.y] = 400;
+					_EffectList[match.x, match.y] = 400;
 				}
-				db[tmp_s.x, tmp_s.y] = 0;
-				BlockCreate(tmp_s.x, tmp_s.y, BlockDestroyType.Special4);
+				db[match.x, match.y] = 0;
+				BlockCreate(match.x, match.y, BlockDestroyType.Special4);
 				blk.DelLock(_DestroyEffect_Locker);
 				blk.DelFreezer(_DestroyEffect_Ice);
 			}
 			break;
 		case Match.BlockMatchType.L:
-			db[tmp_s.x, tmp_s.y] = 0;
-			BlockCreate(tmp_s.x, tmp_s.y, BlockDestroyType.Special5L);
+			db[match.x, match.y] = 0;
+			BlockCreate(match.x, match.y, BlockDestroyType.Special5L);
 			blk.DelLock(_DestroyEffect_Locker);
 			blk.DelFreezer(_DestroyEffect_Ice);
 			break;
@@ -2210,8 +2210,7 @@ public class BlockManager : MonoBehaviour {
 		{
 			_BlockList[i, j].gameObject.SetActive(false);
 			
-			GameObject eff = (GameObject)Instantiate(obj);
-			_BlockList[i, j] = eff.GetComponent<Block>();
+			_BlockList[i, j] = ((GameObject)Instantiate(obj)).GetComponent<Block>();
 			_BlockList[i, j].transform.parent = gameObject.transform;
 			_BlockList[i, j].transform.localPosition = new Vector3(_BlockPoint_Start.x + (128 * i), _BlockPoint_Start.y - (128 * ((_MaxCol - 1) - j)), -15f);
 			_BlockList[i, j].transform.localScale = Vector3.one;
@@ -2685,7 +2684,7 @@ public class BlockManager : MonoBehaviour {
 		}
 	}
 	
-	private IEnumerator Earthquake(GameObject type)
+	private IEnumerator Earthquake(GameObject prefab)
 	{
 		NOT_MOVE = true;
 		
@@ -2720,11 +2719,11 @@ public class BlockManager : MonoBehaviour {
 			tmp_start.x = (_BlockPoint_Start.x + (128 * i));
 			tmp_start.y = (_BlockPoint_Start.y - (128 * 8));
 			tmp_start.z = -10f;
-			GameObject eff = (GameObject)Instantiate(type);
-			eff.transform.parent = gameObject.transform;
-			eff.transform.localPosition = tmp_start;
-			eff.transform.localScale = Vector3.one;
-			_BlockList[i, 0] = eff.GetComponent<Block>();
+			GameObject block = (GameObject)Instantiate(prefab);
+			block.transform.parent = gameObject.transform;
+			block.transform.localPosition = tmp_start;
+			block.transform.localScale = Vector3.one;
+			_BlockList[i, 0] = block.GetComponent<Block>();
 			_BlockList[i, 0]._Index.x = i;
 			_BlockList[i, 0]._Index.y = 0;
 			Vector3 tmp_v = _BlockList[i, 0].transform.localPosition;
@@ -2740,7 +2739,7 @@ public class BlockManager : MonoBehaviour {
 		NoMoreMatchCheck2();
 	}
 	
-	public void SkillEarthquake2(LockType type, int v)
+	public void SkillEarthquake2(LockType type, int count)
 	{
 		GameObject obj = null;
 		switch(type)
@@ -2773,12 +2772,12 @@ public class BlockManager : MonoBehaviour {
 		
 		if(obj != null)
 		{
-			StartCoroutine(Earthquake2(obj, type, v));
+			StartCoroutine(Earthquake2(obj, type, count));
 		}
 	}
-	private IEnumerator Earthquake2(GameObject type2, LockType type, int v)
+	private IEnumerator Earthquake2(GameObject prefab, LockType type, int count)
 	{
-		Debug.Log(type2.name);
+		Debug.Log(prefab.name);
 		NOT_MOVE = true;
 		
 		SoundManager.obj.Sound_Skill_Earthquake();
@@ -2809,26 +2808,27 @@ public class BlockManager : MonoBehaviour {
 		
 		_Board.clipping = UIDrawCall.Clipping.None;
 		
-		// v columns get the obstacle. v must be between 0 and 8, or Li[i] goes out of range.
-		bool[] Li = new bool[8];
-		for(int i = 0 ; i < v ; ++i)
-			Li[i] = true;
+		// count columns get the obstacle. count must be between 0 and 8, or obstacleColumn[i] goes
+		// out of range.
+		bool[] obstacleColumn = new bool[8];
+		for(int i = 0 ; i < count ; ++i)
+			obstacleColumn[i] = true;
 		
-		// Three shuffle passes spread the v true entries over random columns.
+		// Three shuffle passes spread the count true entries over random columns.
 		for(int i = 0 ; i < 3 ; ++i)
 		{
-			for(int j = 0 ; j < v ; ++j)
+			for(int j = 0 ; j < count ; ++j)
 			{
-				int tmp_cnt = Random.Range(0, 8);
-				bool tmp = Li[j];
-				Li[j] = Li[tmp_cnt];
-				Li[tmp_cnt] = tmp;
+				int other = Random.Range(0, 8);
+				bool tmp = obstacleColumn[j];
+				obstacleColumn[j] = obstacleColumn[other];
+				obstacleColumn[other] = tmp;
 			}
 		}
 		
 		for(int i = 0 ; i < 8 ; ++i)
 		{
-			if(Li[i])
+			if(obstacleColumn[i])
 			{
 				tmp_start.x = (_BlockPoint_Start.x + (128 * i));
 				tmp_start.y = (_BlockPoint_Start.y + (128 * (_MaxCol - 1)));
@@ -2839,7 +2839,7 @@ public class BlockManager : MonoBehaviour {
 				case LockType.WoodChest1:
 				case LockType.WoodChest2:
 				case LockType.WoodChest3:
-					GameObject block = (GameObject)Instantiate(type2);
+					GameObject block = (GameObject)Instantiate(prefab);
 					block.transform.parent = gameObject.transform;
 					block.transform.localPosition = tmp_start;
 					block.transform.localScale = Vector3.one;
@@ -2892,7 +2892,7 @@ public class BlockManager : MonoBehaviour {
 		MonsterManager.MONSTER_SKILL = false;
 	}
 	
-	public void SkillEarthquake3(LockType type, int v)
+	public void SkillEarthquake3(LockType type, int count)
 	{
 		GameObject obj = null;
 		switch(type)
@@ -2919,27 +2919,27 @@ public class BlockManager : MonoBehaviour {
 		
 		if(obj != null)
 		{
-			StartCoroutine(Earthquake3(obj, type, v));
+			StartCoroutine(Earthquake3(obj, type, count));
 		}
 	}
 	
-	private IEnumerator Earthquake3(GameObject type2, LockType type, int v)
+	private IEnumerator Earthquake3(GameObject prefab, LockType type, int count)
 	{
 		NOT_MOVE = true;
 		
 		SoundManager.obj.Sound_Skill_Earthquake();
 		PlayerInfo.obj.ShakeBoard();
 		_Board.clipping = UIDrawCall.Clipping.None;
-		// One random column loses its bottom v blocks, the rest slide down, and v new pieces fill
-		// the top. v must not be above 8.
+		// One random column loses its bottom count blocks, the rest slide down, and count new
+		// pieces fill the top. count must not be above 8.
 		int index = Random.Range(0, 8);
 		int i2 = 0;
 		for(int i = 0; i < 8; ++i)
 		{
-			if(i < v)
+			if(i < count)
 			{
 				Vector3 tmp_v = _BlockList[index, i].transform.localPosition;
-				tmp_v.y -= 128 * v;
+				tmp_v.y -= 128 * count;
 				Destroy(TweenPosition.Begin(_BlockList[index, i].gameObject, Earthquake_Duration * 0.75f, tmp_v), Earthquake_Duration);
 				_BlockList[index, i].gameObject.SetActive(false);
 			}
@@ -2957,9 +2957,9 @@ public class BlockManager : MonoBehaviour {
 		for(int i = i2 ; i < 8 ; ++i)
 		{
 			tmp_start.x = (_BlockPoint_Start.x + (128 * index));
-			// The new pieces start v rows above their target row so they fall the same distance as
-			// the blocks below them.
-			tmp_start.y = (_BlockPoint_Start.y + (128 * (i + v)));
+			// The new pieces start count rows above their target row so they fall the same distance
+			// as the blocks below them.
+			tmp_start.y = (_BlockPoint_Start.y + (128 * (i + count)));
 			tmp_start.z = -10f;
 			
 			switch(type)
@@ -2969,7 +2969,7 @@ public class BlockManager : MonoBehaviour {
 			case LockType.WoodChest3:
 			case LockType.Ice1:
 			case LockType.Ice2:
-				GameObject block = (GameObject)Instantiate(type2);
+				GameObject block = (GameObject)Instantiate(prefab);
 				block.transform.parent = gameObject.transform;
 				block.transform.localPosition = tmp_start;
 				block.transform.localScale = Vector3.one;
@@ -3055,7 +3055,7 @@ public class BlockManager : MonoBehaviour {
 	/// Flood-fills the group of connected movable pieces. A frozen or webbed cell (-1) joins the
 	/// group but stops the spread.
 	/// </summary>
-	private void ChangeFill(int i, int j, int[,] chk_l, int num)
+	private void ChangeFill(int i, int j, int[,] chk_l, int groupNo)
 	{
 		if(-1 < i && i < 8 && -1 < j && j < 8)
 		{
@@ -3066,18 +3066,18 @@ public class BlockManager : MonoBehaviour {
 				   || _BlockList[i, j]._Type._Type == BlockDestroyType.Special5L
 				   || _BlockList[i, j]._Type._Type == BlockDestroyType.Special5)
 				{
-					chk_l[i, j] = num;
+					chk_l[i, j] = groupNo;
 					++no_cnt;
-					ChangeFill(i - 1, j, chk_l, num);
-					ChangeFill(i + 1, j, chk_l, num);
-					ChangeFill(i, j - 1, chk_l, num);
-					ChangeFill(i, j + 1, chk_l, num);
+					ChangeFill(i - 1, j, chk_l, groupNo);
+					ChangeFill(i + 1, j, chk_l, groupNo);
+					ChangeFill(i, j - 1, chk_l, groupNo);
+					ChangeFill(i, j + 1, chk_l, groupNo);
 					return;
 				}
 			}
 			if(chk_l[i, j] == -1)
 			{
-				chk_l[i, j] = num;
+				chk_l[i, j] = groupNo;
 				++no_cnt;
 			}
 		}
@@ -3103,7 +3103,7 @@ public class BlockManager : MonoBehaviour {
 		
 		//순환하면서 어떤쌓인 그룹별로 표시
 		
-		int num = 1;
+		int groupNo = 1;
 		no_cnt = 0;
 		
 		
@@ -3140,24 +3140,24 @@ public class BlockManager : MonoBehaviour {
 					{
 						if(no_cnt == 0)
 						{
-							chk_l[i, j] = num;
+							chk_l[i, j] = groupNo;
 							++no_cnt;
-							ChangeFill(i - 1, j, chk_l, num);
-							ChangeFill(i + 1, j, chk_l, num);
-							ChangeFill(i, j - 1, chk_l, num);
-							ChangeFill(i, j + 1, chk_l, num);
+							ChangeFill(i - 1, j, chk_l, groupNo);
+							ChangeFill(i + 1, j, chk_l, groupNo);
+							ChangeFill(i, j - 1, chk_l, groupNo);
+							ChangeFill(i, j + 1, chk_l, groupNo);
 							// A group of two or fewer cells can never make three, so it is
 							// skipped.
 							if(no_cnt > 2)
 							{
-								if(!NoMoreMatchCheck3(chk_l, num))
+								if(!NoMoreMatchCheck3(chk_l, groupNo))
 								{
 									ret = false;
 								}
 							}
 							
 							no_cnt = 0;
-							++num;
+							++groupNo;
 							
 							if( _FREEZER_CREATE || _WEB_CREATE )
 							{
@@ -3195,105 +3195,102 @@ public class BlockManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Returns true when group num cannot make a match. It needs three group cells in a row or
-	/// column somewhere, and some colour with three movable pieces, or two movable plus fixed ones
-	/// to make three.
+	/// Returns true when group groupNo cannot make a match. It needs three group cells in a row
+	/// or column somewhere, and some colour with three movable pieces, or two movable plus fixed
+	/// ones to make three.
 	/// </summary>
-	private bool NoMoreMatchCheck3(int[,] chk_l, int num)
+	private bool NoMoreMatchCheck3(int[,] chk_l, int groupNo)
 	{
 		
-		int [] chk_C2 = new int[6];
-		int [] chk_a2 = new int[6];
+		int [] movableCnt = new int[6];
+		int [] fixedCnt = new int[6];
 		
 		
 		bool ret1 = true;
 		int step_x = 0, step_y = 0;
-		bool chk_f= false;
+		bool hasLine= false;
 		
 		
-		string chk_s;
-		int chk_i = 0;
+		int colour = 0;
 		
 		int i;
-		for(i = 0; i < 8 && !chk_f ; ++i)
+		for(i = 0; i < 8 && !hasLine ; ++i)
 		{
 			step_x = step_y = 0;
-			for(int j = 0; j < 8 && !chk_f; ++j)
+			for(int j = 0; j < 8 && !hasLine; ++j)
 			{
 				
-				if(chk_l[i, j] == num)
+				if(chk_l[i, j] == groupNo)
 				{
-					if(!chk_f)
+					if(!hasLine)
 					{
 						++step_x;
-						chk_f = (step_x > 2) ? true : false;
+						hasLine = (step_x > 2) ? true : false;
 					}
 				}
 				else
 				{
-					if(!chk_f)
+					if(!hasLine)
 						step_x = 0;
 				}
 				
-				if(chk_l[j, i] == num)
+				if(chk_l[j, i] == groupNo)
 				{
-					if(!chk_f)
+					if(!hasLine)
 					{
 						++step_y;
-						chk_f = (step_y > 2) ? true : false;
+						hasLine = (step_y > 2) ? true : false;
 					}
 				}
 				else
 				{
-					if(!chk_f)
+					if(!hasLine)
 						step_y = 0;
 				}
 			}
 		}
 		
-		if(!chk_f)
+		if(!hasLine)
 			return true;
 		
 		for(i = 0 ; i < 8 && ret1 ; ++i)
 		{
 			for(int j = 0 ; j < 8 && ret1 ; ++j)
 			{
-				if(chk_l[i, j] == num)
+				if(chk_l[i, j] == groupNo)
 				{
 					/* 속성 체크 */
-					chk_s = _BlockList[i, j].tag;
-					
-					// An unknown tag keeps chk_i from the cell before it.
-					switch(chk_s)
+					// An unknown tag keeps colour from the cell before it.
+					switch(_BlockList[i, j].tag)
 					{
 					case "Blue":
-						chk_i = 0;
+						colour = 0;
 						break;
 					case "Purple":
-						chk_i = 1;
+						colour = 1;
 						break;
 					case "Red":
-						chk_i = 2;
+						colour = 2;
 						break;
 					case "Gold":
-						chk_i = 3;
+						colour = 3;
 						break;
 					case "White":
-						chk_i = 4;
+						colour = 4;
 						break;
 					case "Green":
-						chk_i = 5;
+						colour = 5;
 						break;
 					}
 					
 					if(_BlockList[i, j].FreezerChk
 					   || _BlockList[i, j].WebChk)
 					{
-						chk_a2[chk_i]++;
+						fixedCnt[colour]++;
 					}
 					else
 					{
-						ret1 = !(++chk_C2[chk_i] >= 3);
+						ret1 = !(++movableCnt[colour] >= 3);
 					}
 				}
 				
@@ -3302,11 +3299,11 @@ public class BlockManager : MonoBehaviour {
 		
 		if(ret1)
 		{
-			for(int Chck_Index = 0; Chck_Index < chk_C2.Length && ret1 ;++Chck_Index)
+			for(int c = 0; c < movableCnt.Length && ret1 ;++c)
 			{
-				ret1 = !( (chk_C2[Chck_Index] + chk_a2[Chck_Index]) >= 3
-				         && chk_C2[Chck_Index] >= 2
-				         && chk_f);
+				ret1 = !( (movableCnt[c] + fixedCnt[c]) >= 3
+				         && movableCnt[c] >= 2
+				         && hasLine);
 			}
 		}
 		
@@ -3525,8 +3522,7 @@ public class BlockManager : MonoBehaviour {
 					}
 					else
 					{
-						int tmp_ran = Random.Range(0, 2);
-						if(tmp_ran == 0)
+						if(Random.Range(0, 2) == 0)
 						{
 							_SpecialChk[index, index2] = 0;
 						}
@@ -3550,10 +3546,10 @@ public class BlockManager : MonoBehaviour {
 		if(HOLD)
 		{
 			
-			Vector2 chk = hold_index - block._Index;
-			chk.x = Mathf.Abs(chk.x);
-			chk.y = Mathf.Abs(chk.y);
-			int total = (int)(chk.x + chk.y);
+			Vector2 dist = hold_index - block._Index;
+			dist.x = Mathf.Abs(dist.x);
+			dist.y = Mathf.Abs(dist.y);
+			int total = (int)(dist.x + dist.y);
 			
 			HOLD = false;
 			tmp_select.SetActive(false);
@@ -3563,7 +3559,7 @@ public class BlockManager : MonoBehaviour {
 			{
 				// In 8-direction mode, diagonal neighbours count too. Otherwise only the four
 				// direct neighbours do (Manhattan distance 1).
-				if( chk != Vector2.zero && chk.x < 2 && chk.y < 2 )
+				if( dist != Vector2.zero && dist.x < 2 && dist.y < 2 )
 				{
 					NOT_MOVE = true;
 					index = hold_index;
