@@ -23,13 +23,13 @@ public class DesignMangaer : MonoBehaviour {
 		for(int i = 0; i  < _BlockS.Length; i++){
 			// Palette layout: 15 tiles per column, columns 150 apart, rows 128 apart; e.g. i=17
 			// goes to column 1, row 2.
-			tmp_end.x = _BlockPoint_Start.x + (float)((int)i/15)*150; 
-			tmp_end.y = _BlockPoint_Start.y - 128*Mathf.Abs((int)i%15);
+			tmp_end.x = _BlockPoint_Start.x + (float)(i/15)*150; 
+			tmp_end.y = _BlockPoint_Start.y - 128*Mathf.Abs(i%15);
 			tmp_end.z = -10;
-			GameObject obj1 = Instantiate(_BlockS[i]) as GameObject;
-			obj1.transform.parent = gameObject.transform;
-			obj1.transform.localPosition = tmp_end;
-			obj1.transform.localScale = new Vector3(1,1,1);
+			GameObject block = Instantiate(_BlockS[i]) as GameObject;
+			block.transform.parent = gameObject.transform;
+			block.transform.localPosition = tmp_end;
+			block.transform.localScale = new Vector3(1,1,1);
 		}
 	}
 	
