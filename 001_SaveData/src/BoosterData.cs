@@ -32,15 +32,15 @@ public class BoosterData {
 		/// </summary>
 		public bool Parse(string[] stuffs){
 			try{
-				int line = 0;
-				boosterType = ParseBoosterType(stuffs[line++]);
-				priceType = ConstTable.ParsePriceType(stuffs[line++]);
-				price = int.Parse(stuffs[line++]);
-				effectValue = int.Parse(stuffs[line++]);
+				int column = 0;
+				boosterType = ParseBoosterType(stuffs[column++]);
+				priceType = ConstTable.ParsePriceType(stuffs[column++]);
+				price = int.Parse(stuffs[column++]);
+				effectValue = int.Parse(stuffs[column++]);
 				
-				stringId_Title = stuffs[line++];
-				stringId_Desc_1 = stuffs[line++];
-				stringId_Desc_2 = stuffs[line++];
+				stringId_Title = stuffs[column++];
+				stringId_Desc_1 = stuffs[column++];
+				stringId_Desc_2 = stuffs[column++];
 			}catch{
 				Debug.LogWarning("fail to parse booster info...");
 				return false;
@@ -104,11 +104,11 @@ public class BoosterData {
 				continue ;
 			}
 			
-			BoosterInfo gameItem = new BoosterInfo();
+			BoosterInfo booster = new BoosterInfo();
 			
-			if (gameItem.Parse(stuffs) == false)
+			if (booster.Parse(stuffs) == false)
 			{
-				gameItem = null;
+				booster = null;
 				
 				Debug.LogWarning("fail to parse booster... line: " + (i+1).ToString()) ;
 				
@@ -116,12 +116,12 @@ public class BoosterData {
 			}
 			
 			// The first row for a booster type wins and later rows are only logged.
-			if(boosters.ContainsKey(gameItem.boosterType) == true){
-				Debug.LogWarning(string.Format("duplicated booster type: {0}", gameItem.boosterType));
+			if(boosters.ContainsKey(booster.boosterType) == true){
+				Debug.LogWarning(string.Format("duplicated booster type: {0}", booster.boosterType));
 				continue;
 			}
 			
-			boosters.Add(gameItem.boosterType, gameItem);
+			boosters.Add(booster.boosterType, booster);
 
 		}
 		
