@@ -36,13 +36,13 @@ public class GameModeData {
 		/// </summary>
 		public bool Parse(string[] stuffs){
 			try{
-				int line = 0;
-				mode = ParseType(stuffs[line++]);
-				monsterHpPercent = float.Parse(stuffs[line++]);
-				monsterAttack = float.Parse(stuffs[line++]);
-				monsterAttackDamageRandomPercent = float.Parse(stuffs[line++]);
-				monsterSkillRatePercent = float.Parse(stuffs[line++]);
-				rewardAddRatePercent = float.Parse(stuffs[line++]);
+				int column = 0;
+				mode = ParseType(stuffs[column++]);
+				monsterHpPercent = float.Parse(stuffs[column++]);
+				monsterAttack = float.Parse(stuffs[column++]);
+				monsterAttackDamageRandomPercent = float.Parse(stuffs[column++]);
+				monsterSkillRatePercent = float.Parse(stuffs[column++]);
+				rewardAddRatePercent = float.Parse(stuffs[column++]);
 			} catch {
 				return false;
 			}
@@ -101,11 +101,11 @@ public class GameModeData {
 				continue;
 			}
 			
-			GameModeInfo boost = new GameModeInfo();
+			GameModeInfo info = new GameModeInfo();
 			
-			if (boost.Parse(stuffs) == false)
+			if (info.Parse(stuffs) == false)
 			{
-				boost = null;
+				info = null;
 				
 				Debug.LogWarning("fail to parse gamemode... line: " + (i+1).ToString()) ;
 				
@@ -113,8 +113,8 @@ public class GameModeData {
 			}
 			
 			// The first row for a mode wins; later rows for it are ignored without a log.
-			if(infos.ContainsKey(boost.mode) == false){
-				infos.Add(boost.mode, boost);
+			if(infos.ContainsKey(info.mode) == false){
+				infos.Add(info.mode, info);
 			}
 
 		}
