@@ -20,12 +20,12 @@ public class DailyRewardData  {
 		/// </summary>
 		public bool Parse(string[] stuffs){
 			try{
-				int line = 0;
-				day = int.Parse(stuffs[line++]);
-				itemType = ParseItemType(stuffs[line++]);
-				rewardCountMin = int.Parse(stuffs[line++]);
-				rewardCountMax = int.Parse(stuffs[line++]);
-				spriteName = stuffs[line++];
+				int column = 0;
+				day = int.Parse(stuffs[column++]);
+				itemType = ParseItemType(stuffs[column++]);
+				rewardCountMin = int.Parse(stuffs[column++]);
+				rewardCountMax = int.Parse(stuffs[column++]);
+				spriteName = stuffs[column++];
 			}catch{
 				Debug.LogWarning("fail to parse daily-reward info...");
 				return false;

@@ -21,13 +21,13 @@ public class GameItemInfo {
 		/// </summary>
 		public bool Parse(string[] stuffs) {
 			try {
-				int line = 0;
-				itemType = GetItemType(stuffs[line++]);
-				priceType = ConstTable.ParsePriceType(stuffs[line++]);
-				price = int.Parse(stuffs[line++]);
-				effectValue = int.Parse(stuffs[line++]);
-				titleString = stuffs[line++];
-				descString = stuffs[line++];
+				int column = 0;
+				itemType = GetItemType(stuffs[column++]);
+				priceType = ConstTable.ParsePriceType(stuffs[column++]);
+				price = int.Parse(stuffs[column++]);
+				effectValue = int.Parse(stuffs[column++]);
+				titleString = stuffs[column++];
+				descString = stuffs[column++];
 			} catch {
 				Debug.LogWarning("fail to parse item info...");
 				return false;
