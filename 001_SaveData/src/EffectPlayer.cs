@@ -28,10 +28,10 @@ public class EffectPlayer : MonoBehaviour {
 
 		List<GameObject> deleteObjects = new List<GameObject>();
 		UISpriteAnimation anim = null;
-		foreach(GameObject prefabs in effectPrefabs) {
+		foreach(GameObject prefab in effectPrefabs) {
 			// PlayAnim returns null for particle-only prefabs, so those are never added to the
 			// delete list and are left for the prefab itself to clean up.
-			UISpriteAnimation animPlayed = PlayAnim(prefabs, parentTm, effectPlayTime);
+			UISpriteAnimation animPlayed = PlayAnim(prefab, parentTm, effectPlayTime);
 			if(anim == null) {
 				anim = animPlayed;
 			}
