@@ -16,8 +16,8 @@ public class GameModeSelectUi : MonoBehaviour {
 		// Each entry's index is cast to the mode, so the array order must match the ModeType
 		// values Normal, Nightmare, Hardcore.
 		for(int n = 0; n < gameModeUis.Length; n++) {
-			GameObject onGameMode = gameModeUis[n];
-			UIButton uiButton = onGameMode.GetComponent<UIButton>();
+			GameObject gameModeUi = gameModeUis[n];
+			UIButton uiButton = gameModeUi.GetComponent<UIButton>();
 			
 			if(uiButton) {
 				switch((GameModeData.ModeType)n) {
