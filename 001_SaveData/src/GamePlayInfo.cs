@@ -157,9 +157,9 @@ public class GamePlayInfo {
 	
 	public int GetMaxClearLevelNumber(){
 		int maxNumber = 0;
-		foreach(KeyValuePair<int, LevelPlayedData> i in gamePlayData.levelPlayedData){
-			if(i.Value.levelNumber > maxNumber){
-				maxNumber = i.Value.levelNumber;
+		foreach(KeyValuePair<int, LevelPlayedData> pair in gamePlayData.levelPlayedData){
+			if(pair.Value.levelNumber > maxNumber){
+				maxNumber = pair.Value.levelNumber;
 			}
 		}
 		return maxNumber;
