@@ -103,13 +103,13 @@ public class ChapterManager : MonoBehaviour {
 		SetCurrentChapter(newChatper, false);
 	}
 	
-	private Chapter GetChapterThatHasLevel(int playableLevelNumber, out bool created) {
-		int chapterNumber = MonoSingleton<ChapterFileList>.Instance.FindChapterNumberThatHasLevel(playableLevelNumber);
+	private Chapter GetChapterThatHasLevel(int levelNumber, out bool created) {
+		int chapterNumber = MonoSingleton<ChapterFileList>.Instance.FindChapterNumberThatHasLevel(levelNumber);
 		
 		// Chapter numbers start at 1, so zero or -1 means the level was not found.
 		if(chapterNumber <= 0) {
 			chapterNumber = 1;
-			Debug.LogWarning(string.Format("fail to find the current chapter... playable level: {0}", playableLevelNumber));
+			Debug.LogWarning(string.Format("fail to find the current chapter... playable level: {0}", levelNumber));
 		}
 		
 		return GetChapter(chapterNumber, out created);
@@ -238,19 +238,19 @@ public class ChapterManager : MonoBehaviour {
 			return;
 		}
 		
-		int nextChapterNumber = MonoSingleton<ChapterFileList>.Instance.PrevChapterNumber(currentChapter.chapterNumber);
-		if(nextChapterNumber > 0) {
+		int prevChapterNumber = MonoSingleton<ChapterFileList>.Instance.PrevChapterNumber(currentChapter.chapterNumber);
+		if(prevChapterNumber > 0) {
 			bool created = false;
-			Chapter nextChapter = GetChapter(nextChapterNumber, out created);
-			if((bool)nextChapter) {
+			Chapter prevChapter = GetChapter(prevChapterNumber, out created);
+			if((bool)prevChapter) {
 				if(created) {
-					nextChapter.Init(lastPlayedLevelNumber, playableLevelNumber, 0, 0);
+					prevChapter.Init(lastPlayedLevelNumber, playableLevelNumber, 0, 0);
 				}
 				
-				SetCurrentChapter(nextChapter, false);
+				SetCurrentChapter(prevChapter, false);
 			}
 			else {
-				Debug.LogWarning(string.Format("ChapterManager> move.. fail to get chapter: {0}", nextChapterNumber));
+				Debug.LogWarning(string.Format("ChapterManager> move.. fail to get chapter: {0}", prevChapterNumber));
 			}
 		}
 	}
