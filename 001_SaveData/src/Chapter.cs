@@ -135,7 +135,7 @@ public class Chapter : MonoBehaviour
 					{
 						// Depends on ModeType values for cleared modes being consecutive; SCORE is
 						// treated as the lowest and shows as none.
-						GameModeData.ModeType baseClearedGameMode = (GameModeData.ModeType)(gameMode  - 1);
+						GameModeData.ModeType baseClearedGameMode = gameMode - 1;
 						level.SetLevelClearedGameMode(baseClearedGameMode);
 					}
 				}
@@ -325,9 +325,9 @@ public class Chapter : MonoBehaviour
         StartCoroutine(MoveToNextLevel_OpenLevel(nextLevel, currentLevelMark, false));
     }
 
-    IEnumerator MoveToNextLevel_OpenLevel(Level nextLevel, GameObject currentLevelMark, bool jobCompletion)
+    IEnumerator MoveToNextLevel_OpenLevel(Level nextLevel, GameObject currentLevelMark, bool withoutMove)
 	{
-		if (jobCompletion)
+		if (withoutMove)
 		{
 			currentLevel = nextLevel;
 			SetCurrentLevelMark (currentLevelMark);
@@ -344,7 +344,7 @@ public class Chapter : MonoBehaviour
 
 		OpenLevel(nextLevel);
 
-		if (jobCompletion)
+		if (withoutMove)
 		{
 			if (onMoveToNextLevelDone != null)
 				onMoveToNextLevelDone();
@@ -415,7 +415,7 @@ public class Chapter : MonoBehaviour
 			Transform tr = transform.GetChild(i);
 			if (tr.name == "BG")
 			{
-				UITexture bg = tr.GetComponent<UITexture>() as UITexture;
+				UITexture bg = tr.GetComponent<UITexture>();
 				if (bg)
 				{
 					data.bgName = bg.mainTexture.name;
@@ -548,7 +548,7 @@ public class Chapter : MonoBehaviour
 			level.SetState(Level.State.Playable);
 
 			////---- score begin
-			GameObject scoreObj = PoolManager.Spawn("LevelPlayedScore") as GameObject;
+			GameObject scoreObj = PoolManager.Spawn("LevelPlayedScore");
 
 			scoreObj.transform.parent = scoreParent.transform;
 			UtilFunctions.SetLayerToChildren(scoreObj, scoreParent.layer);
@@ -558,7 +558,7 @@ public class Chapter : MonoBehaviour
 			// the level position rather than placed exactly on it.
 			scoreObj.transform.localPosition += obj.transform.localPosition;
 
-			level.SetImageScoreList(scoreObj.GetComponent<ImageScoreList>() as ImageScoreList);
+			level.SetImageScoreList(scoreObj.GetComponent<ImageScoreList>());
 			////---- score end
 
 			levels.Add(level);
