@@ -328,16 +328,16 @@ public class Block : MonoBehaviour {
 				DelFreezer(null);
 			}
 			else {
-				string tmp2 = Freezer.gameObject.GetComponent<UISprite>().spriteName;
-				tmp2 = tmp2.Substring(0,tmp2.Length-1);
-				Freezer.gameObject.GetComponent<UISprite>().spriteName = tmp2+_FreezerGrade;
+				string spriteName = Freezer.gameObject.GetComponent<UISprite>().spriteName;
+				spriteName = spriteName.Substring(0,spriteName.Length-1);
+				Freezer.gameObject.GetComponent<UISprite>().spriteName = spriteName+_FreezerGrade;
 				DelTarget();
 			}
 		}
 		else if(--_Type._BreakGrade<=0) {
 			if(EFFOTHER) {
 				tmp2 = Instantiate(_OtherEffect) as GameObject;
-				tmp2.transform.parent = transform as Transform;
+				tmp2.transform.parent = transform;
 				tmp2.transform.localPosition = Vector3.zero;
 				tmp2.transform.localScale = Vector3.one;
 				TweenPosition.Begin(tmp2,_DestroyTime*0.5f,_EffOther_Pos);
@@ -374,13 +374,13 @@ public class Block : MonoBehaviour {
 			}
 		}
 		else {
-			string tmp2 = _BlockSprite.spriteName;
-			tmp2 = tmp2.Substring(0,tmp2.Length-1);
+			string spriteName = _BlockSprite.spriteName;
+			spriteName = spriteName.Substring(0,spriteName.Length-1);
 			DelTarget();
 			Destroy(tmp,_DestroyTime);
 			// The sprite's last character is replaced by the remaining grade, so names must end in
 			// a single grade digit.
-			_BlockSprite.spriteName = tmp2+_Type._BreakGrade;
+			_BlockSprite.spriteName = spriteName+_Type._BreakGrade;
 		}
 	}
 	IEnumerator Hide() {
@@ -435,7 +435,7 @@ public class Block : MonoBehaviour {
 		if(Lock != null) {
 			if(eff!=null) {
 				tmp2 = Instantiate(eff) as GameObject;
-				tmp2.transform.parent = transform as Transform;
+				tmp2.transform.parent = transform;
 				tmp2.transform.localPosition = Vector3.zero;
 				tmp2.transform.localScale = Vector3.one;
 			}
@@ -463,9 +463,9 @@ public class Block : MonoBehaviour {
 		DelTarget();
 		// The web's sprite name ends in a grade digit that is replaced by Grade; Grade must be one
 		// digit.
-		string tmp2 = Web.gameObject.GetComponent<UISprite>().spriteName;
-		tmp2 = tmp2.Substring(0,tmp2.Length-1);
-		Web.gameObject.GetComponent<UISprite>().spriteName = tmp2+Grade;
+		string spriteName = Web.gameObject.GetComponent<UISprite>().spriteName;
+		spriteName = spriteName.Substring(0,spriteName.Length-1);
+		Web.gameObject.GetComponent<UISprite>().spriteName = spriteName+Grade;
 		
 		// Webbed and frozen blocks can neither be swapped nor fall until removed.
 		_Type._Swap = 0;
@@ -480,7 +480,7 @@ public class Block : MonoBehaviour {
 		if(Web != null) {
 			if(eff!=null) {
 				tmp2 = Instantiate(eff) as GameObject;
-				tmp2.transform.parent = transform as Transform;
+				tmp2.transform.parent = transform;
 				tmp2.transform.localPosition = Vector3.zero;
 				tmp2.transform.localScale = Vector3.one;
 			}
@@ -508,9 +508,9 @@ public class Block : MonoBehaviour {
 			FreezerSetting(type);
 			
 		DelTarget();
-		string tmp2 = Freezer.gameObject.GetComponent<UISprite>().spriteName;
-		tmp2 = tmp2.Substring(0,tmp2.Length-1);
-		Freezer.gameObject.GetComponent<UISprite>().spriteName = tmp2+Grade;
+		string spriteName = Freezer.gameObject.GetComponent<UISprite>().spriteName;
+		spriteName = spriteName.Substring(0,spriteName.Length-1);
+		Freezer.gameObject.GetComponent<UISprite>().spriteName = spriteName+Grade;
 		
 		// Each hit lowers this; the freezer goes at zero.
 		_FreezerGrade = Grade;
@@ -527,7 +527,7 @@ public class Block : MonoBehaviour {
 		if(Freezer != null) {
 			if(eff!=null) {
 				tmp2 = Instantiate(eff) as GameObject;
-				tmp2.transform.parent = transform as Transform;
+				tmp2.transform.parent = transform;
 				tmp2.transform.localPosition = Vector3.zero;
 				tmp2.transform.localScale = Vector3.one;
 			}
@@ -543,7 +543,7 @@ public class Block : MonoBehaviour {
 		// Created once; later calls only show the existing marker.
 		if(Target==null) {
 			Target = Instantiate(eff) as GameObject;
-			Target.transform.parent = transform as Transform;
+			Target.transform.parent = transform;
 			Target.transform.localPosition = _TargetPos;
 			Target.transform.localScale = Vector3.one;
 		}
@@ -582,31 +582,31 @@ public class Block : MonoBehaviour {
 	void EndEvent() {
 		if(FLICKER) {
 			alpha = alpha==1?0:1;
-			TweenAlpha aa = TweenAlpha.Begin(_BlockSprite.gameObject,0.1f,alpha);
-			aa.eventReceiver = gameObject;
-			aa.callWhenFinished = "EndEvent";
+			TweenAlpha tweener = TweenAlpha.Begin(_BlockSprite.gameObject,0.1f,alpha);
+			tweener.eventReceiver = gameObject;
+			tweener.callWhenFinished = "EndEvent";
 		}
 	}
 
 	//Use Move(newer)
-	IEnumerator Acceleration(MovePos list) {
+	IEnumerator Acceleration(MovePos movePos) {
 		// Per-frame step sized so the travel would take Duration at the current frame time.
-		float move = -(list.Travel_Range/(list.Duration/Time.deltaTime));
+		float move = -(movePos.Travel_Range/(movePos.Duration/Time.deltaTime));
 		float t = 0;
 		
 		Vector3 v = Vector3.zero;
 
-		while(transform.localPosition.y > list.Pos.y-list.pixel) {
-			move = -(list.Travel_Range/(list.Duration/Time.deltaTime));
+		while(transform.localPosition.y > movePos.Pos.y-movePos.pixel) {
+			move = -(movePos.Travel_Range/(movePos.Duration/Time.deltaTime));
 			// The step grows by Acc for each 128 units already fallen, starting at two steps'
 			// worth.
-			t = move + (list.Acc*(int)(((list.Start_Y-transform.localPosition.y)/128)+2));
+			t = move + (movePos.Acc*(int)(((movePos.Start_Y-transform.localPosition.y)/128)+2));
 			yield return null;
 			
 			//블럭이 가속도에 의해서 내려가면서 최종 pos보다 낮게 도착할 경우 pos조정.
-			if(t+transform.localPosition.y < list.Pos.y-list.pixel) {
-				v.y = (list.pixel)*(int)(((list.Start_Y-transform.localPosition.y)/128)+1);
-				transform.localPosition = list.Pos - v;
+			if(t+transform.localPosition.y < movePos.Pos.y-movePos.pixel) {
+				v.y = (movePos.pixel)*(int)(((movePos.Start_Y-transform.localPosition.y)/128)+1);
+				transform.localPosition = movePos.Pos - v;
 				break;
 			}
 			transform.localPosition += new Vector3(0,t,0);
@@ -614,20 +614,20 @@ public class Block : MonoBehaviour {
 
 		// Pixel 0 means no bounce: snap to the target. Otherwise the block climbs back by the
 		// frame step until above Pos, then snaps.
-		if(list.pixel == 0) {
-			transform.localPosition = list.Pos;
+		if(movePos.pixel == 0) {
+			transform.localPosition = movePos.Pos;
 			MoveEnd();
 		}
 
 		else {
 
-			while(transform.localPosition.y <= list.Pos.y) {
+			while(transform.localPosition.y <= movePos.Pos.y) {
 				yield return null;
 				t = move;
 				transform.localPosition -= new Vector3(0,t,0);
 			}
 
-			transform.localPosition = list.Pos;
+			transform.localPosition = movePos.Pos;
 			MoveEnd();
 		}
 
@@ -656,12 +656,12 @@ public class Block : MonoBehaviour {
 				Move(_List_MovePos[_Index_Cur]);
 			}
 			else if(pixel == -10) {//fix Bouce
-				TweenPosition mm = TweenPosition.Begin(gameObject,_List_MovePos[_Index_Cur].Duration,_List_MovePos[_Index_Cur].Pos);
-				mm.method = UITweener.Method.BounceIn;
-				mm.eventReceiver = gameObject;
-				mm.callWhenFinished = "MoveEnd";
+				TweenPosition tweener = TweenPosition.Begin(gameObject,_List_MovePos[_Index_Cur].Duration,_List_MovePos[_Index_Cur].Pos);
+				tweener.method = UITweener.Method.BounceIn;
+				tweener.eventReceiver = gameObject;
+				tweener.callWhenFinished = "MoveEnd";
 				// Tween component is removed after the move time plus 20%.
-				Destroy(mm,_List_MovePos[_Index_Cur].Duration*1.2f);
+				Destroy(tweener,_List_MovePos[_Index_Cur].Duration*1.2f);
 			}
 			else {//bouce
 				BounceMove(_List_MovePos[_Index_Cur]);
@@ -685,11 +685,11 @@ public class Block : MonoBehaviour {
 				Move(_List_MovePos[_Index_Cur]);
 			}
 			else if(_List_MovePos[_Index_Cur].pixel == -10) {
-				TweenPosition mm = TweenPosition.Begin(gameObject,_List_MovePos[_Index_Cur].Duration,_List_MovePos[_Index_Cur].Pos);
-				mm.method = UITweener.Method.BounceIn;
-				mm.eventReceiver = gameObject;
-				mm.callWhenFinished = "MoveEnd";
-				Destroy(mm,_List_MovePos[_Index_Cur].Duration*1.2f);
+				TweenPosition tweener = TweenPosition.Begin(gameObject,_List_MovePos[_Index_Cur].Duration,_List_MovePos[_Index_Cur].Pos);
+				tweener.method = UITweener.Method.BounceIn;
+				tweener.eventReceiver = gameObject;
+				tweener.callWhenFinished = "MoveEnd";
+				Destroy(tweener,_List_MovePos[_Index_Cur].Duration*1.2f);
 			}
 
 			else {
@@ -702,31 +702,31 @@ public class Block : MonoBehaviour {
 		}
 	}
 	
-	void Move2(MovePos list) {
-		list.Start_Y = transform.localPosition.y;
+	void Move2(MovePos movePos) {
+		movePos.Start_Y = transform.localPosition.y;
 		// Start_Y and Travel_Range are set on a copy, so the queued entry is not changed.
-		list.Travel_Range = transform.localPosition.y - list.Pos.y;
-		TweenPosition mm = TweenPosition.Begin(gameObject,list.Duration,list.Pos);
-		mm.eventReceiver = gameObject;
-		mm.callWhenFinished = "MoveEnd";
+		movePos.Travel_Range = transform.localPosition.y - movePos.Pos.y;
+		TweenPosition tweener = TweenPosition.Begin(gameObject,movePos.Duration,movePos.Pos);
+		tweener.eventReceiver = gameObject;
+		tweener.callWhenFinished = "MoveEnd";
 	}
-	void Move(MovePos list) {
-		list.Start_Y = transform.localPosition.y;
-		list.Travel_Range = transform.localPosition.y - list.Pos.y;
-		StartCoroutine(Acceleration(list));
+	void Move(MovePos movePos) {
+		movePos.Start_Y = transform.localPosition.y;
+		movePos.Travel_Range = transform.localPosition.y - movePos.Pos.y;
+		StartCoroutine(Acceleration(movePos));
 	}
 	
-	public void BounceMove(MovePos list) {
-		setDelay = list.Duration;
-		mark_pos = list.Pos;
-		list.Start_Y = transform.localPosition.y;
-		list.Travel_Range = transform.localPosition.y - list.Pos.y;
-		StartCoroutine(Acceleration(list));
+	public void BounceMove(MovePos movePos) {
+		setDelay = movePos.Duration;
+		mark_pos = movePos.Pos;
+		movePos.Start_Y = transform.localPosition.y;
+		movePos.Travel_Range = transform.localPosition.y - movePos.Pos.y;
+		StartCoroutine(Acceleration(movePos));
 	}
 	void BounceMove2() {
-		TweenPosition mm = TweenPosition.Begin(gameObject,setDelay*0.2f,mark_pos);
-		mm.eventReceiver = gameObject;
-		mm.callWhenFinished = "MoveEnd";
+		TweenPosition tweener = TweenPosition.Begin(gameObject,setDelay*0.2f,mark_pos);
+		tweener.eventReceiver = gameObject;
+		tweener.callWhenFinished = "MoveEnd";
 	}
 	/// <summary>
 	/// Arrows are added as children; an older arrow is only removed when NOT_OVERLAP is set.
@@ -736,7 +736,7 @@ public class Block : MonoBehaviour {
 			Destroy(_Arrow);
 		
 		_Arrow = Instantiate(eff) as GameObject;
-		_Arrow.transform.parent = transform as Transform;
+		_Arrow.transform.parent = transform;
 		_Arrow.transform.localPosition = pos;
 		_Arrow.name = "Arrow";
 		_Arrow.transform.localRotation = Quaternion.Euler(spin);
