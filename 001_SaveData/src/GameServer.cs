@@ -659,11 +659,11 @@ public class GameServer : MonoSingleton<GameServer>
 		});
 
 		List<Action<bool, bool, object>> callbacks = new List<Action<bool, bool, object>> ();
-		callbacks.Add (OnRecvRemoveRequest);
+		callbacks.Add (OnRecvCompleteRequest);
 		POST_DATA (form, callbacks.ToArray ());
 	}
 
-	private void OnRecvRemoveRequest (bool recvResponse, bool success, object data)
+	private void OnRecvCompleteRequest (bool recvResponse, bool success, object data)
 	{
 		if (success) {
 			GameServerProto.CompleteReqeustReceived (data);
