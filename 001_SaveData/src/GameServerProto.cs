@@ -111,10 +111,10 @@ public class GameServerProto
 	{
 		return new List<object>()
 		{
-            (object)playerInfo.diamond.ToString(),
-		    (object)playerInfo.gold.ToString(),
-		    (object)playerInfo.maxHeartCount.ToString(),
-		    (object)EncodeSkillInfo(playerInfo.skillUpgradeInfos)
+            playerInfo.diamond.ToString(),
+		    playerInfo.gold.ToString(),
+		    playerInfo.maxHeartCount.ToString(),
+		    EncodeSkillInfo(playerInfo.skillUpgradeInfos)
 		};
 	}
 	
@@ -126,15 +126,15 @@ public class GameServerProto
 	{
 		return new List<object>()
 		{
-		    (object)playInfo.clearedLevel.ToString(),
-		    (object)playInfo.clearedSubLevel.ToString(),
-		    (object)playInfo.totalPlayTime.ToString(),
-		    (object)playInfo.bestCombo.ToString(),
-		    (object)playInfo.bestScore.ToString(),
-		    (object)playInfo.totalScore.ToString(),
-		    (object)playInfo.totalPuzzleMatched.ToString(),
-		    (object)playInfo.totalPlayerKilled.ToString(),
-		    (object)playInfo.totalMonsterKilled.ToString()
+		    playInfo.clearedLevel.ToString(),
+		    playInfo.clearedSubLevel.ToString(),
+		    playInfo.totalPlayTime.ToString(),
+		    playInfo.bestCombo.ToString(),
+		    playInfo.bestScore.ToString(),
+		    playInfo.totalScore.ToString(),
+		    playInfo.totalPuzzleMatched.ToString(),
+		    playInfo.totalPlayerKilled.ToString(),
+		    playInfo.totalMonsterKilled.ToString()
 		};
 	}
 	
@@ -143,11 +143,11 @@ public class GameServerProto
 	{
 		return new List<object>()
 		{
-		    (object)levelPlayData.code().ToString(),
-		    (object)levelPlayData.score.ToString(),
-		    (object)levelPlayData.lastBreakTime.ToString(),
-		    (object)((int)levelPlayData.unlockState).ToString(),
-		    (object)levelPlayData.clearedGameModeType.ToString()
+		    levelPlayData.code().ToString(),
+		    levelPlayData.score.ToString(),
+		    levelPlayData.lastBreakTime.ToString(),
+		    ((int)levelPlayData.unlockState).ToString(),
+		    levelPlayData.clearedGameModeType.ToString()
 		};
 	}
 
