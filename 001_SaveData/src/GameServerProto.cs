@@ -622,13 +622,13 @@ public class GameServerProto
 			string deviceId = friendInfo[ 0 ] as string;
 			string name = friendInfo[ 1 ] as string;
 
-			int userKey = 0;
-			int.TryParse( friendInfo[ 2 ] as string, out userKey);
+			int clearedLevel = 0;
+			int.TryParse( friendInfo[ 2 ] as string, out clearedLevel);
 
-			int level = 0;
-			int.TryParse( friendInfo[ 3 ] as string, out level);
+			int totalScore = 0;
+			int.TryParse( friendInfo[ 3 ] as string, out totalScore);
 
-			MonoSingleton< GameServer >.Instance.friends.Add(deviceId, name, userKey, level);
+			MonoSingleton< GameServer >.Instance.friends.Add(deviceId, name, clearedLevel, totalScore);
 		}
 
 		MonoSingleton< GameServer >.Instance.friends.RefreshRequestTime();
