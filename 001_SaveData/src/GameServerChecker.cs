@@ -236,31 +236,31 @@ public class GameServerChecker : MonoBehaviour
         {
 			foreach(KeyValuePair<GameServerRequest.RequestType,  SaveData.GS.Requests> requestsData in new Dictionary<GameServerRequest.RequestType, SaveData.GS.Requests>(MonoSingleton<GameServer>.Instance.gameServerDataChecker.failedRequest))
             {
-                List<GameServerRequest.Request> request = new List<GameServerRequest.Request>();
+                List<GameServerRequest.Request> requests = new List<GameServerRequest.Request>();
 
 				GameServerRequest.RequestType reqType = requestsData.Key;
 
 				foreach(KeyValuePair<string, SaveData.GS.RequestInfo> idRequest in requestsData.Value.requests)
                 {
-					string id = idRequest.Key;
-					List<string> requests = idRequest.Value.requests;
+					string requestId = idRequest.Key;
+					List<string> senderIds = idRequest.Value.requests;
 
-                    foreach(string reqId in requests)
+                    foreach(string senderId in senderIds)
                     {
                         // Each stored id is rebuilt as a request with an empty string, a count of
                         // 1 and the current time.
-                        GameServerRequest.Request gameRequest = new GameServerRequest.Request(reqId,
+                        GameServerRequest.Request gameRequest = new GameServerRequest.Request(senderId,
                                                                                               string.Empty,
                                                                                               reqType,
-                                                                                              id,
+                                                                                              requestId,
                                                                                               1,
                                                                                               System.DateTime.Now);
-                        request.Add(gameRequest);
+                        requests.Add(gameRequest);
                     }
                 }
 
 				MonoSingleton<GameServer>.Instance.gameServerDataChecker.failedRequest.Remove(reqType);
-				MonoSingleton<GameServer>.Instance.SendRequest(reqType, request);
+				MonoSingleton<GameServer>.Instance.SendRequest(reqType, requests);
             }
         }
 
