@@ -74,18 +74,18 @@ public class GameServerRequest
 
 	public Request FindByRequestId(string id)
 	{
-		Request newRequest = null;
+		Request foundRequest = null;
 		
 		foreach (var item in requests)
 		{
 			if (item.requestId == id)
 			{
-				newRequest = item;
+				foundRequest = item;
 				break;
 			}
 		}
 
-		return newRequest;
+		return foundRequest;
 	}
 
 
