@@ -41,11 +41,11 @@ public class Ingame_ComboInfo : MonoBehaviour
         if (gameObject.activeInHierarchy)
         {
             _Pos_HideEnd = end_pos;
-            TweenPosition tmp_1 = TweenPosition.Begin(gameObject, duration, move_pos);
-            TweenAlpha tmp_2 = TweenAlpha.Begin(gameObject, duration, 0);
-            tmp_1.method = UITweener.Method.EaseIn;
-            tmp_1.eventReceiver = gameObject;
-            tmp_1.callWhenFinished = "InfoHideEnd";
+            TweenPosition tween = TweenPosition.Begin(gameObject, duration, move_pos);
+            TweenAlpha.Begin(gameObject, duration, 0);
+            tween.method = UITweener.Method.EaseIn;
+            tween.eventReceiver = gameObject;
+            tween.callWhenFinished = "InfoHideEnd";
         }
     }
     void InfoHideEnd()
@@ -58,7 +58,7 @@ public class Ingame_ComboInfo : MonoBehaviour
         if (!gameObject.activeInHierarchy)
         {
             gameObject.SetActive(true);
-            TweenPosition.Begin(gameObject, duration, move_pos).method = UITweener.Method.EaseIn; ;
+            TweenPosition.Begin(gameObject, duration, move_pos).method = UITweener.Method.EaseIn;
             TweenAlpha.Begin(gameObject, duration, 1);
         }
     }
