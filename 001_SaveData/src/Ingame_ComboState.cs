@@ -79,7 +79,7 @@ public class Ingame_ComboState : MonoBehaviour
         // found later is swapped into slot i, so visible types pack to the top rows.
         for (int i = 0; i < 6; i++)
         {
-            if (_InfoList[index[i]]._Count < _ViewCount || index[i] == 4)   // 넘어간 인포 페이드 아웃
+            if (_InfoList[index[i]]._Count < _ViewCount || index[i] == (int)Ingame_ComboInfo.ComboInfo_BlockType.potion)   // 넘어간 인포 페이드 아웃
             {
                 tmp_v.x = _StartPos.x + _NextPos.x;
                 tmp_v.y = _InfoList[index[i]].transform.localPosition.y;
@@ -89,7 +89,7 @@ public class Ingame_ComboState : MonoBehaviour
 
                 for (int j = i + 1; j < 6; j++)  // i이후 인포들의 인덱스 한칸씩 땡기기 첫번째번 예외 사항 존재
                 {
-                    if (_InfoList[index[j]]._Count >= _ViewCount && index[j] != 4)
+                    if (_InfoList[index[j]]._Count >= _ViewCount && index[j] != (int)Ingame_ComboInfo.ComboInfo_BlockType.potion)
                     {
                         int tmp = index[i];
                         index[i] = index[j];
@@ -102,7 +102,7 @@ public class Ingame_ComboState : MonoBehaviour
 
         for (int i = 0; i < 6; i++)
         {
-            if (index[i] != 4)
+            if (index[i] != (int)Ingame_ComboInfo.ComboInfo_BlockType.potion)
             {
                 if (_InfoList[index[i]]._Count < _ViewCount && _InfoList[index[i]].gameObject.activeInHierarchy)   //넘어갈(이미 드랍된) 인포 인덱스 정렬
                 {
