@@ -34,10 +34,10 @@ public class LevelInfo
 		if(readLevelName.Length == 3){
 			level = level + "_" + int.Parse(readLevelName[2]);
 		}
-		string[] array;
+		string[] levelRow;
 		for(int i = 0; i < text.Length; i++){
-			array = text[i].Split(new char[]{'\t'}, System.StringSplitOptions.RemoveEmptyEntries);
-			if(level == array[0]){
+			levelRow = text[i].Split(new char[]{'\t'}, System.StringSplitOptions.RemoveEmptyEntries);
+			if(level == levelRow[0]){
 				// If no row matches, index stays the parsed level number and is used as the row
 				// position.
 				index = i;
@@ -45,26 +45,26 @@ public class LevelInfo
 			}
 		}
 		// Columns 3 to 5 of this row hold up to three monster codes, or "none".
-		array = text[index].Split(new char[]{'\t'}, System.StringSplitOptions.RemoveEmptyEntries);
+		levelRow = text[index].Split(new char[]{'\t'}, System.StringSplitOptions.RemoveEmptyEntries);
 		//파싱 끝~!-------------------------------
 		
 		//몬스터 파츠 +++
 		for(int i = 3; i < 6; i++){
 			// Each code must also be a MonsterCode enum name, or Enum.Parse throws.
-			if(array[i] != "none"){
+			if(levelRow[i] != "none"){
 				for(int j = 0; j < text_monster.Length; j++){
-					string[] array2 = text_monster[j].Split(new char[]{'\t'}, System.StringSplitOptions.RemoveEmptyEntries);
-					if(array[i] == array2[0]){
+					string[] monsterRow = text_monster[j].Split(new char[]{'\t'}, System.StringSplitOptions.RemoveEmptyEntries);
+					if(levelRow[i] == monsterRow[0]){
 						MonsterManager.Monster temp_setup = new MonsterManager.Monster();
 						// The monster is added before its fields are set; as a reference type it
 						// still receives them.
 						data._MonsterSetup.Add(temp_setup);
-						temp_setup._Code = (MonsterCode)System.Enum.Parse(typeof(MonsterCode), array[i]);
+						temp_setup._Code = (MonsterCode)System.Enum.Parse(typeof(MonsterCode), levelRow[i]);
 						// Monster table columns: 2 turn count, 3 hp, 5 attack, 6 attack random.
-						temp_setup._Hp = int.Parse(array2[3]);
-						temp_setup._TurnCount = int.Parse(array2[2]);
-						temp_setup._Atk = int.Parse(array2[5]);
-						temp_setup._AtkRandom = int.Parse(array2[6]);
+						temp_setup._Hp = int.Parse(monsterRow[3]);
+						temp_setup._TurnCount = int.Parse(monsterRow[2]);
+						temp_setup._Atk = int.Parse(monsterRow[5]);
+						temp_setup._AtkRandom = int.Parse(monsterRow[6]);
 						break;
 					}
 				}
