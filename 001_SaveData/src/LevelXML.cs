@@ -77,72 +77,72 @@ public class LevelXML : MonoBehaviour {
 					}
 				}
 				
-				string[] r2=rateL[level].Split(new char[]{'\t'}, StringSplitOptions.RemoveEmptyEntries);
+				string[] levelRow=rateL[level].Split(new char[]{'\t'}, StringSplitOptions.RemoveEmptyEntries);
 				
 				// The column order differs from the index order: Gold sits in column 8 but slot 1,
 				// White in column 10 but slot 5, Red in column 11 but slot 4.
-				data._BlockRatio[0]=data._RatioBlue=int.Parse(r2[6]);
-				data._BlockRatio[1]=data._RatioGold=int.Parse(r2[8]);
-				data._BlockRatio[2]=data._RatioGreen=int.Parse(r2[7]);
-				data._BlockRatio[3]=data._RatioPurple=int.Parse(r2[9]);
-				data._BlockRatio[5]=data._RatioWhite=int.Parse(r2[10]);
-				data._BlockRatio[4]=data._RatioRed=int.Parse(r2[11]);
+				data._BlockRatio[0]=data._RatioBlue=int.Parse(levelRow[6]);
+				data._BlockRatio[1]=data._RatioGold=int.Parse(levelRow[8]);
+				data._BlockRatio[2]=data._RatioGreen=int.Parse(levelRow[7]);
+				data._BlockRatio[3]=data._RatioPurple=int.Parse(levelRow[9]);
+				data._BlockRatio[5]=data._RatioWhite=int.Parse(levelRow[10]);
+				data._BlockRatio[4]=data._RatioRed=int.Parse(levelRow[11]);
 				
-				data._BonusRate=int.Parse(r2[1]);
+				data._BonusRate=int.Parse(levelRow[1]);
 				
-				BackGroundManager.obj.BackSet(r2[2]);
+				BackGroundManager.obj.BackSet(levelRow[2]);
 				
 	            GameModeData.GameModeInfo gameModeInfo = GameData.Instance.gameModeData.FindGameMode(MyPlayerInfo.Instance.lastPlayedLevelGameMode);
-				if(r2[12]!="none"){
-					MonsterManager.obj._ItemSetup[0]._DropType=(ItemType)System.Enum.Parse( typeof(ItemType), r2[12]);
+				if(levelRow[12]!="none"){
+					MonsterManager.obj._ItemSetup[0]._DropType=(ItemType)System.Enum.Parse( typeof(ItemType), levelRow[12]);
 					
 					// The drop rate is scaled by the mode and truncated, e.g. 30 * 1.5 gives 45
 					// and 25 * 0.5 gives 12.
-					MonsterManager.obj._ItemSetup[0]._DropRate=(int)( int.Parse(r2[13])*gameModeInfo.rewardAddRatePercent );
-					MonsterManager.obj._ItemSetup[0]._DropValue=int.Parse(r2[14]);
+					MonsterManager.obj._ItemSetup[0]._DropRate=(int)( int.Parse(levelRow[13])*gameModeInfo.rewardAddRatePercent );
+					MonsterManager.obj._ItemSetup[0]._DropValue=int.Parse(levelRow[14]);
 				}
-				if(r2[15]!="none"){
-					MonsterManager.obj._ItemSetup[1]._DropType=(ItemType)System.Enum.Parse( typeof(ItemType), r2[15] );
-					MonsterManager.obj._ItemSetup[1]._DropRate=(int)(int.Parse(r2[16])*gameModeInfo.rewardAddRatePercent);
-					MonsterManager.obj._ItemSetup[1]._DropValue=int.Parse(r2[17]);
+				if(levelRow[15]!="none"){
+					MonsterManager.obj._ItemSetup[1]._DropType=(ItemType)System.Enum.Parse( typeof(ItemType), levelRow[15] );
+					MonsterManager.obj._ItemSetup[1]._DropRate=(int)(int.Parse(levelRow[16])*gameModeInfo.rewardAddRatePercent);
+					MonsterManager.obj._ItemSetup[1]._DropValue=int.Parse(levelRow[17]);
 				}
-				if(r2[18]!="none"){
-					MonsterManager.obj._ItemSetup[2]._DropType=(ItemType)System.Enum.Parse( typeof(ItemType), r2[18] );
-					MonsterManager.obj._ItemSetup[2]._DropRate=(int)(int.Parse(r2[19])*gameModeInfo.rewardAddRatePercent);
-					MonsterManager.obj._ItemSetup[2]._DropValue=int.Parse(r2[20]);
+				if(levelRow[18]!="none"){
+					MonsterManager.obj._ItemSetup[2]._DropType=(ItemType)System.Enum.Parse( typeof(ItemType), levelRow[18] );
+					MonsterManager.obj._ItemSetup[2]._DropRate=(int)(int.Parse(levelRow[19])*gameModeInfo.rewardAddRatePercent);
+					MonsterManager.obj._ItemSetup[2]._DropValue=int.Parse(levelRow[20]);
 				}
 				
 				// Columns 3 to 5 name up to three monsters and map to monster slots 0 to 2. In
 				// this overload a "none" slot keeps whatever the slot held before.
 				for(int i=3;i<6;i++)
 				{
-					if(r2[i]!="none"){
+					if(levelRow[i]!="none"){
 						
 						for(int j=0; j < rateM.Length; j++){
 							
-							string[] r3=rateM[j].Split(new char[]{'\t'}, StringSplitOptions.RemoveEmptyEntries);
+							string[] monsterRow=rateM[j].Split(new char[]{'\t'}, StringSplitOptions.RemoveEmptyEntries);
 						
 							// The first monster row whose column 0 matches wins, and the search
 							// stops there.
-							if( r2[i]==r3[0]){
-								int cnt=i-3;
+							if( levelRow[i]==monsterRow[0]){
+								int slot=i-3;
 								
-								MonsterManager.obj._MonsterSetup[cnt]._Code=(MonsterCode)System.Enum.Parse(typeof(MonsterCode), r2[i]) ;
-								MonsterManager.obj._MonsterSetup[cnt]._Hp=(int)(int.Parse(r3[3])*gameModeInfo.monsterHpPercent);
-								MonsterManager.obj._MonsterSetup[cnt]._TurnCount=int.Parse(r3[2]);
-								MonsterManager.obj._MonsterSetup[cnt]._Atk = (int)(int.Parse(r3[5])*gameModeInfo.monsterAttack);
-								MonsterManager.obj._MonsterSetup[cnt]._AtkRandom=(int)(int.Parse(r3[6])*gameModeInfo.monsterAttackDamageRandomPercent);
-								MonsterManager.obj._MonsterSetup[cnt]._AtkType=r3[4];
+								MonsterManager.obj._MonsterSetup[slot]._Code=(MonsterCode)System.Enum.Parse(typeof(MonsterCode), levelRow[i]) ;
+								MonsterManager.obj._MonsterSetup[slot]._Hp=(int)(int.Parse(monsterRow[3])*gameModeInfo.monsterHpPercent);
+								MonsterManager.obj._MonsterSetup[slot]._TurnCount=int.Parse(monsterRow[2]);
+								MonsterManager.obj._MonsterSetup[slot]._Atk = (int)(int.Parse(monsterRow[5])*gameModeInfo.monsterAttack);
+								MonsterManager.obj._MonsterSetup[slot]._AtkRandom=(int)(int.Parse(monsterRow[6])*gameModeInfo.monsterAttackDamageRandomPercent);
+								MonsterManager.obj._MonsterSetup[slot]._AtkType=monsterRow[4];
 								
-								if(r3[7]!="none")
+								if(monsterRow[7]!="none")
 								{
-									MonsterManager.obj._MonsterSetup[cnt]._Skill._Skill = (MonsterCode_Skill)System.Enum.Parse(typeof(MonsterCode_Skill), r3[7]);
-									MonsterManager.obj._MonsterSetup[cnt]._Skill._Rate = (int)((int.Parse(r3[8]))*gameModeInfo.monsterSkillRatePercent);
-									MonsterManager.obj._MonsterSetup[cnt]._Skill._CheckCount = (int)(int.Parse(r3[9]));
-									MonsterManager.obj._MonsterSetup[cnt]._Skill._LockType = (LockType) System.Enum.Parse( typeof(LockType), r3[10]);
+									MonsterManager.obj._MonsterSetup[slot]._Skill._Skill = (MonsterCode_Skill)System.Enum.Parse(typeof(MonsterCode_Skill), monsterRow[7]);
+									MonsterManager.obj._MonsterSetup[slot]._Skill._Rate = (int)((int.Parse(monsterRow[8]))*gameModeInfo.monsterSkillRatePercent);
+									MonsterManager.obj._MonsterSetup[slot]._Skill._CheckCount = int.Parse(monsterRow[9]);
+									MonsterManager.obj._MonsterSetup[slot]._Skill._LockType = (LockType) System.Enum.Parse( typeof(LockType), monsterRow[10]);
 									
 									//Skill 추가시 변경
-									switch (MonsterManager.obj._MonsterSetup[cnt]._Skill._LockType)
+									switch (MonsterManager.obj._MonsterSetup[slot]._Skill._LockType)
 									{	
 										case LockType.Locker: data._LOCK_CREATE=true; break;
 										case LockType.Web1: data._WEB_CREATE=true; break;
@@ -170,24 +170,24 @@ public class LevelXML : MonoBehaviour {
 				// cleared gives column 22, one cleared plus Nightmare gives 23, two cleared plus
 				// Hardcore gives 24. Every branch except the first one also scales the drop rates
 				// by _RewardRate_Down.
-				if(r2[22]!="none" && playedGameMode.Length==0){
+				if(levelRow[22]!="none" && playedGameMode.Length==0){
 					
 					//Easy or Normal Clear
-					string[] GiftItem=r2[22].Split(new char[]{'_'}, StringSplitOptions.RemoveEmptyEntries);
+					string[] GiftItem=levelRow[22].Split(new char[]{'_'}, StringSplitOptions.RemoveEmptyEntries);
 					// The reward cell has the form "ItemType_count", e.g. "Gold_100".
 					data.ClearItem_Set( (ItemType)System.Enum.Parse( typeof(ItemType), GiftItem[0] ) , int.Parse(GiftItem[1]) );
 				}
-				else if(r2[23]!="none" && data._GameMode==GameModeData.ModeType.Nightmare && playedGameMode.Length==1){
+				else if(levelRow[23]!="none" && data._GameMode==GameModeData.ModeType.Nightmare && playedGameMode.Length==1){
 					
-					string[] GiftItem=r2[23].Split(new char[]{'_'}, StringSplitOptions.RemoveEmptyEntries);
+					string[] GiftItem=levelRow[23].Split(new char[]{'_'}, StringSplitOptions.RemoveEmptyEntries);
 					data.ClearItem_Set( (ItemType)System.Enum.Parse( typeof(ItemType), GiftItem[0] ) , int.Parse(GiftItem[1]) );
                     MonsterManager.obj._ItemSetup[0]._DropRate = (int)(MonsterManager.obj._ItemSetup[0]._DropRate * data._RewardRate_Down);
                     MonsterManager.obj._ItemSetup[1]._DropRate = (int)(MonsterManager.obj._ItemSetup[1]._DropRate * data._RewardRate_Down);
                     MonsterManager.obj._ItemSetup[2]._DropRate = (int)(MonsterManager.obj._ItemSetup[2]._DropRate * data._RewardRate_Down);
 				}
-				else if(r2[24]!="none" && data._GameMode==GameModeData.ModeType.Hardcore && playedGameMode.Length==2){
+				else if(levelRow[24]!="none" && data._GameMode==GameModeData.ModeType.Hardcore && playedGameMode.Length==2){
 					
-					string[] GiftItem=r2[24].Split(new char[]{'_'}, StringSplitOptions.RemoveEmptyEntries);
+					string[] GiftItem=levelRow[24].Split(new char[]{'_'}, StringSplitOptions.RemoveEmptyEntries);
 					data.ClearItem_Set( (ItemType)System.Enum.Parse( typeof(ItemType), GiftItem[0] ) , int.Parse(GiftItem[1]) );
                     MonsterManager.obj._ItemSetup[0]._DropRate = (int)(MonsterManager.obj._ItemSetup[0]._DropRate * data._RewardRate_Down);
                     MonsterManager.obj._ItemSetup[1]._DropRate = (int)(MonsterManager.obj._ItemSetup[1]._DropRate * data._RewardRate_Down);
@@ -201,7 +201,7 @@ public class LevelXML : MonoBehaviour {
 				}
 				
 				
-				SoundManager.obj._LevelBgmName = r2[21];
+				SoundManager.obj._LevelBgmName = levelRow[21];
 				
 				// MonsterSet runs only after every monster slot has been filled in.
 				MonsterManager.obj.MonsterSet();
@@ -316,8 +316,7 @@ public class LevelXML : MonoBehaviour {
 			}
 			else{
 				
-				string dataPath=Application.dataPath;
-				LevelManager.CheckDebug("Read Data -> " +dataPath + "Assets/Resources/XML/Level/"+name+".txt");
+				LevelManager.CheckDebug("Read Data -> " +Application.dataPath + "Assets/Resources/XML/Level/"+name+".txt");
 				
 				
 				
@@ -363,45 +362,45 @@ public class LevelXML : MonoBehaviour {
 					}
 				}
 				
-				string[] r2=rateL[level].Split(new char[]{'\t'}, StringSplitOptions.RemoveEmptyEntries);
-				BackGroundManager.obj.BackSet(r2[2]);
+				string[] levelRow=rateL[level].Split(new char[]{'\t'}, StringSplitOptions.RemoveEmptyEntries);
+				BackGroundManager.obj.BackSet(levelRow[2]);
 				for(int i=3;i<6;i++)
 				{
-					if(r2[i]!="none"){
+					if(levelRow[i]!="none"){
 						for(int j=0; j < rateM.Length; j++){
 							
-							string[] r3=rateM[j].Split(new char[]{'\t'}, StringSplitOptions.RemoveEmptyEntries);
+							string[] monsterRow=rateM[j].Split(new char[]{'\t'}, StringSplitOptions.RemoveEmptyEntries);
 						
-							if( r2[i]==r3[0]){
-								int cnt=i-3;
+							if( levelRow[i]==monsterRow[0]){
+								int slot=i-3;
 								
-								MonsterManager.obj._MonsterSetup[cnt]._Code=(MonsterCode)System.Enum.Parse(typeof(MonsterCode), r2[i]) ;
-								MonsterManager.obj._MonsterSetup[cnt]._Hp=int.Parse(r3[3]);
-								MonsterManager.obj._MonsterSetup[cnt]._TurnCount=int.Parse(r3[2]);
-								MonsterManager.obj._MonsterSetup[cnt]._Atk=int.Parse(r3[5]);
-								MonsterManager.obj._MonsterSetup[cnt]._AtkRandom=int.Parse(r3[6]);
-								MonsterManager.obj._MonsterSetup[cnt]._AtkType=r3[4];
+								MonsterManager.obj._MonsterSetup[slot]._Code=(MonsterCode)System.Enum.Parse(typeof(MonsterCode), levelRow[i]) ;
+								MonsterManager.obj._MonsterSetup[slot]._Hp=int.Parse(monsterRow[3]);
+								MonsterManager.obj._MonsterSetup[slot]._TurnCount=int.Parse(monsterRow[2]);
+								MonsterManager.obj._MonsterSetup[slot]._Atk=int.Parse(monsterRow[5]);
+								MonsterManager.obj._MonsterSetup[slot]._AtkRandom=int.Parse(monsterRow[6]);
+								MonsterManager.obj._MonsterSetup[slot]._AtkType=monsterRow[4];
 								
 								
-								if(r3[7]!="none")
+								if(monsterRow[7]!="none")
 								{
-									MonsterManager.obj._MonsterSetup[cnt]._Skill._Skill = (MonsterCode_Skill)System.Enum.Parse( typeof(MonsterCode_Skill), r3[7]);
-									MonsterManager.obj._MonsterSetup[cnt]._Skill._Rate = int.Parse(r3[8]);
-									MonsterManager.obj._MonsterSetup[cnt]._Skill._CheckCount = int.Parse(r3[9]);
-									MonsterManager.obj._MonsterSetup[cnt]._Skill._LockType = (LockType) System.Enum.Parse( typeof(LockType), r3[10]);
+									MonsterManager.obj._MonsterSetup[slot]._Skill._Skill = (MonsterCode_Skill)System.Enum.Parse( typeof(MonsterCode_Skill), monsterRow[7]);
+									MonsterManager.obj._MonsterSetup[slot]._Skill._Rate = int.Parse(monsterRow[8]);
+									MonsterManager.obj._MonsterSetup[slot]._Skill._CheckCount = int.Parse(monsterRow[9]);
+									MonsterManager.obj._MonsterSetup[slot]._Skill._LockType = (LockType) System.Enum.Parse( typeof(LockType), monsterRow[10]);
 								}
 								break;
 							}
 						}				
 					}
 					else{
-						int cnt=i-3;
+						int slot=i-3;
 											
-						MonsterManager.obj._MonsterSetup[cnt]._Code=MonsterCode.None ;
-						MonsterManager.obj._MonsterSetup[cnt]._Hp=0;
-						MonsterManager.obj._MonsterSetup[cnt]._TurnCount=0;
-						MonsterManager.obj._MonsterSetup[cnt]._Atk=0;
-						MonsterManager.obj._MonsterSetup[cnt]._AtkRandom=0;
+						MonsterManager.obj._MonsterSetup[slot]._Code=MonsterCode.None ;
+						MonsterManager.obj._MonsterSetup[slot]._Hp=0;
+						MonsterManager.obj._MonsterSetup[slot]._TurnCount=0;
+						MonsterManager.obj._MonsterSetup[slot]._Atk=0;
+						MonsterManager.obj._MonsterSetup[slot]._AtkRandom=0;
 						
 					}
 				}
