@@ -82,7 +82,7 @@ public class MonsterInfo : MonoBehaviour
 	private bool AUTO = true;
 	public float Blink_Time = 0.1f;
 	public GameObject _ManualBtn;
-	bool on = false;
+	bool blinking = false;
 
 	private Vector3 _State_Pos = new Vector3(70f, -5f, 0f);
 	public UILabel _Label_SkillCnt;
@@ -159,7 +159,7 @@ public class MonsterInfo : MonoBehaviour
 	}
 
 
-	public void MonsterSet(int i, MonsterManager.Monster data, GameObject test)
+	public void MonsterSet(int i, MonsterManager.Monster data, GameObject monsterObject)
 	{
 		GameObject tmp = Instantiate(_HpBar.gameObject) as GameObject;
 		tmp.transform.parent = transform;
@@ -171,7 +171,7 @@ public class MonsterInfo : MonoBehaviour
 		_Target[i] = tmp.transform.FindChild	("Target").GetComponent<UISprite>();
 
 		_MonsterHP[i] = tmp.GetComponent<UIFillProgressBar>();
-		_MonsterHP[i].anchorObject = test;
+		_MonsterHP[i].anchorObject = monsterObject;
 		_MonsterHP[i].anchorCamera = _3dCamera;
 
 		// (1, 0.4) is the untargeted bar offset. TargetSet switches to (0.55, 0.23) while a
@@ -249,7 +249,7 @@ public class MonsterInfo : MonoBehaviour
 	{
 		// A blinking manual-target prompt is stopped and the label reset to auto before the turn
 		// advances.
-		if (on) 
+		if (blinking) 
 		{
 			TargetManualCancle ();
 			TargetAutoSet ();
@@ -347,7 +347,7 @@ public class MonsterInfo : MonoBehaviour
 		PlayerInfo.obj._CriticalGauge.SetTurnCount();
 
 		bool Attack = false;
-		int[] tmp = new int[3];
+		int[] turnCounts = new int[3];
         for (int i = 0; i < 3; i++)
         {
             // In 8-direction mode turn counters are neither read nor shown, so no monster attacks
@@ -356,7 +356,7 @@ public class MonsterInfo : MonoBehaviour
             {
                 // The pre-check turn counts are passed on, so MonsterManager sees which slots
                 // reached 0 this turn.
-                tmp[i] = _Monster[i]._TurnCount_Current;
+                turnCounts[i] = _Monster[i]._TurnCount_Current;
                 if (_Monster[i]._Code != MonsterCode.None)
                 {
                     if (_Monster[i]._TurnCount_Current == 0)
@@ -369,7 +369,7 @@ public class MonsterInfo : MonoBehaviour
             }
         }
 			if(Attack)
-				MonsterManager.obj.MonsterAttack(tmp);
+				MonsterManager.obj.MonsterAttack(turnCounts);
 	}
 	
 	public void ViewSet(int i)
@@ -401,15 +401,15 @@ public class MonsterInfo : MonoBehaviour
 	{
 		if (BlockManager.END)
 			return;
-		int tmp = 0;
+		int emptyCount = 0;
         for (int i = 0; i < 3; i++)
         {
             if (_Monster[i]._Code == MonsterCode.None)
-                tmp++;
+                emptyCount++;
         }
 		// All three slots are empty, so both the manual and the automatic target are cleared.
 		// Shots then return early.
-		if (tmp > 2)
+		if (emptyCount > 2)
 		{
 			_TargetIndex = -1;
 			_TargetAuto = -1;
@@ -446,8 +446,8 @@ public class MonsterInfo : MonoBehaviour
 	{
 		// A manual target takes priority over the automatic one. If both are -1, no projectile is
 		// fired.
-		int tmp = _TargetIndex != -1 ? _TargetIndex : _TargetAuto;
-		if (tmp == -1)
+		int target = _TargetIndex != -1 ? _TargetIndex : _TargetAuto;
+		if (target == -1)
 			return;
 
 		// Scans the pool as a ring, starting from the last used slot and wrapping to 0, until it
@@ -462,14 +462,14 @@ public class MonsterInfo : MonoBehaviour
 		Vector3 tmp_v = delpos;
 		_White_List[_White_Index].startLocalPoint = delpos;
 
-		tmp_v.x = _DamagePosBase[tmp].x + Random.Range(-_DamagePosRange.x, _DamagePosRange.x);
-		tmp_v.y = _DamagePosBase[tmp].y + Random.Range(-_DamagePosRange.y, _DamagePosRange.y);
+		tmp_v.x = _DamagePosBase[target].x + Random.Range(-_DamagePosRange.x, _DamagePosRange.x);
+		tmp_v.y = _DamagePosBase[target].y + Random.Range(-_DamagePosRange.y, _DamagePosRange.y);
 
 		_White_List[_White_Index].endLocalPoint = tmp_v;
 		_White_List[_White_Index].easeType = easeType;
 		_White_List[_White_Index].flytime = _ShootFlytime;
 		_White_List[_White_Index].flytime_wait = wait_time;
-		_White_List[_White_Index].monsterIndex = tmp;
+		_White_List[_White_Index].monsterIndex = target;
 		_White_List[_White_Index].type = type;
 		_White_List[_White_Index].damage = damage;
 		_White_List[_White_Index]._SkillEff = eff;
@@ -497,8 +497,8 @@ public class MonsterInfo : MonoBehaviour
 
 	public void ShootDamage_Posion(int damage, int type, Vector3 delpos, GameObject eff, int count, int per, float wait_time)
 	{
-		int tmp = _TargetIndex != -1 ? _TargetIndex : _TargetAuto;
-		if (tmp == -1)
+		int target = _TargetIndex != -1 ? _TargetIndex : _TargetAuto;
+		if (target == -1)
 			return;
 
 		while (_Green_List[_Green_Index].gameObject.activeInHierarchy)
@@ -511,14 +511,14 @@ public class MonsterInfo : MonoBehaviour
 		Vector3 tmp_v = delpos;
 		_Green_List[_Green_Index].startLocalPoint = delpos;
 
-		tmp_v.x = _DamagePosBase[tmp].x + Random.Range(-_DamagePosRange.x, _DamagePosRange.x);
-		tmp_v.y = _DamagePosBase[tmp].y + Random.Range(-_DamagePosRange.y, _DamagePosRange.y);
+		tmp_v.x = _DamagePosBase[target].x + Random.Range(-_DamagePosRange.x, _DamagePosRange.x);
+		tmp_v.y = _DamagePosBase[target].y + Random.Range(-_DamagePosRange.y, _DamagePosRange.y);
 
 		_Green_List[_Green_Index].endLocalPoint = tmp_v;
 		_Green_List[_Green_Index].easeType = easeType;
 		_Green_List[_Green_Index].flytime = _ShootFlytime;
 		_Green_List[_Green_Index].flytime_wait = wait_time;
-		_Green_List[_Green_Index].monsterIndex = tmp;
+		_Green_List[_Green_Index].monsterIndex = target;
 		_Green_List[_Green_Index].type = type;
 		_Green_List[_Green_Index].damage = damage;
 		_Green_List[_Green_Index]._SkillEff = eff;
@@ -529,7 +529,7 @@ public class MonsterInfo : MonoBehaviour
 
 		// Poison is applied after the projectile's fly time, so the icon appears when the shot
 		// lands.
-		StartCoroutine(SetPosion(tmp, count, per));
+		StartCoroutine(SetPosion(target, count, per));
 	}
 
 	private void CreatePurple()
@@ -549,8 +549,8 @@ public class MonsterInfo : MonoBehaviour
 
 	public void ShootDamage_Weaken(int damage, int type, Vector3 delpos, GameObject eff, int count, int per, float wait_time)
 	{
-		int tmp = _TargetIndex != -1 ? _TargetIndex : _TargetAuto;
-		if (tmp == -1)
+		int target = _TargetIndex != -1 ? _TargetIndex : _TargetAuto;
+		if (target == -1)
 			return;
 		
 		while (_Purple_List[_Purple_Index].gameObject.activeInHierarchy)
@@ -563,14 +563,14 @@ public class MonsterInfo : MonoBehaviour
 		Vector3 tmp_v = delpos;
 		_Purple_List[_Purple_Index].startLocalPoint = delpos;
 		
-		tmp_v.x = _DamagePosBase[tmp].x + Random.Range(-_DamagePosRange.x, _DamagePosRange.x);
-		tmp_v.y = _DamagePosBase[tmp].y + Random.Range(-_DamagePosRange.y, _DamagePosRange.y);
+		tmp_v.x = _DamagePosBase[target].x + Random.Range(-_DamagePosRange.x, _DamagePosRange.x);
+		tmp_v.y = _DamagePosBase[target].y + Random.Range(-_DamagePosRange.y, _DamagePosRange.y);
 		
 		_Purple_List[_Purple_Index].endLocalPoint = tmp_v;
 		_Purple_List[_Purple_Index].easeType = easeType;
 		_Purple_List[_Purple_Index].flytime = _ShootFlytime;
 		_Purple_List[_Purple_Index].flytime_wait = wait_time;
-		_Purple_List[_Purple_Index].monsterIndex = tmp;
+		_Purple_List[_Purple_Index].monsterIndex = target;
 		_Purple_List[_Purple_Index].type = type;
 		_Purple_List[_Purple_Index].damage = damage;
 		_Purple_List[_Purple_Index]._SkillEff = eff;
@@ -579,7 +579,7 @@ public class MonsterInfo : MonoBehaviour
 		_Purple_List[_Purple_Index].gameObject.SetActive(true);
 		_Purple_List[_Purple_Index].MoveStart();
 
-		StartCoroutine(SetWeaken(tmp, count, per));
+		StartCoroutine(SetWeaken(target, count, per));
 	}
 	private void CreateBlue()
 	{
@@ -598,8 +598,8 @@ public class MonsterInfo : MonoBehaviour
 
 	public void ShootDamage_Shield(int damage, int type, Vector3 delpos, GameObject eff, float wait_time)
 	{
-		int tmp = _TargetIndex != -1 ? _TargetIndex : _TargetAuto;
-		if (tmp == -1)
+		int target = _TargetIndex != -1 ? _TargetIndex : _TargetAuto;
+		if (target == -1)
 			return;
 		
 		while (_Blue_List[_Blue_Index].gameObject.activeInHierarchy)
@@ -612,14 +612,14 @@ public class MonsterInfo : MonoBehaviour
 		Vector3 tmp_v = delpos;
 		_Blue_List[_Blue_Index].startLocalPoint = delpos;
 		
-		tmp_v.x = _DamagePosBase[tmp].x + Random.Range(-_DamagePosRange.x, _DamagePosRange.x);
-		tmp_v.y = _DamagePosBase[tmp].y + Random.Range(-_DamagePosRange.y, _DamagePosRange.y);
+		tmp_v.x = _DamagePosBase[target].x + Random.Range(-_DamagePosRange.x, _DamagePosRange.x);
+		tmp_v.y = _DamagePosBase[target].y + Random.Range(-_DamagePosRange.y, _DamagePosRange.y);
 		
 		_Blue_List[_Blue_Index].endLocalPoint = tmp_v;
 		_Blue_List[_Blue_Index].easeType = easeType;
 		_Blue_List[_Blue_Index].flytime = _ShootFlytime;
 		_Blue_List[_Blue_Index].flytime_wait = wait_time;
-		_Blue_List[_Blue_Index].monsterIndex = tmp;
+		_Blue_List[_Blue_Index].monsterIndex = target;
 		_Blue_List[_Blue_Index].type = type;
 		_Blue_List[_Blue_Index].damage = damage;
 		_Blue_List[_Blue_Index]._SkillEff = eff;
@@ -630,7 +630,7 @@ public class MonsterInfo : MonoBehaviour
 		// Only shield shots carrying a skill effect delay the monster's turn.
 		if (eff != null)
 		{
-			StartCoroutine(SetShield(tmp));
+			StartCoroutine(SetShield(target));
 		}
 	}
 
@@ -651,8 +651,8 @@ public class MonsterInfo : MonoBehaviour
 	
 	public void ShootDamage_Bow(int damage, int type, Vector3 delpos, GameObject eff, float wait_time)
 	{
-		int tmp = _TargetIndex != -1 ? _TargetIndex : _TargetAuto;
-		if (tmp == -1)
+		int target = _TargetIndex != -1 ? _TargetIndex : _TargetAuto;
+		if (target == -1)
 			return;
 		
 		while (_Gold_List[_Gold_Index].gameObject.activeInHierarchy)
@@ -665,14 +665,14 @@ public class MonsterInfo : MonoBehaviour
 		Vector3 tmp_v = delpos;
 		_Gold_List[_Gold_Index].startLocalPoint = delpos;
 		
-		tmp_v.x = _DamagePosBase[tmp].x + Random.Range(-_DamagePosRange.x, _DamagePosRange.x);
-		tmp_v.y = _DamagePosBase[tmp].y + Random.Range(-_DamagePosRange.y, _DamagePosRange.y);
+		tmp_v.x = _DamagePosBase[target].x + Random.Range(-_DamagePosRange.x, _DamagePosRange.x);
+		tmp_v.y = _DamagePosBase[target].y + Random.Range(-_DamagePosRange.y, _DamagePosRange.y);
 		
 		_Gold_List[_Gold_Index].endLocalPoint = tmp_v;
 		_Gold_List[_Gold_Index].easeType = easeType;
 		_Gold_List[_Gold_Index].flytime = _ShootFlytime;
 		_Gold_List[_Gold_Index].flytime_wait = wait_time;
-		_Gold_List[_Gold_Index].monsterIndex = tmp;
+		_Gold_List[_Gold_Index].monsterIndex = target;
 		_Gold_List[_Gold_Index].type = type;
 		_Gold_List[_Gold_Index].damage = damage;
 		_Gold_List[_Gold_Index]._SkillEff = eff;
@@ -683,7 +683,7 @@ public class MonsterInfo : MonoBehaviour
 
 		if (eff != null)
 		{
-			StartCoroutine(Bow_Wait(damage, type, delpos, tmp_v, eff, tmp, wait_time));
+			StartCoroutine(Bow_Wait(damage, type, delpos, tmp_v, eff, target, wait_time));
 		}
 	}
 
@@ -1119,7 +1119,7 @@ public class MonsterInfo : MonoBehaviour
 		}
 	}
 
-	public void MonsterHit(int index, int damage, int type, Vector3 tmp_v, GameObject SkillEff)
+	public void MonsterHit(int index, int damage, int type, Vector3 hitPos, GameObject SkillEff)
 	{
 //		 2 : poison
 //		 3 : weaken
@@ -1129,9 +1129,9 @@ public class MonsterInfo : MonoBehaviour
 			{
 				if (SkillEff != null)
 				{
-					int tmp = type;
+					int originalType = type;
 					// Type 10 (poison tick) shares the poison skill effect pool at slot 2. The
-					// original value is kept in tmp so the right sound is still chosen.
+					// original value is kept in originalType so the right sound is still chosen.
 					type = type == 10 ? 2 : type;
 
 					while (_List_SkillEff[type, _index_SkillEff[type]].activeInHierarchy)
@@ -1142,7 +1142,7 @@ public class MonsterInfo : MonoBehaviour
 							_index_SkillEff[type] = 0;
 						}
 					}
-					switch (tmp)
+					switch (originalType)
 					{
 					case 0 : 
 						SoundManager.obj.Sound_Shield();
@@ -1194,7 +1194,7 @@ public class MonsterInfo : MonoBehaviour
 						}
 					}
 					_List_HitEff[type, _index_HitEff[type]].SetActive(true);
-					_List_HitEff [type, _index_HitEff [type]++].transform.localPosition = tmp_v;
+					_List_HitEff [type, _index_HitEff [type]++].transform.localPosition = hitPos;
 					SoundManager.obj.Sound_MonsterHit();
 				}
 				
@@ -1280,7 +1280,7 @@ public class MonsterInfo : MonoBehaviour
 
 	public void TargetManualCancle ()
 	{
-		on = false;
+		blinking = false;
 		_ManualParent.SetActive (false);
 	}
 
@@ -1318,7 +1318,7 @@ public class MonsterInfo : MonoBehaviour
 
 			// This guard prevents a second blink coroutine from starting while one is already
 			// running.
-			if (!on)
+			if (!blinking)
 			{
 				StartCoroutine(BlinkSet());
 			}
@@ -1352,10 +1352,10 @@ public class MonsterInfo : MonoBehaviour
 			
 	private IEnumerator BlinkSet()
 	{
-		// on is the shared stop flag. TargetManualCancle sets it false, which ends this loop and
+		// blinking is the shared stop flag. TargetManualCancle sets it false, which ends this loop and
 		// hides the prompt.
-		on = true;
-		while (on)
+		blinking = true;
+		while (blinking)
 		{
 			_ManualParent.SetActive(_ManualParent.activeInHierarchy ? false : true);
 			yield return new WaitForSeconds(Blink_Time);
@@ -1365,7 +1365,7 @@ public class MonsterInfo : MonoBehaviour
 	}
 
 	//중복명중일때 체크 중독
-	private IEnumerator SetPosion(int index, int count, int damage)
+	private IEnumerator SetPosion(int index, int count, int per)
 	{
 		yield return new WaitForSeconds(_ShootFlytime);
 		if (_Monster[index]._Code != MonsterCode.None )
@@ -1386,12 +1386,12 @@ public class MonsterInfo : MonoBehaviour
 				_Monster[index]._Posion_Current++;
 				// per is a whole percentage. 5 becomes 0.05 of current HP per turn. A repeat hit
 				// replaces the percent with the newest value.
-				_Monster[index]._Posion_Percent = damage / 100f;
+				_Monster[index]._Posion_Percent = per / 100f;
 			}
 			else if (_Obj_Posion[index].activeInHierarchy && count != 0)
 			{
 				_Monster[index]._Posion_Current++;
-				_Monster[index]._Posion_Percent = damage / 100f;
+				_Monster[index]._Posion_Percent = per / 100f;
 
 				// The stack count label appears only once there are two or more stacks. It is
 				// created lazily on first need.
@@ -1425,7 +1425,7 @@ public class MonsterInfo : MonoBehaviour
 		}
 	}
 
-	private IEnumerator SetWeaken(int index, int count, int damage)
+	private IEnumerator SetWeaken(int index, int count, int per)
 	{
 		yield return new WaitForSeconds(_ShootFlytime);
 		if (_Monster[index]._Code != MonsterCode.None)
@@ -1442,12 +1442,12 @@ public class MonsterInfo : MonoBehaviour
 				_Monster[index]._Weaken_Current++;
 				// The percent becomes a damage multiplier. per 20 gives 0.8, so the monster deals
 				// 80% damage. DelWeaken restores it to 1.
-				_Monster[index]._Weaken_Percent = 1f - (damage / 100f);
+				_Monster[index]._Weaken_Percent = 1f - (per / 100f);
 			}
 			else if (_Obj_Weaken[index].activeInHierarchy && count != 0)
 			{
 				_Monster[index]._Weaken_Current++;
-				_Monster[index]._Weaken_Percent = 1f - (damage / 100f);
+				_Monster[index]._Weaken_Percent = 1f - (per / 100f);
 
 
 				if (_Monster[index]._Weaken_Current > 1)
