@@ -375,8 +375,7 @@ public class MonsterManager : MonoBehaviour
         {
             tmp.x = Random.Range(Slot3[index].x - _ShakeRange, Slot3[index].x + _ShakeRange);
             tmp.y = Random.Range(Slot3[index].y - _ShakeRange, Slot3[index].y + _ShakeRange);
-            Vector3 position = _MonsterList[index].transform.localPosition;
-            tmp.z = position.z;
+            tmp.z = _MonsterList[index].transform.localPosition.z;
             _MonsterList[index].transform.localPosition = tmp;
             yield return null;
             ++cnt;
@@ -386,11 +385,11 @@ public class MonsterManager : MonoBehaviour
         tmp.z = _MonsterList[index].transform.localPosition.z;
         _MonsterList[index].transform.localPosition = tmp;
     }
-    public void MonsterAttack(int[] _Monster)
+    public void MonsterAttack(int[] turnCounts)
     {
         // Each call takes the next ticket number. The coroutine will not act until _CurrentCount
         // reaches that number, so overlapping calls queue instead of running together.
-        StartCoroutine(MonsterAttack_Wait(_Monster, _AttackCount++));
+        StartCoroutine(MonsterAttack_Wait(turnCounts, _AttackCount++));
     }
     IEnumerator MonsterAttack_Wait(int[] AtkList, int current_cnt)
     {
@@ -678,13 +677,13 @@ public class MonsterManager : MonoBehaviour
     {
         // Alternates the hit motion between 2 and 3 on each hit, so repeated hits do not replay
         // the same clip.
-        int tmp = (_DamageCount[index]++%2)+2;
+        int hitMotion = (_DamageCount[index]++%2)+2;
         
 
         // Motion 4 is the death motion. The hit reaction never overrides it.
         if (_MonsterAnimator[index].GetInteger("_MotionNum") != 4)
         {
-            _MonsterAnimator[index].SetInteger("_MotionNum", tmp);
+            _MonsterAnimator[index].SetInteger("_MotionNum", hitMotion);
             AnimationInfo[] info = _MonsterAnimator[index].GetCurrentAnimationClipState(0);
             yield return new WaitForSeconds(info[0].clip.length*0.1f);
         }
@@ -871,18 +870,18 @@ public class MonsterManager : MonoBehaviour
                 yield return new WaitForSeconds(0.8f);
                 SoundManager.obj.Sound_GetItem();
             }
-            int chk = 0;
+            int emptyCount = 0;
             for (int i = 0; i < 3; i++)
             {
                 if(_MonsterSetup[i]._Code == MonsterCode.None)
                 {
-                    chk++;
+                    emptyCount++;
                 }
             }
 
             // The battle is won only when all three slots are None. Slots that started empty count
             // toward that.
-            if (chk > 2)
+            if (emptyCount > 2)
             {
                 BlockManager.obj.GameEnd(true);
             }
@@ -912,8 +911,7 @@ public class MonsterManager : MonoBehaviour
         // The chest starts 2.75 higher and drops onto tmp_v along the _Down curve over 0.5
         // seconds. The dust effect is then placed closer to the camera, at z -3.5.
         tmp.transform.localPosition = tmp_v - new Vector3(0,-2.75f,0);
-        TweenPosition _twP = TweenPosition.Begin(tmp, 0.5f, tmp_v);
-        _twP.animationCurve = _Down;
+        TweenPosition.Begin(tmp, 0.5f, tmp_v).animationCurve = _Down;
         tmp.GetComponent<ChestAnimation>()._Value = _DropValue;
         tmp.GetComponent<ChestAnimation>()._Index = 0;
         
