@@ -423,10 +423,10 @@ public class PlayerInfo : MonoBehaviour
                                 Ingame_Critical._Mul);
                 this._CheckCombo[type, 1] += effectDmg;
                 dmg += effectDmg;
-                // effValue reads skillCount and effCount reads skillEffectValue, and they are
+                // effCount reads skillCount and effValue reads skillEffectValue, and they are
                 // passed on in that order.
-                effValue = skill[lv, (int)SkillIndex.skillCount];
-                effCount = skill[lv, (int)SkillIndex.skillEffectValue];
+                effCount = skill[lv, (int)SkillIndex.skillCount];
+                effValue = skill[lv, (int)SkillIndex.skillEffectValue];
             }
 
             // type, damage, script
@@ -434,11 +434,11 @@ public class PlayerInfo : MonoBehaviour
                 MonsterInfo.obj.ShootDamage_Bow(dmg, type, delpos, eff, wait_time);
             else if (type == 2)
             {
-                MonsterInfo.obj.ShootDamage_Posion(dmg, type, delpos, eff, effValue, effCount, wait_time);
+                MonsterInfo.obj.ShootDamage_Posion(dmg, type, delpos, eff, effCount, effValue, wait_time);
             }
             else if (type == 3)
             {
-                MonsterInfo.obj.ShootDamage_Weaken(dmg, type, delpos, eff, effValue, effCount, wait_time);
+                MonsterInfo.obj.ShootDamage_Weaken(dmg, type, delpos, eff, effCount, effValue, wait_time);
             }
             else if (type == 0)
                 MonsterInfo.obj.ShootDamage_Shield(dmg, type, delpos, eff, wait_time);
