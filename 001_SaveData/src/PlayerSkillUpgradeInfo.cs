@@ -59,15 +59,15 @@ public class PlayerSkillUpgradeInfo
 		/// </summary>
 		public int[] ToPlayerInfoSkillIndex() {
 			int[] index = new int[9];
-			index[0] = comboCount;
-			index[1] = attackRate;
-			index[2] = attackDamageBase;
-			index[3] = attackDamageRandom;
-			index[4] = skillRate;
-			index[5] = skillDamageBase;
-			index[6] = skillDamageRandom;
-			index[7] = skillEffectValue;
-			index[8] = skillCount;
+			index[(int)PlayerInfo.SkillIndex.comboCount] = comboCount;
+			index[(int)PlayerInfo.SkillIndex.attackRate] = attackRate;
+			index[(int)PlayerInfo.SkillIndex.attackDamageBase] = attackDamageBase;
+			index[(int)PlayerInfo.SkillIndex.attackDamageRandom] = attackDamageRandom;
+			index[(int)PlayerInfo.SkillIndex.skillRate] = skillRate;
+			index[(int)PlayerInfo.SkillIndex.skillDamageBase] = skillDamageBase;
+			index[(int)PlayerInfo.SkillIndex.skillDamageRandom] = skillDamageRandom;
+			index[(int)PlayerInfo.SkillIndex.skillEffectValue] = skillEffectValue;
+			index[(int)PlayerInfo.SkillIndex.skillCount] = skillCount;
 			return index;
 		}
 	}
@@ -187,11 +187,11 @@ public class PlayerSkillUpgradeInfo
 				if( splitedTabChar.Length == 0 )
 					continue;
 
-				int stageNo = 0;
+				int grade = 0;
 				// Rows whose first cell is not a positive or negative nonzero number, such as
 				// headers, are skipped; that cell is also read again as grade.
-				if( !int.TryParse( splitedTabChar[ 0 ], out stageNo )
-					|| stageNo == 0 )
+				if( !int.TryParse( splitedTabChar[ 0 ], out grade )
+					|| grade == 0 )
 					continue;
 
 				UpgradeInfo upgradeInfo = new UpgradeInfo( (SkillType) alias );
@@ -236,13 +236,13 @@ public class PlayerSkillUpgradeInfo
 	}
 	public UpgradeInfo FindMaxUpgradeInfo( SkillType skillType )
 	{
-		List<UpgradeInfo> zeList = FindUpgradeInfos( skillType );
-		if( zeList == null || zeList.Count == 0 )
+		List<UpgradeInfo> list = FindUpgradeInfos( skillType );
+		if( list == null || list.Count == 0 )
 			return null;
-		zeList.Sort((UpgradeInfo u1, UpgradeInfo u2) => {
+		list.Sort((UpgradeInfo u1, UpgradeInfo u2) => {
 			return u1.skillInfo.grade.CompareTo( u2.skillInfo.grade );
 		});
-		return zeList[ zeList.Count-1 ];
+		return list[ list.Count-1 ];
 	}
 	public SkillInfo FindSKillInfo( SkillType skillType, int grade )
 	{
