@@ -13,11 +13,11 @@ public class PopUp : MonoBehaviour
         // index picks the sprite name; only index 0 fades back out and destroys itself.
         this._Sprite.spriteName = this._NameList[index];
         this._Sprite.alpha = 0;
-        TweenAlpha a = TweenAlpha.Begin(this._Sprite.gameObject, this._FadeTime, 1f);
-        a.eventReceiver = this.gameObject;
+        TweenAlpha tween = TweenAlpha.Begin(this._Sprite.gameObject, this._FadeTime, 1f);
+        tween.eventReceiver = this.gameObject;
         if (index == 0)
         {
-            a.callWhenFinished = "EndEvent";
+            tween.callWhenFinished = "EndEvent";
         }
     }
     void EndEvent()

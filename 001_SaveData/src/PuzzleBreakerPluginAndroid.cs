@@ -42,9 +42,9 @@ public class PuzzleBreakerPluginAndroid : IPuzzleBreakerPlugin {
 	public void ScheduleLocalNotification(PbNotification.NotiData data) {
 		// The delay in seconds from now until data.date, floored and sent as a string. A date
 		// already in the past gives zero or a negative number.
-		System.TimeSpan d = System.TimeSpan.FromTicks(data.date.Ticks - System.DateTime.Now.Ticks);
+		System.TimeSpan delay = System.TimeSpan.FromTicks(data.date.Ticks - System.DateTime.Now.Ticks);
 
-		CallActivityFunction("ScheduleLocalNotification", data.title, data.message, Mathf.FloorToInt((float)d.TotalSeconds).ToString());
+		CallActivityFunction("ScheduleLocalNotification", data.title, data.message, Mathf.FloorToInt((float)delay.TotalSeconds).ToString());
 	}
 
 	public void CancelScheduleLocalNotification() {
