@@ -250,7 +250,7 @@ public class UtilFunctions {
 			copy.transform.parent = parentTm;
 			// The whole copied hierarchy takes the parent's layer so it renders with the parent's
 			// camera.
-			SetLayerToChildren(copy, (parentTm.gameObject as UnityEngine.GameObject).layer);
+			SetLayerToChildren(copy, parentTm.gameObject.layer);
 		}
 		copy.transform.position = prefab.transform.position;
 		copy.transform.localScale = prefab.transform.localScale;
