@@ -354,8 +354,7 @@ public abstract class WindowUi : MonoBehaviour
 		// Offsets are scaled in UIRoot units: height is activeHeight, and width is activeHeight
 		// times the aspect ratio. At 720 high and 16:9, that gives 1280.
 		int originalHeight = uiRoot.activeHeight;
-		int sizeFactor = Mathf.FloorToInt(originalHeight * ratio);
-		int factorX = sizeFactor;
+		int factorX = Mathf.FloorToInt(originalHeight * ratio);
 		int factorY = originalHeight;
 		from.x *= factorX;
 		from.y *= factorY;
