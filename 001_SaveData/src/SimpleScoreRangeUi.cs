@@ -60,16 +60,16 @@ public class SimpleScoreRangeUi : MonoBehaviour {
 		int pow = Mathf.FloorToInt(Mathf.Pow(10, fullShowDigitCount));
 		
 		int divideCount = 0;
-		int originalScore = 0;
+		int shownScore = 0;
 
 		while(true) {
-			originalScore = score;
+			shownScore = score;
 			score /= pow;
 			if(score <= 0) break; // score가 0이 될 때까지만 체크한다.
 			divideCount++;
 		}
 
 		// divideStepChar has suffixes only up to g; more divisions run past the end of the array.
-		return string.Format("{0}{1}", originalScore, divideStepChar[divideCount]);
+		return string.Format("{0}{1}", shownScore, divideStepChar[divideCount]);
 	}
 }
