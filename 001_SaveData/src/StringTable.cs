@@ -4,7 +4,7 @@ using System;
 
 public class StringTable : MonoSingleton<StringTable>
 {
-	private const string xmlFile = "CSV/language";
+	private const string tableFile = "CSV/language";
   
 	public Dictionary< string, string > strings = new Dictionary< string, string >();
     
@@ -40,7 +40,7 @@ public class StringTable : MonoSingleton<StringTable>
     {
     	this.strings.Clear();
 
-		TextAsset tableAsset = Resources.Load(xmlFile) as TextAsset;
+		TextAsset tableAsset = Resources.Load(tableFile) as TextAsset;
 		if( tableAsset == null )
 		{
 			Debug.LogWarning( "fail to load language file" );
