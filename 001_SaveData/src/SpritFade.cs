@@ -19,7 +19,7 @@ public class SpritFade : MonoBehaviour
 	public int levelIndex=-1;
 	
 	float _curTime=0.0f;
-	float _cnt=0.0f;
+	float _speed=0.0f;
 	
 	bool DOWN=false;
 	
@@ -30,14 +30,14 @@ public class SpritFade : MonoBehaviour
 	void Start ()
     {
 		// Alpha changes by 1/_duration per second, so the default of 10 gives a 10-second fade.
-		_cnt=1/_duration;
+		_speed=1/_duration;
 		_color.a=0;
 	}
 	
     void OnEnable()
     {
         _curTime = 0;
-        _cnt = 1 / _duration;
+        _speed = 1 / _duration;
         FADE_OUT = false;
         DOWN = false;
     }
@@ -48,7 +48,7 @@ public class SpritFade : MonoBehaviour
 		if(!STOP){
 			
 			// _curTime runs from 0 to 1 and is used directly as alpha.
-			_curTime+=(_cnt*Time.deltaTime);
+			_curTime+=(_speed*Time.deltaTime);
 			
 			if(DOWN || FADE_OUT){
 				AlphaDown();
@@ -101,7 +101,7 @@ public class SpritFade : MonoBehaviour
 	
 	public void AlphaFadeOut(){
 		// The fade-out always takes 2 seconds, from full white down to transparent.
-		_cnt=0.5f;
+		_speed=0.5f;
 		_curTime=0;
 		_sprite.color=Color.white;
 		FADE_OUT=true;
