@@ -113,7 +113,7 @@ public class SoundManager : MonoBehaviour {
   //Sound Pool----------------------------------
   Sound[]  List;
   /// <summary>
-  /// Last pool slot used by Check; slot 0 is held apart for the win and lose sounds.
+  /// Last pool slot used by NextPoolIndex; slot 0 is held apart for the win and lose sounds.
   /// </summary>
   int      index;
 
@@ -204,7 +204,7 @@ public class SoundManager : MonoBehaviour {
   /// still playing in a reused slot is cut off by the next call that lands there. Length must be at
   /// least 2, or the first call indexes past the pool.
   /// </summary>
-  int Check(){
+  int NextPoolIndex(){
     index  = index + 1 < List.Length ? index + 1 : 1 ;
     return index;
   }
@@ -553,21 +553,21 @@ public class SoundManager : MonoBehaviour {
 
     set.gameObject.SetActive(true);
 
-    AudioSource tmp = set.GetComponent<AudioSource>();
-    float vol = tmp.volume;
+    AudioSource source = set.GetComponent<AudioSource>();
+    float vol = source.volume;
     // Ramps in ten equal steps, 0.1 s apart: a volume of 0.8 rises by 0.08 and takes about one
     // second. A FadeOut started on the same track stops the ramp.
     float add = vol/10.0f;
-    tmp.volume = 0.0f;
+    source.volume = 0.0f;
 
-    while(tmp.volume < vol && set.FADEOUT == false){
-      tmp.volume += add;
+    while(source.volume < vol && set.FADEOUT == false){
+      source.volume += add;
       yield return new WaitForSeconds(0.1f);
     }
 
     // Snaps to the exact target, since repeated float additions can land just off it.
     if( set.FADEOUT == false ){
-      tmp.volume = vol;
+      source.volume = vol;
     }
   }
 
@@ -583,19 +583,19 @@ public class SoundManager : MonoBehaviour {
       // Tells a FadeIn still running on this track to stop raising the volume.
       set.FADEOUT = true;
 
-      AudioSource tmp = set.GetComponent<AudioSource>();
+      AudioSource source = set.GetComponent<AudioSource>();
 
       // Ten steps down, 0.1 s apart, from the current volume; the loop stops at 0.1 and then the
       // object is destroyed.
-      float add = tmp.volume/10.0f;
+      float add = source.volume/10.0f;
 
-      while( tmp != null && 0.1f < tmp.volume ){
-        tmp.volume -= add;
+      while( source != null && 0.1f < source.volume ){
+        source.volume -= add;
         yield return new WaitForSeconds(0.1f);
       }
 
-      if( tmp != null ) {
-        Destroy(tmp.gameObject);
+      if( source != null ) {
+        Destroy(source.gameObject);
       }
     }
   }
@@ -608,7 +608,7 @@ public class SoundManager : MonoBehaviour {
     StartCoroutine(FadeOut(_BGM));
 
     GameObject obj;
-    if( (int)UnityEngine.Random.Range(0, 100) < 50 ){
+    if( UnityEngine.Random.Range(0, 100) < 50 ){
       obj = Resources.Load( "Sound/BGM/bgm_berserk_fear") as GameObject;
     }
     else{
@@ -654,7 +654,7 @@ public class SoundManager : MonoBehaviour {
   /// </summary>
   void PlayClipSetup( ClipSetup clipSetup ){
     if( !MUTE_EFF ){
-      int i = Check();
+      int i = NextPoolIndex();
       List[i].Play(clipSetup);
     }
   }
@@ -736,7 +736,7 @@ public class SoundManager : MonoBehaviour {
   public void World_LevelWin() {
 
     // The slot is watched by PlayEnd, which holds back music fade-ins until this jingle ends.
-    int i = Check();
+    int i = NextPoolIndex();
     List[i].Play(_Clip_World_LevelWin);
     StartCoroutine(PlayEnd(i));
   }
@@ -753,7 +753,7 @@ public class SoundManager : MonoBehaviour {
   /// </summary>
   public void World_LevelUnlocked() {
 
-    int i = Check();
+    int i = NextPoolIndex();
     List[i].Play(_Clip_World_UnlockLevel);
     StartCoroutine(PlayEnd(i));
   }
@@ -792,10 +792,10 @@ public class SoundManager : MonoBehaviour {
   IEnumerator PlayEnd(int i){
     BGM_OVERLAP = true;
 
-    AudioSource tmp = List[i].GetComponent<AudioSource>();
-    tmp.volume      = MUTE_EFF ? 0 : tmp.volume;
+    AudioSource source = List[i].GetComponent<AudioSource>();
+    source.volume      = MUTE_EFF ? 0 : source.volume;
     
-    while( tmp.isPlaying ) yield return null;
+    while( source.isPlaying ) yield return null;
 
     BGM_OVERLAP = false;
   }
