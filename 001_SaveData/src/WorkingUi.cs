@@ -21,7 +21,7 @@ public class WorkingUi : MonoSingleton<WorkingUi> {
 	void Start () {
 		if (clickBlocker)
 		{
-			blockSprite = clickBlocker.GetComponent<UISprite>() as UISprite;
+			blockSprite = clickBlocker.GetComponent<UISprite>();
 		}
 
 		// WaitingUi raises onHide when its wait ends, which hides this blocker too.
