@@ -101,8 +101,7 @@ public class WindowUi_DailyReward : WindowUi
 		var baseTime = UtilFunctions.TimeStampToDateTime(UtilFunctions.CurrentTimeStamp())
 			.AddSeconds(MonoSingleton<GameServer>.Instance.serverTimeDiff);
 		var nextDay = new DateTime(baseTime.Year, baseTime.Month, baseTime.Day, 0, 0, 0).AddDays(1);
-		var dt = nextDay - baseTime;
-		leftTime = dt.TotalSeconds;
+		leftTime = (nextDay - baseTime).TotalSeconds;
 		// Starting at 1 makes the first Update tick at once, so the label is filled on the first
 		// frame.
 		refreshCheckTimer = 1;
