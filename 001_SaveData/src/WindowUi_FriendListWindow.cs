@@ -37,12 +37,12 @@ public class WindowUi_FriendListWindow : WindowUi
 		}
 
 
-		// i0 counts only the items that were filled. Skipping the player's own entry leaves one
-		// extra item, and the loop at the end hides it.
-		var i0 = 0;
+		// filledCount counts only the items that were filled. Skipping the player's own entry
+		// leaves one extra item, and the loop at the end hides it.
+		var filledCount = 0;
 		foreach(var f in friendData.installedFriends)
 		{
-			var itemUi = itemUis[i0];
+			var itemUi = itemUis[filledCount];
 
 			if(f.Value.id == MonoSingleton<MyPlayerInfo>.Instance.id)
 			{
@@ -51,18 +51,18 @@ public class WindowUi_FriendListWindow : WindowUi
 
 			itemUi.gameObject.SetActive(true);
 			itemUi.SetItem(f.Value.id, f.Value.name, true, friendData.CanSendReqeust(f.Value.id, SaveData.SNS.RequestTimeInfo.RequestType.HeartSend));
-			i0++;
+			filledCount++;
 		}
 		foreach(var f in friendData.notInstalledFriends)
 		{
-			var itemUi = itemUis[i0];
+			var itemUi = itemUis[filledCount];
 			itemUi.gameObject.SetActive(true);
 			itemUi.SetItem(f.Value.id, f.Value.name, false, friendData.CanSendReqeust(f.Value.id, SaveData.SNS.RequestTimeInfo.RequestType.InstallApp));
-			i0++;
+			filledCount++;
 		}
 		// Everything after the last filled item is hidden, which covers a list that has shrunk
 		// since the last refresh.
-		for(var i = i0; i < itemUis.Count; i++)
+		for(var i = filledCount; i < itemUis.Count; i++)
 		{
 			var itemUi = itemUis[i];
 			itemUi.gameObject.SetActive(false);
