@@ -291,8 +291,7 @@ public class WindowUi_LevelInfo : WindowUi
                 // consecutive.
                 if(clearedGameModes[clearedGameModes.Length-1] != GameModeData.ModeType.Hardcore)
                 {
-                    var _gameMode = clearedGameModes[clearedGameModes.Length-1];
-                    gameMode = (GameModeData.ModeType)((int)_gameMode + 1);
+                    gameMode = (GameModeData.ModeType)((int)clearedGameModes[clearedGameModes.Length-1] + 1);
                 }
                 else
                 {
@@ -404,8 +403,6 @@ public class WindowUi_LevelInfo : WindowUi
 
     void OnBoosterClicked(GameObject obj)
     {
-        bool trueForStartExpSelection = true;
-
         BoosterSlotUi slotUi = obj.GetComponent<BoosterSlotUi>();
         if (null == slotUi)
         {
@@ -426,7 +423,7 @@ public class WindowUi_LevelInfo : WindowUi
         }
 
         // A click flips the slot: a selected slot is deselected and an unselected one selected.
-        bool selected = (slotUi.IsSelected() == trueForStartExpSelection) ? false : true;
+        bool selected = (slotUi.IsSelected() == true) ? false : true;
 
         boosterInfoUi.SelectBooster(slotUi, info, selected);
     }
