@@ -65,9 +65,9 @@ public class WorldMap : Singleton<WorldMap>
 				return;
 
 			// check focused;
-			bool check = MonoSingleton<WindowList>.Instance.IsLastShowing("Quit");
+			bool quitFocused = MonoSingleton<WindowList>.Instance.IsLastShowing("Quit");
 
-			if(check == false)
+			if(quitFocused == false)
 			{
 				// check current is showing
 				if(MonoSingleton<WindowList>.Instance.isShowing == true)
@@ -326,8 +326,8 @@ public class WorldMap : Singleton<WorldMap>
 		Level.Info newLevelInfo = new Level.Info(levelNumber);
 		// A level with more than one sub-level opens at sub-level 1 as a block level, which leads
 		// to the unlock window.
-		int subLevelNumber = MonoSingleton<LevelFileList>.Instance.GetSubLevelCount(levelNumber);
-		if(subLevelNumber > 1)
+		int subLevelCount = MonoSingleton<LevelFileList>.Instance.GetSubLevelCount(levelNumber);
+		if(subLevelCount > 1)
 		{
 			newLevelInfo.subLevelNumber = 1;
 			newLevelInfo.isBlockLevel = true;
