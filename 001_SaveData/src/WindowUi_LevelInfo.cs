@@ -403,6 +403,8 @@ public class WindowUi_LevelInfo : WindowUi
 
     void OnBoosterClicked(GameObject obj)
     {
+        bool trueForStartExpSelection = true;
+
         BoosterSlotUi slotUi = obj.GetComponent<BoosterSlotUi>();
         if (null == slotUi)
         {
@@ -423,7 +425,7 @@ public class WindowUi_LevelInfo : WindowUi
         }
 
         // A click flips the slot: a selected slot is deselected and an unselected one selected.
-        bool selected = (slotUi.IsSelected() == true) ? false : true;
+        bool selected = (slotUi.IsSelected() == trueForStartExpSelection) ? false : true;
 
         boosterInfoUi.SelectBooster(slotUi, info, selected);
     }
