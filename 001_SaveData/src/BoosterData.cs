@@ -131,7 +131,7 @@ public class BoosterData {
 	/// <summary>
 	/// Returns null for a type with no row, and also when the file failed to load.
 	/// </summary>
-	public BoosterInfo FindItemInfos(BoosterType boosterType){
+	public BoosterInfo FindItemInfo(BoosterType boosterType){
 		if (boosters.ContainsKey(boosterType) == false){
 			return null;
 		}

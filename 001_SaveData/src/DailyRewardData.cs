@@ -115,7 +115,7 @@ public class DailyRewardData  {
 	/// </summary>
 	public int Count(){return items.Count;}
 	
-	public ItemInfo FindItemInfos(int day){
+	public ItemInfo FindItemInfo(int day){
 		if (items.ContainsKey (day) == false){
 			return null;
 		}

@@ -263,17 +263,17 @@ public class MonsterManager : MonoBehaviour
                 {
                     case BoosterData.BoosterType.SpeedUp:
                         // 게임스킵
-                        BoosterData.BoosterInfo speedUpInfInfo = GameData.Instance.boosterData.FindItemInfos(BoosterData.BoosterType.SpeedUp);
+                        BoosterData.BoosterInfo speedUpInfInfo = GameData.Instance.boosterData.FindItemInfo(BoosterData.BoosterType.SpeedUp);
                         SkipFrame = speedUpInfInfo.effectValue;
                         break;
                     case BoosterData.BoosterType.Portion:
                         // 체력 20퍼 회복
-                        BoosterData.BoosterInfo portionInfInfo = GameData.Instance.boosterData.FindItemInfos(BoosterData.BoosterType.Portion);
+                        BoosterData.BoosterInfo portionInfInfo = GameData.Instance.boosterData.FindItemInfo(BoosterData.BoosterType.Portion);
                         PlayerInfo.obj._HpCount += portionInfInfo.effectValue;
                         break;
                     case BoosterData.BoosterType.Berserk:
                         // 크리티컬 3턴
-                        BoosterData.BoosterInfo berserkPotionInfo = GameData.Instance.boosterData.FindItemInfos(BoosterData.BoosterType.Berserk);
+                        BoosterData.BoosterInfo berserkPotionInfo = GameData.Instance.boosterData.FindItemInfo(BoosterData.BoosterType.Berserk);
                         PlayerInfo.obj._CriticalGauge._TurnCount += berserkPotionInfo.effectValue;
                         break;
                     case BoosterData.BoosterType.Record:
@@ -282,7 +282,7 @@ public class MonsterManager : MonoBehaviour
                         break;
                     case BoosterData.BoosterType.MaxHp:
                         // 최대체력 증가
-                        BoosterData.BoosterInfo maxHp = GameData.Instance.boosterData.FindItemInfos(BoosterData.BoosterType.MaxHp);
+                        BoosterData.BoosterInfo maxHp = GameData.Instance.boosterData.FindItemInfo(BoosterData.BoosterType.MaxHp);
                         // _maxHP becomes a multiplier. An effectValue of 20 gives (20+100)/100 =
                         // 1.2.
                         PlayerInfo.obj._PlayerHP._maxHP = (maxHp.effectValue + 100) / 100f;
@@ -290,14 +290,14 @@ public class MonsterManager : MonoBehaviour
                         break;
                     case BoosterData.BoosterType.BerserkPoint:
                         // 열정 게이지 증가
-                        BoosterData.BoosterInfo berserkpoint = GameData.Instance.boosterData.FindItemInfos(BoosterData.BoosterType.BerserkPoint);
+                        BoosterData.BoosterInfo berserkpoint = GameData.Instance.boosterData.FindItemInfo(BoosterData.BoosterType.BerserkPoint);
                         // Scales the gauge gain by (effectValue+100)/100, truncated. A gainCount
                         // of 10 with effectValue 25 gives 12.
                         PlayerInfo.obj._CriticalGauge.gainCount = (int)(PlayerInfo.obj._CriticalGauge.gainCount * ((berserkpoint.effectValue + 100) / 100f));
                         break;
                     case BoosterData.BoosterType.BlockSpecial:
                         // 블록 확률 보장 증가
-                        BoosterData.BoosterInfo blockSpecial = GameData.Instance.boosterData.FindItemInfos(BoosterData.BoosterType.BlockSpecial);
+                        BoosterData.BoosterInfo blockSpecial = GameData.Instance.boosterData.FindItemInfo(BoosterData.BoosterType.BlockSpecial);
                         BlockManager.obj.sps = blockSpecial.effectValue;
                         break;
                 }         

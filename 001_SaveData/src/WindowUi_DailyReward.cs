@@ -76,7 +76,7 @@ public class WindowUi_DailyReward : WindowUi
 		{
 			var itemUi = itemUis[i];
 			// Days are 1-based: item index 0 shows day 1.
-			var itemInfo = MonoSingleton<GameData>.Instance.dailyRewardData.FindItemInfos(i+1);
+			var itemInfo = MonoSingleton<GameData>.Instance.dailyRewardData.FindItemInfo(i+1);
 			if(itemInfo == null)
 			{
 				Debug.LogWarning("fail to find daily reward day: " + (i + 1));

@@ -116,7 +116,7 @@ public class WindowUi_LevelInfo : WindowUi
                 var selectedPrice = 0;
                 foreach (var boosterType in prevInfos)
                 {
-                    var info = MonoSingleton<GameData>.Instance.boosterData.FindItemInfos(boosterType);
+                    var info = MonoSingleton<GameData>.Instance.boosterData.FindItemInfo(boosterType);
                     if (null == info)
                         continue;
                     selectedPrice += info.price;
@@ -141,7 +141,7 @@ public class WindowUi_LevelInfo : WindowUi
             {
                 foreach (var boosterType in prevInfos)
                 {
-                    var info = MonoSingleton<GameData>.Instance.boosterData.FindItemInfos(boosterType);
+                    var info = MonoSingleton<GameData>.Instance.boosterData.FindItemInfo(boosterType);
                     if (null == info)
                     {
                         Debug.LogWarning("Fail to find booster type of prev selected: " + boosterType.ToString());
@@ -417,7 +417,7 @@ public class WindowUi_LevelInfo : WindowUi
             }
         }
 
-        BoosterData.BoosterInfo info = MonoSingleton<GameData>.Instance.boosterData.FindItemInfos(slotUi.boosterType);
+        BoosterData.BoosterInfo info = MonoSingleton<GameData>.Instance.boosterData.FindItemInfo(slotUi.boosterType);
         if (null == info)
         {
             Debug.LogWarning(string.Format("fail to find booster info: {0}", slotUi.boosterType.ToString()));
