@@ -32,10 +32,10 @@ public class Ingame_hp : MonoBehaviour
 		int maxHpSkillValue = 0;
 		if(maxHpSkillInfo != null)
 		{
-			int[] SkillIndex = maxHpSkillInfo.ToPlayerInfoSkillIndex();
-			// Index 7 of the skill array is read as the max health bonus; without the skill the
-			// bonus is 0.
-			maxHpSkillValue = SkillIndex[7];
+			int[] skillValues = maxHpSkillInfo.ToPlayerInfoSkillIndex();
+			// The skill effect value is read as the max health bonus; without the skill the bonus
+			// is 0.
+			maxHpSkillValue = skillValues[(int)PlayerInfo.SkillIndex.skillEffectValue];
 		}
 		int defaultPlayerMaxHp = _PlayerHP_Max + maxHpSkillValue;
 
