@@ -106,14 +106,7 @@ public class WindowUi_FriendMessage : WindowUi
 		}
 		isCheckAll = false;
 		// checkAll is disabled while the list is empty and enabled again once it has requests.
-		if(requests.Count == 0)
-		{
-			checkAll.isEnabled = false;
-		}
-		else
-		{
-			checkAll.isEnabled = true;
-		}
+		checkAll.isEnabled = requests.Count > 0;
 		acceptButton.isEnabled = false;
        
 		StartCoroutine(ResetScrollPosition());
